@@ -1,0 +1,4 @@
+namespace Application.Services.Actions.UserInputPrompts
+{
+    public record ConvertArchivePromptResult(bool Convert, bool ApplyToRemainingArchives);
+}

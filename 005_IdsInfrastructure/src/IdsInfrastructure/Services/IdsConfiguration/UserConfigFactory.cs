@@ -1,0 +1,9 @@
+using IdsInfrastructure.DataStructures.IdsConfiguration;
+
+namespace IdsInfrastructure.Services.IdsConfiguration
+{
+    public class UserConfigFactory : IUserConfigFactory
+    {
+        public UserConfig CreateDefaultUserConfig() => new();
+    }
+}

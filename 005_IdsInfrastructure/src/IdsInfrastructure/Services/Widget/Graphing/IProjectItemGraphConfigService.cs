@@ -1,0 +1,11 @@
+using WellaRia.Entities;
+using IdsInfrastructure.DataStructures.Widgets;
+
+namespace IdsInfrastructure.Services.Widget.Graphing;
+
+public interface IProjectItemGraphConfigService : IDisposable
+{
+	void AddNewGraphConfig(ProjectItemGraphConfig graphConfig);
+	ProjectItemGraphConfig GetFromProjectItem(IProjectItem projectItem);
+	void SaveGraphConfig(ProjectItemGraphConfig graphConfig);
+}

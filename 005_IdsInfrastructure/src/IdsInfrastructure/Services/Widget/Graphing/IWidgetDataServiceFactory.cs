@@ -1,0 +1,12 @@
+using WellaRia.Other.Widgets;
+using WellaRia.Services.ProjectItem;
+
+namespace IdsInfrastructure.Services.Widget.Graphing;
+
+public interface IWidgetDataServiceFactory
+{
+	ProjectItemScatterPlotDataService CreateScatterPlotService(ScatterPlotConfiguration scatterPlotConfiguration);
+	ProjectItemHistogramDataService CreateHistogramService(HistogramConfiguration histogramConfiguration);
+	BlockadeSummaryDataService CreateBlockadeSummaryService(BlockadeSummaryConfiguration blockadeSummaryConfiguration);
+	ProjectItemSummaryStatsDataService CreateSummaryStatsService();
+}

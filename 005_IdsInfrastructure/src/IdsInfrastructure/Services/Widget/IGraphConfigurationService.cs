@@ -1,0 +1,20 @@
+using WellaRia.Other.Widgets;
+
+namespace IdsInfrastructure.Services.Widget;
+
+public interface IGraphConfigurationService
+{
+	ScatterPlotConfiguration CreateDefaultBlockadeCountVsBlockadeStartTimeScatterPlotConfiguration();
+	HistogramConfiguration CreateDefaultHistogramConfiguration(HistogramType histogramType, CalibrationType? calibrationType = null);
+	ScatterPlotConfiguration CreateDefaultScatterPlotConfiguration(ScatterPlotType scatterPlotType);
+	
+	double GetDefaultParticleSizeBinSize(ParticleSizeUnit particleSizeUnit);
+	
+	BinSizeRange GetBinSizeRange(HistogramConfiguration histogramConfiguration);
+
+	HistogramConfiguration UpdateHistogramConfigurationParticleSizeUnitLabel(HistogramConfiguration existingConfiguration);
+
+	HistogramConfiguration UpdateHistogramConfigurationYAxisLabel(HistogramConfiguration existingConfiguration);
+
+	ScatterPlotConfiguration UpdateScatterPlotConfigurationParticleSizeUnitLabel(ScatterPlotConfiguration existingConfiguration);
+}

@@ -1,0 +1,10 @@
+using WellaRia.ValueObjects;
+
+namespace IdsInfrastructure.Services.Widget;
+
+public interface ISummaryWidgetContext : IWidgetContext
+{
+	IReadOnlyList<SummaryGroup> SummaryGroups { get; }
+
+	bool TryAddProjectItemToContext(ProjectItemHandle projectItemHandle);
+}

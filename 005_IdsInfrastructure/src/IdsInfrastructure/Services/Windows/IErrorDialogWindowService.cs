@@ -1,0 +1,10 @@
+namespace IdsInfrastructure.Services.Windows;
+
+public interface IErrorDialogWindowService
+{
+	Task OpenDialogWindowAsync(string heading, Exception exception);
+
+	void CloseLoadingPromptDialog();
+
+	Task OpenDialogWindowAsync(string heading, string message);
+}

@@ -1,0 +1,6 @@
+namespace IdsInfrastructure.Services.Windows;
+
+public interface IFileLauncherService
+{
+    Task<bool> OpenFileAsync(string path);
+}

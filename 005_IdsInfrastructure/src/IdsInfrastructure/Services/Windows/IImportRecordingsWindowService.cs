@@ -1,0 +1,6 @@
+namespace IdsInfrastructure.Services.Windows;
+
+public interface IImportRecordingsWindowService
+{
+	Task<IEnumerable<string>> OpenDialogWindowAsync();
+}

@@ -1,0 +1,16 @@
+using WellaRia.Entities.Projects;
+using WellaRia.Services.Projects;
+using IdsInfrastructure.EF;
+
+namespace IdsInfrastructure.Services.Repositories;
+
+public class ProjectRepository : IProjectRepository
+{
+    private readonly LocalIdsDbContext _idsDbContext;
+
+    public ProjectRepository(LocalIdsDbContext dbContext) => _idsDbContext = dbContext;
+
+    public Project GetProject() => _idsDbContext.Project.Single();
+
+    public void Add(Project project) => _idsDbContext.Project.Add(project);
+}

@@ -1,0 +1,6 @@
+namespace WellaRia.Services.Measurements.Calibration;
+
+public interface ICalibrationServiceFactory
+{
+	ICalibrationService Create(CalibrationType calibrationType, double? nanoporeZeta_mv, double? calibrationParticleZetaMean_mv);
+}

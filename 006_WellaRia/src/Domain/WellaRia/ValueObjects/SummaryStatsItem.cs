@@ -1,0 +1,20 @@
+using WelraVel.Enums;
+
+namespace WellaRia.ValueObjects
+{
+    public class SummaryStatsItem
+    {
+        public SummaryStatsItem(string title, string primaryEntry, PhysicalUnits unit, string secondaryEntry = null)
+        {
+            Title = title;
+            PrimaryEntry = primaryEntry;
+            Unit = unit;
+            SecondaryEntry = secondaryEntry;
+        }
+
+        public string Title { get; }
+        public string PrimaryEntry { get; }
+        public string SecondaryEntry { get; }
+        public PhysicalUnits? Unit { get; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace WellaRia.Services.Recordings;
+
+public static class DeviceTypeService
+{
+    public static string GetChipOrNanoporeLabel(string deviceType)
+    {
+        return deviceType switch
+        {
+            nameof(DeviceType.Exoid) => nameof(ChipOrNanopore.Nanopore),
+            _ => nameof(ChipOrNanopore.Chip),
+        };
+    }
+}

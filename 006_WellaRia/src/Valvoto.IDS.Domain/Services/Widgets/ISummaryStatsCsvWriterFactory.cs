@@ -1,0 +1,7 @@
+namespace WellaRia.Services.Widgets
+{
+    public interface ISummaryStatsCsvWriterFactory
+    {
+        Task<ISummaryStatsCsvWriter> Create(string filePath);
+    }
+}

@@ -1,0 +1,9 @@
+namespace WellaRia.ValueObjects;
+
+public enum ProjectItemType
+{
+    Recording,
+    Measurement,
+    CalibratedMeasurement,
+    MeasurementSubset
+}

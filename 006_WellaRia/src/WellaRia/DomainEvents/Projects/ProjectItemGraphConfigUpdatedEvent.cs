@@ -1,0 +1,13 @@
+using Domain.Services.DomainEvents;
+using WellaRia.Entities.Project;
+using WellaRia.ValueObjects;
+
+namespace WellaRia.DomainEvents.Projects;
+
+public class ProjectItemGraphConfigUpdatedEvent : IDomainEvent
+{
+    public ProjectItemHandle ProjectItemHandle { get; }
+    public ulong GraphConfigId { get; }
+    public void Publish(IDomainEventPublisher publisher)
+        => publisher.PublishEvent(this);
+}

@@ -1,0 +1,11 @@
+using Domain.Services.DomainEvents;
+using WellaRia.Entities.Project;
+using WellaRia.ValueObjects;
+
+namespace WellaRia.DomainEvents.Projects;
+
+public class ProjectOpenedEvent : IDomainEvent
+{
+    public void Publish(IDomainEventPublisher publisher)
+        => publisher.PublishEvent(this);
+}

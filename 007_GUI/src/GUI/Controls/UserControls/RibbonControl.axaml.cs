@@ -1,0 +1,13 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+
+namespace GUI;
+
+public class RibbonControl : UserControl
+{
+    public RibbonControl()
+    {
+        this.InitializeComponent(true);
+    }
+}

@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace GUI;
+
+public partial class StatusBar : UserControl
+{
+    public StatusBar()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using WellaRia.ValueObjects;
+using IdsInfrastructure.Services.Widget;
+
+namespace GUI.ViewModels.MockPreviewerViewModels;
+
+public partial class MockSummaryWidgetContext : ISummaryWidgetContext
+{
+    private static SummaryGroup _createGroup(params SummaryItem[] items)
+    {
+        SummaryGroup group = new();
+        foreach (SummaryItem item in items) group.AddItem(item);
+        return group;
+    }
+    
+    public MockSummaryWidgetContext()
+    {
+        SummaryGroups =
+        [
+            _createGroup(
+                new SummaryItem("Run Time", "930.5", PhysicalUnits.Seconds),
+                new SummaryItem("Blockade Rate", "120.0", PhysicalUnits.Hertz),
+                new SummaryItem("Blockade Count", "300")
+            ),
+            _createGroup(
+                new SummaryItem("Mean Current", "10.3", PhysicalUnits.Picoamps),
+                new SummaryItem("Mean RMS Noise", "12.35", PhysicalUnits.PicoampsRms),
+                new SummaryItem("Blockade Magnitude Mean", "1.500", PhysicalUnits.Picoamps, "(SD = 0.250)")
+            )
+        ];
+        WidgetTitle = "Mock Recording";
+        ProjectItemsInContext = new List<ProjectItemHandle>();
+    }
+    
+    public event EventHandler? WidgetContextUpdated;
+    public bool SupportsProjectItem(ProjectItemHandle projectItemHandle) => true;
+    public void AddProjectItemToContext(ProjectItemHandle projectItemHandle) { }
+    public bool TryAddProjectItemToContext(ProjectItemHandle projectItemHandle) => true;
+    public void RemoveProjectItemFromContext(ProjectItemHandle projectItemHandle) { }
+    public void Clear() { }
+}

@@ -1,0 +1,10 @@
+using System.ComponentModel;
+
+namespace GUI.ViewModels.DialogWindows
+{
+    public interface IDialogWindowViewModel : INotifyPropertyChanged
+    {
+        public IButtonViewModel ConfirmButtonViewModel { get;  }
+        public IButtonViewModel CancelButtonViewModel { get;  }
+    }
+}

@@ -1,0 +1,3 @@
+namespace GUI.ViewModels.DialogWindows;
+
+public record ProjectSelectionOption(string DisplayName, string FilePath);

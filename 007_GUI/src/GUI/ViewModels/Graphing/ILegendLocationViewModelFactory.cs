@@ -1,0 +1,6 @@
+namespace GUI.ViewModels.Graphing;
+
+public interface ILegendLocationViewModelFactory
+{
+    public ILegendLocationViewModel CreateLegendLocationViewModel();
+}

@@ -1,0 +1,17 @@
+namespace GUI.ViewModels.Graphing;
+
+public class LegendLocationViewModelFactory:ILegendLocationViewModelFactory
+{
+    private ILegendLocationButtonFactory _buttonFactory;
+
+    public LegendLocationViewModelFactory(ILegendLocationButtonFactory buttonFactory)
+    {
+        _buttonFactory = buttonFactory;
+    }
+    
+    public ILegendLocationViewModel CreateLegendLocationViewModel()
+    {
+        return new LegendLocationViewModel(_buttonFactory);
+    }
+
+}

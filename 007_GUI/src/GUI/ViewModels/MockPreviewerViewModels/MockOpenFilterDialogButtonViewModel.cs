@@ -1,0 +1,19 @@
+using Application.Services.Actions.ProjectActions;
+using Avalonia.Media;
+using Avalonia.Media.Imaging;
+using GUI.ViewModels.ProjectItemActionButtons;
+using Avalonia.Platform;
+using System;
+using ReactiveUI;
+using WellaRia.Entities;
+
+namespace GUI.ViewModels.MockPreviewerViewModels;
+
+public class MockOpenFilterDialogButtonViewModel : RibbonButtonViewModel
+{
+    public MockOpenFilterDialogButtonViewModel() :base(
+        "Create Measurement Subset", 
+        new Bitmap(AssetLoader.Open(new Uri("avares://GUI/Assets/Placeholder%20Assets/subset.png"))), 
+        new MockProjectAction())
+    {}
+}

@@ -1,0 +1,25 @@
+using Avalonia.Media;
+using Avalonia.Media.Imaging;
+using Avalonia.Platform;
+using GUI.ViewModels.Graphing;
+using WellaRia.Other.Widgets;
+using ReactiveUI;
+using System;
+using System.ComponentModel;
+using System.Windows.Input;
+
+namespace GUI.ViewModels.MockPreviewerViewModels;
+
+public class MockTopCenterLegendLocationButtonViewModel : ILegendLocationButtonViewModel
+{
+    public ICommand Command { get; } = ReactiveCommand.Create(() => { });
+    public IImage Image { get; }
+    public string Text { get; } = "Top Center";
+    public string ToolTip { get; }
+    public bool IsEnabled { get; } = true;
+    public bool IsVisible { get; } = true;
+    public bool IsSelected { get; set; }
+    
+    public event EventHandler<LegendPosition>? LegendLocationButtonPressed;
+    public event PropertyChangedEventHandler? PropertyChanged;
+}

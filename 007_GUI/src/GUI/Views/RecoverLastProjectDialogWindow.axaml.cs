@@ -1,0 +1,20 @@
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+
+namespace GUI.Views;
+
+public partial class RecoverLastProjectDialogWindow : Window
+{
+    public RecoverLastProjectDialogWindow()
+    {
+        InitializeComponent();
+    }
+
+    public void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+        {
+            AvaloniaXamlLoader.Load(this);
+        }
+    }
+}

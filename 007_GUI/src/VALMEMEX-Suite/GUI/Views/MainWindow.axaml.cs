@@ -1,0 +1,12 @@
+using Application.Interfaces.Views;
+using Avalonia.Controls;
+
+namespace GUI.Views;
+
+public partial class MainWindow : Window
+{
+    public MainWindow()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace GUI.Views;
+
+public partial class ImportPlotDialogWindow : Window
+{
+    public ImportPlotDialogWindow()
+    {
+        InitializeComponent();
+    }
+}

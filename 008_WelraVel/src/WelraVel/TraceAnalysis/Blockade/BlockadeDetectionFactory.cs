@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using WelraVel.TraceAnalysis.DataStructures;
+
+namespace WelraVel.Blockade
+{
+    public class BlockadeDetectionFactory : IBlockadeDetectionFactory
+    {
+        public BlockadeDetection CreateBlockadeDetection(IEnumerable<TraceState> statesInBlockade)
+        {
+            return new BlockadeDetection(statesInBlockade);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace WelraVel.Blockade
+{
+    public interface IBlockadeFactory
+    {
+        BlockadeCommon CreateBlockade(BlockadeDetection blockadeDetection);
+    }
+}

@@ -1,0 +1,7 @@
+namespace WelraVel.TraceAnalysis.Helpers
+{
+    public interface ISampleFilter
+    {
+        float[] ApplyBesselFilter(float[] samples);
+    }
+}

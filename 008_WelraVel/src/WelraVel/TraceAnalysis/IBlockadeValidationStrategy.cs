@@ -1,0 +1,9 @@
+using WelraVel.Blockade;
+
+namespace WelraVel.TraceAnalysis
+{
+    public interface IBlockadeValidationStrategy
+    {
+        bool BlockadeIsValid(BlockadeDetection blockadeDetection);
+    }
+}

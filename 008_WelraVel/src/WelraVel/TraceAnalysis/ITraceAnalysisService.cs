@@ -1,0 +1,7 @@
+namespace WelraVel.TraceAnalysis
+{
+    public interface ITraceAnalysisService
+    {
+        void ProcessBatch(float[] incomingSamples);
+    }
+}
