@@ -94,16 +94,16 @@ namespace SolFS
     public enum SolFSEncryption
     {
         ecUnknown = -1,
-        ecNoEncryption = 0,
+        None = 0,
         ecAES256_SHA256 = 1,
         ecCustom256 = 2,
-        ecAES256_HMAC256 = 3,
+        DefaultPasswordStrongerVerificationStrongerStrengthAES256 = 3,
     }
 
     public enum SolFSCompression
     {
         crUnknown = -1,
-        crNoCompression = 0,
+        None = 0,
         crDefault = 1,
         crCustom = 2,
         crZLib = 3,
@@ -112,9 +112,9 @@ namespace SolFS
 
     public enum StorageOpenMode
     {
-        somCreateNew = 0,
+        CreateNew = 0,
         somCreateAlways = 1,
-        somOpenExisting = 2,
+        OpenExisting = 2,
         somOpenAlways = 3,
     }
 

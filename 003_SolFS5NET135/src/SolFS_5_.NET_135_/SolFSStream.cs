@@ -120,7 +120,7 @@ namespace SolFS
                 CheckClosed();
                 return m_Position;
             }
-            
+            set { Seek( value, System.IO.SeekOrigin.Begin ); }
         }
 
         public void qe()

@@ -3,5 +3,6 @@ namespace WelraVel.TraceAnalysis
     public interface ITraceAnalysisService
     {
         void ProcessBatch(float[] incomingSamples);
+        void Complete();
     }
 }

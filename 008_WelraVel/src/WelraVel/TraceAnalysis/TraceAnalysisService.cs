@@ -94,20 +94,7 @@ namespace WelraVel.TraceAnalysis
                        
                         if (blockadeDetection.BlockadeEndIndex + _paddingAfterBlockade < _trace.CurrentState.SampleIndex)
                         {
-                            // add padding at the beginning
-                            var blockadeBeginningState = blockadeDetection.StatesInBlockade.First();
-                            var statesBeforeBlockade =
-                                _traceAnalysisContext.GetStatesBeforeBlockade(_trace, blockadeBeginningState, _paddingBeforeBlockade);
-                            blockadeDetection.AddStartPadding(statesBeforeBlockade);
-
-                            // add padding at the end
-                            var blockadeEndState = blockadeDetection.StatesInBlockade.Last();
-                            var statesAfterBlockade =
-                                _traceAnalysisContext.GetStatesAfterBlockade(_trace, blockadeEndState, _paddingAfterBlockade);
-                            blockadeDetection.AddEndPadding(statesAfterBlockade);
-
-                            _blockadeDetections.Add(blockadeDetection);
-                            _blockadeDetectionsNeedPadding.Remove(blockadeDetection);
+                            _addPadding(blockadeDetection);
                         }
                     }
                 }
@@ -119,6 +106,48 @@ namespace WelraVel.TraceAnalysis
             }
             
             // add all blockades to recording after the first pass is done
+            _addBlockadesToRecording();
+
+            // update the recording with the latest trace state
+            if (_trace.CurrentState != null)
+            {
+                _recording.UpdateCurrentTraceState(_trace.CurrentState, _sampleRate_Hz, _timeShift);
+            }
+        }
+
+        /// <summary>
+        /// The trace has ended: the blockades still waiting for their padding are padded with the states there are
+        /// and added to the recording.
+        /// </summary>
+        public void Complete()
+        {
+            foreach (var blockadeDetection in new List<BlockadeDetection>(_blockadeDetectionsNeedPadding))
+            {
+                _addPadding(blockadeDetection);
+            }
+            _addBlockadesToRecording();
+        }
+
+        private void _addPadding(BlockadeDetection blockadeDetection)
+        {
+            // add padding at the beginning
+            var blockadeBeginningState = blockadeDetection.StatesInBlockade.First();
+            var statesBeforeBlockade =
+                _traceAnalysisContext.GetStatesBeforeBlockade(_trace, blockadeBeginningState, _paddingBeforeBlockade);
+            blockadeDetection.AddStartPadding(statesBeforeBlockade);
+
+            // add padding at the end
+            var blockadeEndState = blockadeDetection.StatesInBlockade.Last();
+            var statesAfterBlockade =
+                _traceAnalysisContext.GetStatesAfterBlockade(_trace, blockadeEndState, _paddingAfterBlockade);
+            blockadeDetection.AddEndPadding(statesAfterBlockade);
+
+            _blockadeDetections.Add(blockadeDetection);
+            _blockadeDetectionsNeedPadding.Remove(blockadeDetection);
+        }
+
+        private void _addBlockadesToRecording()
+        {
             foreach (var blockadeDetection in _blockadeDetections)
             {
                 var blockadeDurationAt0_50_s =
@@ -137,12 +166,6 @@ namespace WelraVel.TraceAnalysis
                 }
             }
             _blockadeDetections.Clear();
-
-            // update the recording with the latest trace state
-            if (_trace.CurrentState != null)
-            {
-                _recording.UpdateCurrentTraceState(_trace.CurrentState, _sampleRate_Hz, _timeShift);
-            }
         }
     }
 }

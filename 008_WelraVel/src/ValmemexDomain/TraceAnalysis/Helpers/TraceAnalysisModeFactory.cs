@@ -1,5 +1,4 @@
 using WelraVel.TraceAnalysis.DataStructures;
-using WelraVel.TraceAnalysis.Protocols;
 using WelraVel.TraceAnalysis.TraceAnalysisModes;
 using WelraVel.Blockade;
 
