@@ -5,7 +5,7 @@ namespace ValmemexCommon.Lannerel.Vcax
 {
     public abstract class RecordingContentsBase : IRawRecordingContents
     {
-        public RecordingDetailsXmlFormat.SaveRecord MetaData => _recordingDetailsFile.GetData();
+        public RecordingDetails.RecordingDetailsXmlFormat.SaveRecord MetaData => _recordingDetailsFile.GetData();
 
         private IGen2RecordingDetailsXmlV1File _recordingDetailsFile;
         private IVcaxFile _vcaxFile;
@@ -25,7 +25,7 @@ namespace ValmemexCommon.Lannerel.Vcax
                 ElectrolyteName = MetaData.SrElectrolyteID,
                 InvestigationId = MetaData.SrExperiment,
                 SampleName = MetaData.SrSampleID,
-                Type = MetaData.SrType == RecordingDetailsXmlFormat.SaveRecordType.Calibration ? RecordingInfo.RecordingType.Calibration : RecordingInfo.RecordingType.Experiment,
+                Type = MetaData.SrType == RecordingDetails.RecordingDetailsXmlFormat.SaveRecordType.Calibration ? RecordingInfo.RecordingType.Calibration : RecordingInfo.RecordingType.Data,
                 CalibrationParticleDiameter_nm = MetaData.SrSize,
                 CalibrationRawConcentration_pPerMl = MetaData.SrRawConcentration,
                 DilutionFactor = MetaData.SrDilution,

@@ -4,6 +4,7 @@ using ProtoBuf;
 
 namespace ValmemexCommon.Lannerel.Igfx2Format
 {
+    [ProtoContract]
     public class Measurement
     {
         [ProtoMember(1)]

@@ -2,6 +2,7 @@ using ProtoBuf;
 
 namespace ValmemexCommon.Lannerel.Igfx2Format
 {
+    [ProtoContract]
     public class PoreSettings
     {
         [ProtoMember(5)]

@@ -3,6 +3,7 @@ using ProtoBuf;
 
 namespace ValmemexCommon.Lannerel.Igfx2Format
 {
+    [ProtoContract]
     public class Recording
     {
         [ProtoMember(5)]

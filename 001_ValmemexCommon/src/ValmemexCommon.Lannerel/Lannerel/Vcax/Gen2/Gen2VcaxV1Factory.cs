@@ -25,7 +25,7 @@ namespace ValmemexCommon.Lannerel.Vcax.Gen2
             var file = _fs.File.Open(targetPath, FileMode.Create, FileAccess.ReadWrite);
             try
             {
-                IntPtr inheritableFileHandle = file.SafeFileHandle.DangerousGetHandle();
+                IntPtr inheritableFileHandle = ((FileStream)file).SafeFileHandle.DangerousGetHandle();
                 _fileHeaderService.WriteHeaderToFile(file, gen2V1Header, "OriginalNPSVcaxFile_v1.0.0-alpha.02");
                 return new Gen2VcaxFileV1(_fileHandleService, file, gen2V1Header, inheritableFileHandle);
             }
@@ -41,7 +41,7 @@ namespace ValmemexCommon.Lannerel.Vcax.Gen2
             var file = _fs.File.Open(targetPath, FileMode.Open, FileAccess.ReadWrite);
             try
             {
-                IntPtr inheritableFileHandle = file.SafeFileHandle.DangerousGetHandle();
+                IntPtr inheritableFileHandle = ((FileStream)file).SafeFileHandle.DangerousGetHandle();
                 var header = _fileHeaderService.ReadHeaderFromFile(file);
                 return new Gen2VcaxFileV1(_fileHandleService, file, header, inheritableFileHandle);
             }

@@ -68,7 +68,7 @@ namespace ValmemexCommon.Lannerel.Archive.ArchiveManager
         private IArchiveFile _openExoidArchiveFile(string archiveFilePath)
         {
             var fileSystem = new FileSystem();
-            var exoidHeaderReader = new VcaxFileHeaderService<VcaxHeaderFormat.ExoidSettings>(fileSystem);
+            var exoidHeaderReader = new VcaxFileHeaderService<Vcax.VcaxHeaderFormat.ExoidSettings>(fileSystem);
 
             return new ExoidLannerelArchiveFile(_fileHandleService, new LannerelArchiveFileManager(),
                 new ExoidVcaxFactory(_fileHandleService, fileSystem, exoidHeaderReader),
@@ -80,7 +80,7 @@ namespace ValmemexCommon.Lannerel.Archive.ArchiveManager
         private IArchiveFile _openPulsoidArchiveFile(string archiveFilePath)
         {
             var fileSystem = new FileSystem();
-            var gen2HeaderReader = new VcaxFileHeaderService<Gen2VcaxHeaderFormat.Gen2VcaxV1Header>(fileSystem);
+            var gen2HeaderReader = new VcaxFileHeaderService<Vcax.Gen2VcaxHeaderFormat.Gen2VcaxV1Header>(fileSystem);
 
             return new Gen2LannerelArchiveFile(_fileHandleService, archiveFilePath, new TempDirectory(),
                 new LannerelArchiveFileManager(), new Gen2VcaxV1Factory(_fileHandleService, gen2HeaderReader, fileSystem),

@@ -23,7 +23,7 @@ namespace ValmemexCommon.Lannerel.Vcax.Exoid
         public IExoidVcaxFile CreateAndOpen(ExoidSettings exoidHeader, string targetPath)
         {
             var file = _fs.File.Open(targetPath, FileMode.Create, FileAccess.ReadWrite);
-            IntPtr inheritableFileHandle = file.SafeFileHandle.DangerousGetHandle();
+            IntPtr inheritableFileHandle = ((FileStream)file).SafeFileHandle.DangerousGetHandle();
             _fileHeaderService.WriteHeaderToFile(file, exoidHeader, "Belvonia_RawDataFileVer_000620190612");
             return new ExoidVcaxFile(_fileHandleService, file, exoidHeader, inheritableFileHandle);
         }
@@ -31,7 +31,7 @@ namespace ValmemexCommon.Lannerel.Vcax.Exoid
         public virtual IExoidVcaxFile Open(string targetPath)
         {
             var file = _fs.File.Open(targetPath, FileMode.Open, FileAccess.ReadWrite);
-            IntPtr inheritableFileHandle = file.SafeFileHandle.DangerousGetHandle();
+            IntPtr inheritableFileHandle = ((FileStream)file).SafeFileHandle.DangerousGetHandle();
             var header = _fileHeaderService.ReadHeaderFromFile(file);
             return new ExoidVcaxFile(_fileHandleService, file, header, inheritableFileHandle);
         }
