@@ -40,7 +40,7 @@ public class GraphConfigurationService : IGraphConfigurationService
         {
             HistogramUnitType.Percentage => _percentageString,
             HistogramUnitType.Count => _countString,
-            HistogramUnitType.Particles_perUl => _concentration_pPerMlString,
+            HistogramUnitType.Concentration_pPerMl => _concentration_pPerMlString,
             _ => throw new InvalidOperationException("Unsupported Histogram Unit Type")
         };
     }
@@ -95,8 +95,8 @@ public class GraphConfigurationService : IGraphConfigurationService
 
     public HistogramConfiguration CreateDefaultParticleSizeHistogramConfiguration(CalibrationType? calibrationType)
     {
-        var unitType = calibrationType == CalibrationType.IdsCalibration ?
-            HistogramUnitType.Particles_perUl :
+        var unitType = calibrationType == CalibrationType.SizeAndConcentration ?
+            HistogramUnitType.Concentration_pPerMl :
             HistogramUnitType.Percentage;
         var yAxisLabel = _getYAxisLabel(unitType);
         var binSize = GetDefaultParticleSizeBinSize(ParticleSizeUnit.Diameter_nm);

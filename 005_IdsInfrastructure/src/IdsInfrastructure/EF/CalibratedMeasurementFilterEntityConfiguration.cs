@@ -1,4 +1,3 @@
-using WellaRia.DataStructures.Measurements;
 using WellaRia.Entities.Measurements;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;

@@ -1,4 +1,3 @@
-using WellaRia.DataStructures.Measurements;
 using WellaRia.Entities.Measurements;
 using WellaRia.Entities.Projects;
 using WellaRia.Entities.Recordings;

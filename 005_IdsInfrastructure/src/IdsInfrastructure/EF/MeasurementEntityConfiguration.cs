@@ -10,6 +10,9 @@ internal class MeasurementEntityConfiguration : IEntityTypeConfiguration<Measure
 {
     public void Configure(EntityTypeBuilder<Measurement> builder)
     {
+        // Measurements made before v2.3.0 have no electrolyte name.
+        builder.Property(m => m.ElectrolyteName).IsRequired(false);
+
         builder.HasMany<Recording>("Recordings")
             .WithMany("Measurements")
             .UsingEntity<MeasurementRecording>(

@@ -23,15 +23,15 @@ public class QueryExpressionService : IQueryExpressionService
     {
         return property switch
         {
-        PredicateProperty.BaselineSignalMean => CreateBlockadeBaselineNAExpression(),
-        PredicateProperty.AverageNoiseSignalMean => CreateBlockadeAverageNoiseNAExpression(),
-        PredicateProperty.BlockadeMagnitudeMean => CreateBlockadeMagnitudeNAExpression(),
-        PredicateProperty.BlockadeStartTimeSecondsMean => CreateBlockadeStartTimeSecondsExpression(sampleFrequency_Hz),
+        PredicateProperty.BlockadeBaseline_nA => CreateBlockadeBaselineNAExpression(),
+        PredicateProperty.ParticleBlockadeAverageNoise_nA => CreateBlockadeAverageNoiseNAExpression(),
+        PredicateProperty.BlockadeMagnitude_nA => CreateBlockadeMagnitudeNAExpression(),
+        PredicateProperty.ParticleStartTime_s => CreateBlockadeStartTimeSecondsExpression(sampleFrequency_Hz),
 
         // can't use sample rate from recording because it might not be fully loaded. Instead, pass as an argument.
-        PredicateProperty.BlockadeDurationMillisecondsMean => CreateBlockadeDurationMillisecondsExpression(sampleFrequency_Hz),
-        PredicateProperty.BlockadeFWHMDurationMillisecondsMean => CreateBlockadeFwhmDurationMillisecondsExpression(),
-        PredicateProperty.BlockadeFWQMDurationMillisecondsMean => CreateBlockadeFwqmDurationMillisecondsExpression(),
+        PredicateProperty.ParticleDwellTime_ms => CreateBlockadeDurationMillisecondsExpression(sampleFrequency_Hz),
+        PredicateProperty.ParticleFWHM_ms => CreateBlockadeFwhmDurationMillisecondsExpression(),
+        PredicateProperty.ParticleFWQM_ms => CreateBlockadeFwqmDurationMillisecondsExpression(),
 
         _ => throw new ArgumentException($"Unsupported PredicateProperty {property}"),
         };
@@ -41,17 +41,17 @@ public class QueryExpressionService : IQueryExpressionService
     {
         return property switch
         {
-            PredicateProperty.BaselineSignalMean => CreateParticleBlockadeBaselineNaExpression(),
-            PredicateProperty.AverageNoiseSignalMean => CreateParticleBlockadeAverageNoiseNaExpression(),
-            PredicateProperty.BlockadeMagnitudeMean => CreateParticleBlockadeMagnitudeNaExpression(),
-            PredicateProperty.BlockadeStartTimeSecondsMean => CreateParticleBlockadeStartTimeSecondsExpression(),
+            PredicateProperty.BlockadeBaseline_nA => CreateParticleBlockadeBaselineNaExpression(),
+            PredicateProperty.ParticleBlockadeAverageNoise_nA => CreateParticleBlockadeAverageNoiseNaExpression(),
+            PredicateProperty.BlockadeMagnitude_nA => CreateParticleBlockadeMagnitudeNaExpression(),
+            PredicateProperty.ParticleStartTime_s => CreateParticleBlockadeStartTimeSecondsExpression(),
 
-            PredicateProperty.BlockadeDurationMillisecondsMean => CreateParticleBlockadeDurationMillisecondsExpression(),
-            PredicateProperty.BlockadeFWHMDurationMillisecondsMean => CreateParticleBlockadeFwhmDurationMillisecondsExpression(),
-            PredicateProperty.BlockadeFWQMDurationMillisecondsMean => CreateParticleBlockadeFwqmDurationMillisecondsExpression(),
-            PredicateProperty.ParticleDiameterNmMean => CreateParticleBlockadeDiameterNmExpression(),
-            PredicateProperty.ParticleVolumeNMCubedMean => CreateParticleBlockadeVolumeNmCubedExpression(),
-            PredicateProperty.ParticleChargeMVMean => CreateParticleBlockadeChargeMvExpression(),
+            PredicateProperty.ParticleDwellTime_ms => CreateParticleBlockadeDurationMillisecondsExpression(),
+            PredicateProperty.ParticleFWHM_ms => CreateParticleBlockadeFwhmDurationMillisecondsExpression(),
+            PredicateProperty.ParticleFWQM_ms => CreateParticleBlockadeFwqmDurationMillisecondsExpression(),
+            PredicateProperty.ParticleDiameter_nM => CreateParticleBlockadeDiameterNmExpression(),
+            PredicateProperty.ParticleVolume_nMCubed => CreateParticleBlockadeVolumeNmCubedExpression(),
+            PredicateProperty.ParticleCharge_mV => CreateParticleBlockadeChargeMvExpression(),
 
             _ => throw new ArgumentException($"Unknown PredicateProperty {property}"),
         };
@@ -172,7 +172,7 @@ public class QueryExpressionService : IQueryExpressionService
         return particleSizeUnit switch
         {
             ParticleSizeUnit.Diameter_nm => p => p.Diameter_nM,
-            ParticleSizeUnit.Volume_nmCubed => p => p.Volume_nMCubed / 1_000_000_000,
+            ParticleSizeUnit.Volume_fL => p => p.Volume_nMCubed / 1_000_000_000,
             _ => throw new ArgumentException($"Unknown ParticleSizeUnit {particleSizeUnit}"),
         };
     }

@@ -4,7 +4,6 @@ using System.Linq;
 using WellaRia.DomainEvents;
 using WellaRia.Entities.Project;
 using WellaRia.Entities.SelectionCriteria;
-using WellaRia.Entities.WorkspaceSnapshot;
 using WellaRia.Other.Widgets;
 using WellaRia.Services.ProjectItem;
 using WellaRia.Services.Projects;

@@ -50,13 +50,13 @@ public class UserDefinedCalibrationConfig : IUserDefinedCalibrationConfig
     public bool NanoporeZetaRequired()
     {
         return _electrolyte == ElectrolyteType.Custom
-               && _calibrationType == CalibrationType.SizeAndConcentration
+               && _calibrationType == CalibrationType.SizeAndZeta
                && CalibrationMeasurementHandle == null;
     }
 
     public bool CalibrationParticleZetaRequired()
     {
-        return _calibrationType == CalibrationType.SizeAndConcentration
+        return _calibrationType == CalibrationType.SizeAndZeta
                && CalibrationMeasurementHandle == null;
     }
 

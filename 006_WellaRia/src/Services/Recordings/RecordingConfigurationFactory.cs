@@ -9,14 +9,14 @@ public class RecordingConfigurationFactory : IRecordingConfigurationFactory
         return new RecordingConfiguration
         (
             investigationId: recording.InvestigationId,
-            sampleName: recording.SampleName,
+            recordingName: recording.SampleName,
             nanoporeId: recording.NanoporeId,
             recordingType: recording.RecordingType,
             dilutionFactor: recording.DilutionFactor,
             electrolyteType: recording.ElectrolyteType,
-            electrolyteName: recording.ElectrolyteName,
-            calibrationParticleDiameter_nm: recording.CalibrationParticleDiameter_nm,
-            calibrationRawConcentration_pPerMl: recording.CalibrationRawConcentration_pPerMl,
+            customElectrolyteName: recording.ElectrolyteName,
+            calibrationParticleSize: recording.CalibrationParticleDiameter_nm,
+            calibrationParticleConcentration_pPerMl: recording.CalibrationRawConcentration_pPerMl,
             deviceType: recording.DeviceType
         );
     }

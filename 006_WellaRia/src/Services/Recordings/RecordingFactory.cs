@@ -24,20 +24,20 @@ public class RecordingFactory : IRecordingFactory
         Recording recording = new Recording
         (
             projectId: project.Id,
-            recordingType: recordingInfo.Type == RecordingInfo.RecordingType.Data ? RecordingType.Data : RecordingType.Calibration,
+            recordingType: recordingInfo.Type == RecordingInfo.RecordingType.Data ? RecordingType.Sample : RecordingType.Calibration,
             electrolyteName: recordingInfo.ElectrolyteName,
             investigationId: recordingInfo.InvestigationId,
-            nanoporeId: recordingInfo.DeviceId,
+            deviceId: recordingInfo.DeviceId,
             deviceType: recordingInfo.DeviceType,
             sampleName: recordingInfo.SampleName,
-            calibrationParticleDiameter_nm: recordingInfo.CalibrationParticleDiameter_nm,
+            calibrationParticleDiameter: recordingInfo.CalibrationParticleDiameter_nm,
             calibrationRawConcentration_pPerMl: recordingInfo.CalibrationRawConcentration_pPerMl,
             dilutionFactor: recordingInfo.DilutionFactor,
-            nanoporeZeta_mV: recordingInfo.NanoporeId,
-            recordingPressure_Pa: pressureDifferenceToUse,
-            recordingBias_mV: traceInfo.RecordingBias,
+            nanoporeId: recordingInfo.NanoporeId,
+            recordingPressure: pressureDifferenceToUse,
+            recordingBias: traceInfo.RecordingBias,
             recordingStretch: traceInfo.RecordingStretch,
-            recordingSampleFrequency_Hz: traceInfo.SampleFrequency_Hz,
+            sampleFrequency_Hz: traceInfo.SampleFrequency_Hz,
             electrolyteType: electrolyteType,
             recordingTimestamp: recordingInfo.RecordingTimestamp
         );

@@ -1,4 +1,3 @@
-using Application.Mappers;
 using Domain.Services.DomainEvents;
 using WellaRia.DomainEvents.Measurements;
 using WellaRia.DomainEvents.Projects;

@@ -1,5 +1,4 @@
 using WellaRia.Entities.SelectionCriteria;
-using WellaRia.Services.Predicate;
 using System;
 using System.Collections.Generic;
 
@@ -11,12 +10,13 @@ namespace Application.Services.Predicate
         {
             return
             [
-                PredicateProperty.BlockadeLowerBound,
-                PredicateProperty.BlockadeMaximum,
-                PredicateProperty.BlockadeRms,
-                PredicateProperty.BlockadeAverageDuration,
-                PredicateProperty.BlockadeTotalDuration,
-                PredicateProperty.BlockadeAttributionValue
+                PredicateProperty.BlockadeBaseline_nA,
+                PredicateProperty.ParticleBlockadeAverageNoise_nA,
+                PredicateProperty.BlockadeMagnitude_nA,
+                PredicateProperty.ParticleStartTime_s,
+                PredicateProperty.ParticleDwellTime_ms,
+                PredicateProperty.ParticleFWHM_ms,
+                PredicateProperty.ParticleFWQM_ms
             ];
         }
 
@@ -24,9 +24,9 @@ namespace Application.Services.Predicate
         {
             return
             [
-                PredicateProperty.ParticleDiameter,
-                PredicateProperty.ParticleVolume,
-                PredicateProperty.ParticleAttributionValue
+                PredicateProperty.ParticleDiameter_nM,
+                PredicateProperty.ParticleVolume_nMCubed,
+                PredicateProperty.ParticleCharge_mV
             ];
         }
 

@@ -23,7 +23,7 @@ namespace IdsInfrastructure.Services.Directories
 
         public IProjectDirectory CreateFromProjectFile(ValmemexFileHandle exclusiveProjectFileHanlde)
         {
-            if (exclusiveProjectFileHanlde.FileOwnershipType != FileOwnershipType.Exclusive)
+            if (exclusiveProjectFileHanlde.FileOwnershipType != FileOwnershipType.ExclusiveOwnership)
                 throw new ArgumentException("handle must have exclusive ownership");
 
             string? directoryPath = _fileSystem.Path.GetDirectoryName(exclusiveProjectFileHanlde.FilePath);

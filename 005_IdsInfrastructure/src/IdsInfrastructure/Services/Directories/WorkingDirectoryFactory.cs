@@ -1,12 +1,15 @@
 using WellaRia.Entities.Projects;
 using IdsInfrastructure.EF;
 using Microsoft.EntityFrameworkCore;
+using SharpCompress.Archives;
 using ValmemexCommon.Files;
 using System.IO.Abstractions;
 using System.IO.Compression;
 using Zstandard.Net;
 
 namespace IdsInfrastructure.Services.Directories;
+
+using Project = WellaRia.Entities.Projects.Project;
 
 public class WorkingDirectoryFactory : IWorkingDirectoryFactory
 {

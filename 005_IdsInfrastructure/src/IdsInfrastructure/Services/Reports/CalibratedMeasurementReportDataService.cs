@@ -11,7 +11,6 @@ using WellaRia.Services.Measurements.Calibration.Validation;
 using WellaRia.Services.ProjectItem;
 using WellaRia.Services.Projects;
 using WellaRia.Services.Recordings;
-using WellaRia.Services.Reports;
 
 namespace IdsInfrastructure.Services.Reports;
 
@@ -84,8 +83,8 @@ public class CalibratedMeasurementReportDataService : ICalibratedMeasurementRepo
         CalibratedMeasurement calibratedMeasurement,
         CalibratedMeasurementSummary summary)
     {
-        bool isParticle = calibratedMeasurement.CalibrationType == CalibrationType.Particle;
-        bool isRaw = calibratedMeasurement.CalibrationType == CalibrationType.Raw;
+        bool isParticle = calibratedMeasurement.CalibrationType == CalibrationType.SizeAndZeta;
+        bool isRaw = calibratedMeasurement.CalibrationType == CalibrationType.SizeAndConcentration;
         double polydispersityPercent =
             summary.ParticleDiameterSd_nm / summary.ParticleDiameterMean_nm * 100;
 
@@ -387,8 +386,8 @@ public class CalibratedMeasurementReportDataService : ICalibratedMeasurementRepo
         IReadOnlyList<Recording> calibrationRecordings,
         string analysisSoftware)
     {
-        bool isParticle = calibratedMeasurement.CalibrationType == CalibrationType.Particle;
-        bool isRaw = calibratedMeasurement.CalibrationType == CalibrationType.Raw;
+        bool isParticle = calibratedMeasurement.CalibrationType == CalibrationType.SizeAndZeta;
+        bool isRaw = calibratedMeasurement.CalibrationType == CalibrationType.SizeAndConcentration;
 
         var firstCalibrationRecording = calibrationRecordings.FirstOrDefault();
 

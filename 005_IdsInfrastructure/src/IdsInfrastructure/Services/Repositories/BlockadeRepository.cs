@@ -57,11 +57,11 @@ public class BlockadeRepository:IBlockadeRepository
     {
         switch (histogramConfiguration.UnitType)
         {
-            case HistogramUnitType.count:
+            case HistogramUnitType.Count:
                 return bins;
-            case HistogramUnitType.percentage:
+            case HistogramUnitType.Percentage:
                 return bins.Select(bin => new HistogramBin(bin.BinStart, bin.BinValue / totalParticleCount * 100)).ToList();
-            case HistogramUnitType.fraction:
+            case HistogramUnitType.Concentration_pPerMl:
                 throw new ArgumentException("Not supported");
             default:
                 throw new ArgumentOutOfRangeException($"Invalid HistogramUnitType {histogramConfiguration.UnitType}");
@@ -437,12 +437,10 @@ public class BlockadeRepository:IBlockadeRepository
     }
 
     private FormattableString _createInsertBlockadeCommand(Blockade blockade) =>
-        $"INSERT INTO Blockade (Id,RecordingId,BaselineSignal,AverageNoiseSignal,BlockadeMagnitude,BlockadeStartIndex,BlockadeEndIndex)" +
-            $"VALUES ({blockade.Id},{blockade.RecordingId},{blockade.BaselineSignal},{blockade.AverageNoiseSignal},{blockade.BlockadeMagnitude},{blockade.BlockadeStartIndex},{blockade.BlockadeEndIndex})";
+        $"INSERT INTO Blockade (Id,RecordingId,BaselineSignal,AverageNoiseSignal,BlockadeMagnitude,BlockadeStartIndex,BlockadeEndIndex) VALUES ({blockade.Id},{blockade.RecordingId},{blockade.BaselineSignal},{blockade.AverageNoiseSignal},{blockade.BlockadeMagnitude},{blockade.BlockadeStartIndex},{blockade.BlockadeEndIndex})";
 
     private FormattableString _createInsertFwnmDurationCommand(FullWidthNthMaximumItem fwnm) =>
-        $"INSERT INTO FullWidthNthMaximumItem (BlockadeId,BlockadeMagnitudeProportion,StartTime_Seconds,Duration_Seconds,TrailingDuration_Seconds)" +
-        $"VALUES ({fwnm.BlockadeId},{fwnm.BlockadeMagnitudeProportion},{fwnm.StartTime_Seconds},{fwnm.Duration_Seconds},{fwnm.TrailingDuration_Seconds})";
+        $"INSERT INTO FullWidthNthMaximumItem (BlockadeId,BlockadeMagnitudeProportion,StartTime_Seconds,Duration_Seconds,TrailingDuration_Seconds) VALUES ({fwnm.BlockadeId},{fwnm.BlockadeMagnitudeProportion},{fwnm.StartTime_Seconds},{fwnm.Duration_Seconds},{fwnm.TrailingDuration_Seconds})";
 
     #endregion
 }

@@ -58,7 +58,7 @@ public class ParticleRepository : IParticleRepository
         {
             case HistogramUnitType.Count:
                 return bins;
-            case HistogramUnitType.Percent:
+            case HistogramUnitType.Percentage:
                 return bins.Select(bin => new HistogramBin(bin.BinStart, bin.BinValue / totalParticleCount * 100)).ToList();
             case HistogramUnitType.Concentration_pPerMl:
                 if (double.IsNaN(totalConcentration_pPerMl))

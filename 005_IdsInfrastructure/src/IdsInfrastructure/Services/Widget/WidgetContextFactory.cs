@@ -46,7 +46,7 @@ namespace IdsInfrastructure.Services.Widget
 
         public BlockadeSummaryWidgetContext CreateBlockadeSummaryWidgetContext()
         {
-            var blockadeSummaryConfiguration = new BlockadeSummaryConfiguration(0, 100, PredicateProperty.Diameter, true);
+            var blockadeSummaryConfiguration = new BlockadeSummaryConfiguration(0, 100, PredicateProperty.ParticleDiameter_nM, true);
             var blockadeSummaryDataService = _graphDataServiceFactory.CreateBlockadeSummaryService(blockadeSummaryConfiguration);
             var contextLogger = _loggerFactory.CreateLogger<BlockadeSummaryWidgetContext>();
             return new BlockadeSummaryWidgetContext(contextLogger, blockadeSummaryDataService, _projectItemHandleService, blockadeSummaryConfiguration, _projectItemNameService);
@@ -74,6 +74,7 @@ namespace IdsInfrastructure.Services.Widget
                 ScatterPlotWidgetContext spwc => CreateScatterPlotWidgetContext(spwc.ScatterPlotConfiguration),
                 BlockadeSummaryWidgetContext bscc => CreateBlockadeSummaryWidgetContext(),
                 SummaryStatsWidgetContext sswc => CreateSummaryStatsWidgetContext(),
+                DetailWidgetContext dwc => CreateDetailWidgetContext(),
                 _ => throw new NotSupportedException($"Cloning of widget context type {widgetContext.GetType().Name} is not supported.")
             };
             return clonedContext;

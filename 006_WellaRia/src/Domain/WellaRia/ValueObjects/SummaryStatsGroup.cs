@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using WelraVel.Enums;
 
 namespace WellaRia.ValueObjects
 {

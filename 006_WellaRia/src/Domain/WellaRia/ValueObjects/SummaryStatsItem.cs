@@ -1,4 +1,3 @@
-using WelraVel.Enums;
 
 namespace WellaRia.ValueObjects
 {

@@ -36,10 +36,10 @@ namespace WellaRia.Services.ProjectItem
 			recording.ElectrolyteName = recordingConfiguration.ElectrolyteType == ElectrolyteType.Custom
 				? recordingConfiguration.CustomElectrolyteName
 				: recordingConfiguration.ElectrolyteType.GetDescription();
-			recording.CalibrationParticleDiameter_nm = recordingConfiguration.RecordingType == RecordingType.Sample
+			recording.CalibrationParticleDiameter_nm = recordingConfiguration.RecordingType == RecordingType.Calibration
 				? recordingConfiguration.CalibrationParticleSize_nm!.Value
 				: 0;
-			recording.CalibrationRawConcentration_pPerMl = recordingConfiguration.RecordingType == RecordingType.Sample
+			recording.CalibrationRawConcentration_pPerMl = recordingConfiguration.RecordingType == RecordingType.Calibration
 				? recordingConfiguration.CalibrationParticleConcentration_pPerMl!.Value
 				: 0;
 

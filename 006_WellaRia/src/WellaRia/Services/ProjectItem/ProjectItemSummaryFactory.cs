@@ -1,6 +1,5 @@
 using WellaRia.Entities.Measurements;
 using WellaRia.Entities.Recordings;
-using WellaRia.Services.DomainReport;
 using WellaRia.Services.Measurements;
 using WellaRia.Services.Projects;
 using WellaRia.Services.Recordings;

@@ -101,7 +101,7 @@ public class ProjectItemSummaryStatsDataService : ISummaryGroupDataService, IPro
         SummaryGroup  summaryGroup1 = new SummaryGroup();
         switch (summary.CalibrationType)
         {
-            case CalibrationType.Zeta:
+            case CalibrationType.SizeAndZeta:
                 var zm = summary.ParticleZetaMean_mV?.ToString(StatisticFormat.ParticleZeta_mV) ?? "NaN";
                 var zsd = summary.ParticleZetaSd_mV?.ToString(StatisticFormat.ParticleZeta_mV) ?? "NaN";
                 var zpercentiles = string.Join(", ",

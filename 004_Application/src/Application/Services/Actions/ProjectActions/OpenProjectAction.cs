@@ -223,7 +223,7 @@ namespace Application.Services.Actions.ProjectActions
                                 // Explicit action, the user picked these from the dialog, so reveal the new recordings when done.
                                 cancellation = new System.Threading.CancellationTokenSource();
                                 m_LoadingPrompt.AllowCancellation(cancellation);
-                                importProblems = await m_ImportRecordingsAction.ImportArchiveFilesAsync(selectedArchives, bringToFront: true, cancellation.Token);
+                                importProblems = await m_ImportRecordingsAction.ImportArchiveFilesAsync(selectedArchives, checkForDuplicates: true, cancellation.Token);
                             }
                             else
                             {

@@ -46,7 +46,7 @@ namespace Application.Services.Actions.ProjectActions
                 catch (Exception ex)
                 {
                     // If something goes wrong, show an error dialog
-                    await m_ErrorDialog.OpenDialogWindowAsync(heading: "Error updating graph...", message: ex);
+                    await m_ErrorDialog.OpenDialogWindowAsync(heading: "Error updating graph...", exception: ex);
                 }
                 finally
                 {

@@ -76,7 +76,7 @@ public class GenerateCalibratedMeasurementReportAction : ProjectItemAction
             // Render both histograms off the dispatcher thread. Particle Charge is only
             // rendered for the charge calibration type.
             var particleSizePng = _histogramImageService.RenderParticleSizeHistogram(calibratedMeasurement, HistogramWidthPx, HistogramHeightPx);
-            var particleChargePng = calibratedMeasurement.CalibrationType == CalibrationType.LS
+            var particleChargePng = calibratedMeasurement.CalibrationType == CalibrationType.SizeAndZeta
                 ? _histogramImageService.RenderParticleChargeHistogram(calibratedMeasurement, HistogramWidthPx, HistogramHeightPx)
                 : null;
 

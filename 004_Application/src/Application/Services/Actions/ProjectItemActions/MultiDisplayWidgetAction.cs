@@ -3,6 +3,7 @@ using IdsInfrastructure.Services.ProjectItems;
 using IdsInfrastructure.Services.Tabs;
 using IdsInfrastructure.Services.Widget;
 using IdsInfrastructure.Services.Windows;
+using GUI.Services.Project;
 using Application.Services.Actions.ProjectActions;
 using Microsoft.Extensions.Logging;
 

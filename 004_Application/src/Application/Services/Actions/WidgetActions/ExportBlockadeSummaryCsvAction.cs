@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Application.Services.Actions.UserInputPrompts;
 using IdsInfrastructure.Services.Widget;
-using WellaRia.DataStructures.SelectionCriteria;
 using IdsInfrastructure.Services.Windows;
 
 namespace Application.Services.Actions.WidgetActions

@@ -1,14 +1,11 @@
 // See https://aka.ms/new-console-template for more information
-using GUI.Composition;
 using GUI.ViewModels;
 using WellaRia;
 using WellaRia.Entities.Measurements;
 using WellaRia.Entities.Recordings;
 using WellaRia.Entities.SelectionCriteria;
 using WellaRia.Services.Repositories;
-using IdsInfrastructure.CSV;
 using IdsInfrastructure.EF;
-using IdsInfrastructure.EF.Repositories;
 using IdsInfrastructure.Services;
 using IdsInfrastructure.Services.Windows;
 using IdsInfrastructure.Services.Project;

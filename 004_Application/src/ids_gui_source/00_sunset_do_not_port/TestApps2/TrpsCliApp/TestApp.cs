@@ -1,7 +1,6 @@
 using WellaRia.Services.Repositories;
 using IdsInfrastructure.EF;
 using GUI.ViewModels.DialogWindows;
-using IdsInfrastructure.Services.ViewModelMapper;
 using WellaRia.ValueObjects;
 using WellaRia.Entities.Measurements;
 using WellaRia.Services;

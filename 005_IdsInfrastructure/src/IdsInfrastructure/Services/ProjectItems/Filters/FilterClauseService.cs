@@ -23,15 +23,15 @@ namespace IdsInfrastructure.Services.ProjectItems.Filters
         {
             Expression<Func<ParticleBlockadeJoin, double>> extractorExpression = clauseProperty switch
             {
-                PredicateProperty.ParticleBlockadeBaseline_nA => _queryExpressionService.CreateParticleBlockadeBaselineNaExpression(),
+                PredicateProperty.BlockadeBaseline_nA => _queryExpressionService.CreateParticleBlockadeBaselineNaExpression(),
                 PredicateProperty.ParticleBlockadeAverageNoise_nA => _queryExpressionService.CreateParticleBlockadeAverageNoiseNaExpression(),
-                PredicateProperty.ParticleBlockadeMagnitude_nA => _queryExpressionService.CreateParticleBlockadeMagnitudeNaExpression(),
+                PredicateProperty.BlockadeMagnitude_nA => _queryExpressionService.CreateParticleBlockadeMagnitudeNaExpression(),
                 PredicateProperty.ParticleStartTime_s => _queryExpressionService.CreateParticleBlockadeStartTimeSecondsExpression(),
                 PredicateProperty.ParticleDwellTime_ms => _queryExpressionService.CreateParticleBlockadeDurationMillisecondsExpression(),
                 PredicateProperty.ParticleFWHM_ms => _queryExpressionService.CreateParticleBlockadeFwhmDurationMillisecondsExpression(),
                 PredicateProperty.ParticleFWQM_ms => _queryExpressionService.CreateParticleBlockadeFwqmDurationMillisecondsExpression(),
-                PredicateProperty.ParticleDiameter_nm => _queryExpressionService.CreateParticleBlockadeDiameterNmExpression(),
-                PredicateProperty.ParticleVolume_nm3 => _queryExpressionService.CreateParticleBlockadeVolumeNmCubedExpression(),
+                PredicateProperty.ParticleDiameter_nM => _queryExpressionService.CreateParticleBlockadeDiameterNmExpression(),
+                PredicateProperty.ParticleVolume_nMCubed => _queryExpressionService.CreateParticleBlockadeVolumeNmCubedExpression(),
                 PredicateProperty.ParticleCharge_mV => _queryExpressionService.CreateParticleBlockadeChargeMvExpression(),
                 _ => throw new NotImplementedException()
             };

@@ -12,7 +12,6 @@ using IdsInfrastructure.DataStructures.Widgets.Graphing;
 
 namespace IdsInfrastructure.Services.Widget.Graphing;
 
-using CalibrationType = WellaRia.Entities.Measurements.CalibrationType;
 
     public class ProjectItemHistogramDataService : ProjectItemGraphDataService
     {
@@ -23,9 +22,9 @@ using CalibrationType = WellaRia.Entities.Measurements.CalibrationType;
 
 	private static readonly HashSet<HistogramType> _recordingHistogramTypes =
 	[
-	    HistogramType.BloackdeAmplitude,
-	    HistogramType.BlockadeAmplitudeDivDepth,
-	    HistogramType.BlockadeDwellTime
+	    HistogramType.BlockadeMagnitude,
+	    HistogramType.BlockadeFwhm,
+	    HistogramType.BlockadeDuration
 	];
 
 	public ProjectItemHistogramDataService(ILogger<ProjectItemHistogramDataService> logger,
@@ -48,12 +47,12 @@ using CalibrationType = WellaRia.Entities.Measurements.CalibrationType;
 	{
 	    switch (histogramType)
 	    {
-		case HistogramType.BloackdeAmplitude:
-		case HistogramType.BlockadeDwellTime:
-		case HistogramType.BlockadeAmplitudeDivDepth:
+		case HistogramType.BlockadeMagnitude:
+		case HistogramType.BlockadeDuration:
+		case HistogramType.BlockadeFwhm:
 		    return true;
-		case HistogramType.ParticleAmplitude:
-		case HistogramType.ParticleDwellTime:
+		case HistogramType.ParticleSize:
+		case HistogramType.ParticleCharge:
 		    return false;
 	    }
 
@@ -191,12 +190,12 @@ using CalibrationType = WellaRia.Entities.Measurements.CalibrationType;
 
 	    switch (_histogramConfiguration.HistogramType)
 	    {
-		case HistogramType.ParticleAmplitude:
+		case HistogramType.ParticleSize:
 		    switch (projectItem)
 		    {
 			case CalibratedMeasurement calibratedMeasurement:
-			    if (_histogramConfiguration.UnitType == HistogramUnitType.uA &&
-				calibratedMeasurement.CalibrationType != CalibrationType.Current)
+			    if (_histogramConfiguration.UnitType == HistogramUnitType.Concentration_pPerMl &&
+				calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration)
 			    {
 				return false;
 			    }
@@ -206,8 +205,8 @@ using CalibrationType = WellaRia.Entities.Measurements.CalibrationType;
 			    {
 				var calibratedMeasurement = 
 				    unitOfWork.CalibratedMeasurementRepository.GetFromMeasurementSubset(measurementSubset);
-				if (_histogramConfiguration.UnitType == HistogramUnitType.uA &&
-				    calibratedMeasurement.CalibrationType != CalibrationType.Current)
+				if (_histogramConfiguration.UnitType == HistogramUnitType.Concentration_pPerMl &&
+				    calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration)
 				{
 				    return false;
 				}
@@ -217,17 +216,17 @@ using CalibrationType = WellaRia.Entities.Measurements.CalibrationType;
 			    return false;
 		    }
 
-		case HistogramType.ParticleDwellTime:
+		case HistogramType.ParticleCharge:
 		    switch (projectItem)
 		    {
 			case CalibratedMeasurement calibratedMeasurement:
-			    return (calibratedMeasurement.CalibrationType == CalibrationType.Conductance);
+			    return (calibratedMeasurement.CalibrationType == CalibrationType.SizeAndZeta);
 			case MeasurementSubset measurementSubset:
 			    using (var unitOfWork = _projectContext.CreateUnitOfWork())
 			    {
 				CalibratedMeasurement calibratedMeasurement =
 				    unitOfWork.CalibratedMeasurementRepository.GetFromMeasurementSubset(measurementSubset);
-				return calibratedMeasurement.CalibrationType == CalibrationType.Conductance;
+				return calibratedMeasurement.CalibrationType == CalibrationType.SizeAndZeta;
 			    }
 			default:
 			    return false;

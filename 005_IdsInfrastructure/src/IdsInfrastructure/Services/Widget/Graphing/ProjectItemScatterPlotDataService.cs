@@ -11,7 +11,6 @@ using WellaRia.ValueObjects;
 
 namespace IdsInfrastructure.Services.Widget.Graphing;
 
-using CalibrationType = WellaRia.Entities.Measurements.CalibrationType;
 
     public class ProjectItemScatterPlotDataService : ProjectItemGraphDataService
     {
@@ -22,24 +21,24 @@ using CalibrationType = WellaRia.Entities.Measurements.CalibrationType;
 
 	private static readonly HashSet<ScatterPlotType> _recordingScatterPlotTypes = new()
 	{
-	    ScatterPlotType.BlockadeAmplitudeDividedByDepth,
-	    ScatterPlotType.BlockadeAmplitude,
-	    ScatterPlotType.DwellTimeVsBlockadeRate,
-	    ScatterPlotType.BlockadeRateVsTime
+	    ScatterPlotType.BlockadeFwhmVsMagnitude,
+	    ScatterPlotType.BlockadeDurationVsMagnitude,
+	    ScatterPlotType.BlockadeFwhmVsDuration,
+	    ScatterPlotType.BlockadeCountVsBlockadeStartTime
 	};
 
 	private bool _scatterPlotTypeCorrespondsToParticles(ScatterPlotType scatterPlotType)
 	{
 	    switch (scatterPlotType)
 	    {
-		case ScatterPlotType.BlockadeRateVsTime:
-		case ScatterPlotType.DwellTimeVsBlockadeRate:
-		case ScatterPlotType.BlockadeAmplitude:
-		case ScatterPlotType.BlockadeAmplitudeDividedByDepth:
+		case ScatterPlotType.BlockadeCountVsBlockadeStartTime:
+		case ScatterPlotType.BlockadeFwhmVsDuration:
+		case ScatterPlotType.BlockadeDurationVsMagnitude:
+		case ScatterPlotType.BlockadeFwhmVsMagnitude:
 		    return false;
-		case ScatterPlotType.ParticlesPerMillisecond:
-		case ScatterPlotType.DwellVsCurrentDrop:
-		case ScatterPlotType.PulseVoltageVsAmplitude:
+		case ScatterPlotType.ParticleSizeVsCharge:
+		case ScatterPlotType.BlockadeDurationVsParticleSize:
+		case ScatterPlotType.BlockadeFwhmVsParticleSize:
 		    return true;
 	    }
 
@@ -74,24 +73,24 @@ using CalibrationType = WellaRia.Entities.Measurements.CalibrationType;
 
 	    switch (_scatterPlotConfiguration.ScatterPlotType)
 	    {
-		case ScatterPlotType.ParticlesPerMillisecond:
+		case ScatterPlotType.ParticleSizeVsCharge:
 		    switch (projectItem)
 		    {
 			case CalibratedMeasurement calibratedMeasurement:
-			    return calibratedMeasurement.CalibrationType == CalibrationType.Conductance;
+			    return calibratedMeasurement.CalibrationType == CalibrationType.SizeAndZeta;
 			case MeasurementSubset measurementSubset:
 			    using (var unitOfWork = _projectContext.CreateUnitOfWork())
 			    {
 				var calibratedMeasurement =
 				    unitOfWork.CalibratedMeasurementRepository.GetFromMeasurementSubset(measurementSubset);
-				return calibratedMeasurement.CalibrationType == CalibrationType.Conductance;
+				return calibratedMeasurement.CalibrationType == CalibrationType.SizeAndZeta;
 			    }
 			default:
 			    return false;
 		    }
-		case ScatterPlotType.DwellVsCurrentDrop:
-		case ScatterPlotType.PulseVoltageVsAmplitude:
-		case ScatterPlotType.BlockadeAmplitudeDividedByDepth:
+		case ScatterPlotType.BlockadeDurationVsParticleSize:
+		case ScatterPlotType.BlockadeFwhmVsParticleSize:
+		case ScatterPlotType.BlockadeFwhmVsMagnitude:
 		    switch (projectItem)
 		    {
 			case CalibratedMeasurement _:

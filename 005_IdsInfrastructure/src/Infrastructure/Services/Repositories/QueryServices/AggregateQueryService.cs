@@ -1,5 +1,4 @@
 using System.Linq.Expressions;
-using IdsApplication.Repositories.QueryServices;
 using WellaRia.Other.Widgets;
 using IdsInfrastructure.Services.Widget.Graphing;
 

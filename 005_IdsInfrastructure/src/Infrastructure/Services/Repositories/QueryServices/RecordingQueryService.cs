@@ -133,7 +133,7 @@ namespace IdsInfrastructure.Services.Repositories.QueryServices
                 mcm => mcm.MeasurementId,
                 (recBase, mcm) => new { Recording = recBase.r, mcm }).Where(
                 join => join.mcm.CalibratedMeasurementId == calibratedMeasurement.Id 
-                        && join.Recording.RecordingType == RecordingTypes.Sample)
+                        && join.Recording.RecordingType == RecordingType.Sample)
                 .Select(join => join.Recording);;
 
            return recordingsForCalibratedMeasurement;

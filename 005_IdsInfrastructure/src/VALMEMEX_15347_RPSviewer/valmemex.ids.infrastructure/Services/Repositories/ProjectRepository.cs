@@ -4,6 +4,8 @@ using IdsInfrastructure.EF;
 
 namespace IdsInfrastructure.Services.Repositories;
 
+using Project = WellaRia.Entities.Projects.Project;
+
 public class ProjectRepository : IProjectRepository
 {
     private readonly LocalIdsDbContext _idsDbContext;

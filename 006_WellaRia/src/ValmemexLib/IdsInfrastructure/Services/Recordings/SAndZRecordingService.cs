@@ -9,7 +9,6 @@ using WellaRia.DomainEvents.Measurements;
 using WellaRia.DomainEvents.Recordings;  
 using WellaRia.Entities.Measurements;  
 using WellaRia.Entities.Recordings;  
-using WellaRia.Repositories;  
 using WellaRia.Services.ProjectItem;  
 using WellaRia.Services.Recordings;  
 using WellaRia.Other.Widgets;

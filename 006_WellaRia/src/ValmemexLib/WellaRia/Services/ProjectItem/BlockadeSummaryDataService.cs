@@ -7,7 +7,6 @@ using WellaRia.Entities;
 using WellaRia.Entities.Measurements;  
 using WellaRia.Entities.Recordings;  
 using WellaRia.Other.Widgets;  
-using WellaRia.Repositories;  
 using WellaRia.Services.Projects;  
 using WellaRia.Services.Repositories;  
 using WellaRia.Services.Widget;  

@@ -2,7 +2,6 @@ using WellaRia.Entities.Measurements;
 using WellaRia.Entities.Recordings;
 using WellaRia.Entities.SelectionCriteria;
 using WellaRia.Helpers.Entitites.SelectionCriteria;
-using WellaRia.Other.ProjectItem;
 using WellaRia.Other.Widgets;
 using WellaRia.Services.Projects;
 using WellaRia.Services.Repositories;
@@ -78,9 +77,9 @@ namespace WellaRia.Services.ProjectItem
             this.ch = projectContext;
         }
 
-        private static IEnumerable<string> _withZetaTasks(CalibrationType calibrationType, string[] tasks) => calibrationType switch
+        private static IEnumerable<string> _withZetaTasks(CalibrationType calibrationType, IEnumerable<string> tasks) => calibrationType switch
         {
-          CalibrationType.SizeAndConcentration => tasks.Concat(_zetaTasks),
+          CalibrationType.SizeAndZeta => tasks.Concat(_zetaTasks),
           _ => tasks
         };
 
@@ -109,9 +108,9 @@ namespace WellaRia.Services.ProjectItem
           {
             using (IUnitOfWork unitOfWork = this.ch.CreateUnitOfWork())
             {
-              ModelFilter<Recording> modelFilter = new ModelFilter<Recording>(recording);
+              Recording[] modelFilter = new Recording[] { recording };
               IReadOnlyList<string> usedInNames;
-              return !unitOfWork.MeasurementRepository.GetUsedInNames((IModelFilter) modelFilter).TryGetValue(recording.Id, out usedInNames) ? (IEnumerable<string>) Array.Empty<string>() : (IEnumerable<string>) usedInNames;
+              return !unitOfWork.MeasurementRepository.GetUsedInNames(modelFilter).TryGetValue(recording.Id, out usedInNames) ? (IEnumerable<string>) Array.Empty<string>() : (IEnumerable<string>) usedInNames;
             }
           })));
           Dictionary<string, Func<Task>> dictionary2 = dictionary1;
@@ -367,13 +366,13 @@ namespace WellaRia.Services.ProjectItem
             double averageBlockadeFrequency_perMin = this._getTaskResult<double>(tasks, "BlockadeFrequency");
             int blockadeCount = this._getTaskResult<int>(tasks, "BlockadeCount");
             double? calibration_concentration_ePerMl;
-             if (recording.RecordingType != RecordingType.Standard) {
+             if (recording.RecordingType != RecordingType.Calibration) {
               calibration_concentration_ePerMl = new double?();
              }else  {
              calibration_concentration_ePerMl = new double?(recording.CalibrationRawConcentration_pPerMl); 
             }
             double? calibration_particleDiameter_nm;
-            if (recording.RecordingType != RecordingType.Standard)
+            if (recording.RecordingType != RecordingType.Calibration)
             {
               calibration_particleDiameter_nm = new double?();
             }else{
@@ -393,7 +392,7 @@ namespace WellaRia.Services.ProjectItem
             Dictionary<string, Task> tasks = this._tasksForCalibratedMeasurementStats(calibratedMeasurement, WellaRia.Services.ProjectItem.CreateSummaryOperation._withZetaTasks(calibratedMeasurement.CalibrationType, (IEnumerable<string>)WellaRia.Services.ProjectItem.CreateSummaryOperation._calibratedMeasurementTasks));
             Measurement sampleMeasurement = this._getTaskResult<Measurement>(tasks, "SampleMeasurement");
             double concentration_measured = this._getTaskResult<double>(tasks, "MeasuredConcentration");
-            List<double> list1 = calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration ? new List<double>() : this._getTaskResult<IEnumerable<double>>(tasks, "ParticleZetaPercentiles").ToList<double>();
+            List<double> list1 = calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta ? new List<double>() : this._getTaskResult<IEnumerable<double>>(tasks, "ParticleZetaPercentiles").ToList<double>();
             Measurement calibrationMeasurement = this._getTaskResult<Measurement>(tasks, "CalibrationMeasurement");
             List<double> list2 = this._getTaskResult<IEnumerable<double>>(tasks, "ParticleDiameterPercentiles").ToList<double>();
             string measurementSetName = calibratedMeasurement.Name;
@@ -412,58 +411,58 @@ namespace WellaRia.Services.ProjectItem
               sample_concentration_measured = new double?(concentration_measured);
             }
             double? sampleZetaMean_mV;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration) {
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta) {
               sampleZetaMean_mV = new double?();
             }else {
               sampleZetaMean_mV = new double?(this._getTaskResult<double>(tasks, "ParticleZetaMean"));
             }
             double? sampleZetaStd_mV;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration) {
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta) {
                sampleZetaStd_mV = new double?();
             }else {
                sampleZetaStd_mV = new double?(this._getTaskResult<double>(tasks, "ParticleZetaStandardDeviation"));
             }
             double? sampleZeta_1stqt_mV;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration) {
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta) {
              sampleZeta_1stqt_mV = new double?();
             }else {
               sampleZeta_1stqt_mV = new double?(list1[0]);
             }
             double? sampleZeta_median_mV;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration) {
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta) {
               sampleZeta_median_mV = new double?();
               
             }else {
                sampleZeta_median_mV = new double?(list1[1]);
             }
             double? sampleZeta_3rdqt_mV;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration) {
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta) {
               sampleZeta_3rdqt_mV = new double?();
             }else{
               sampleZeta_3rdqt_mV = new double?(list1[2]);
 
             }
             string calibrationDeviceType;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration){
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta){
               calibrationDeviceType = (string) null;
             }else{
               calibrationDeviceType = calibrationMeasurement.DeviceType;
             }
             double? calibration_nanoporeZeta_mV;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration) {
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta) {
               calibration_nanoporeZeta_mV = new double?() ;
             }
             else{
               calibration_nanoporeZeta_mV = calibrationMeasurement.NanoporeZeta_mV;
             }
             double? sample_nanoporeZeta_mV;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration){
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta){
               sample_nanoporeZeta_mV = new double?();
             }else{
               sample_nanoporeZeta_mV = calibrationMeasurement.NanoporeZeta_mV;
             }
             double? calibrationParticle_zetaMean_mV;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration){
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta){
               calibrationParticle_zetaMean_mV = new double?();
             }else{
               calibrationParticle_zetaMean_mV = calibrationMeasurement.CalibrationParticleZetaMean_mV;
@@ -496,7 +495,7 @@ namespace WellaRia.Services.ProjectItem
             Dictionary<string, Task> tasks = this._tasksForMeasurementSubsetStats(measurementSubset, calibratedMeasurement, WellaRia.Services.ProjectItem.CreateSummaryOperation._withZetaTasks(calibratedMeasurement.CalibrationType, (IEnumerable<string>) WellaRia.Services.ProjectItem.CreateSummaryOperation._measurementSubsetTasks));
             Measurement sampleMeasurement = this._getTaskResult<Measurement>(tasks, "SampleMeasurement");
             Measurement calibrationMeasurement = this._getTaskResult<Measurement>(tasks, "CalibrationMeasurement");
-            List<double> list1 = calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration ? new List<double>() : this._getTaskResult<IEnumerable<double>>(tasks, "ParticleZetaPercentiles").ToList<double>();
+            List<double> list1 = calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta ? new List<double>() : this._getTaskResult<IEnumerable<double>>(tasks, "ParticleZetaPercentiles").ToList<double>();
             List<double> list2 = this._getTaskResult<IEnumerable<double>>(tasks, "ParticleDiameterPercentiles").ToList<double>();
             double concentration_measured = this._getTaskResult<double>(tasks, "MeasuredConcentration");
             string measurementSetName = measurementSubset.MeasurementSubsetName;
@@ -515,7 +514,7 @@ namespace WellaRia.Services.ProjectItem
               sample_concentration_measured = new double?(concentration_measured);
             }
             double? sampleZetaMean_mV;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration){
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta){
               sampleZetaMean_mV = new double?();
               
             }else{
@@ -523,50 +522,50 @@ namespace WellaRia.Services.ProjectItem
               
             }
             double? sampleZetaStd_mV;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration){
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta){
               sampleZetaStd_mV = new double?();
             }else{
               sampleZetaStd_mV = new double?(this._getTaskResult<double>(tasks, "ParticleZetaStandardDeviation"));
             }
             double? sampleZeta_1stqt_mV;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration){
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta){
               sampleZeta_1stqt_mV = new double?();
             }else{
               sampleZeta_1stqt_mV = new double?(list1[0]);
             }
             double? sampleZeta_median_mV;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration) {
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta) {
               sampleZeta_median_mV = new double?();
             } else {
               sampleZeta_median_mV = new double?(list1[1]);
             }
            double? sampleZeta_3rdqt_mV;
 
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration){
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta){
               sampleZeta_3rdqt_mV = new double?();
             }else{
               sampleZeta_3rdqt_mV = new double?(list1[2]);
             }
             string calibrationDeviceType;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration){
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta){
               calibrationDeviceType = (string) null;
             }else{
               calibrationDeviceType = calibrationMeasurement.DeviceType;
             }
             double? calibration_nanoporeZeta_mV;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration){
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta){
               calibration_nanoporeZeta_mV = new double?();
             }else{
               calibration_nanoporeZeta_mV = calibrationMeasurement.NanoporeZeta_mV;
             }
             double? sample_nanoporeZeta_mV;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration){
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta){
               sample_nanoporeZeta_mV = new double?();
             }else{
               sample_nanoporeZeta_mV = calibrationMeasurement.NanoporeZeta_mV;
             }
             double? calibrationParticle_zetaMean_mV;
-            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndConcentration){
+            if (calibratedMeasurement.CalibrationType != CalibrationType.SizeAndZeta){
               calibrationParticle_zetaMean_mV = new double?();
               
             }else{

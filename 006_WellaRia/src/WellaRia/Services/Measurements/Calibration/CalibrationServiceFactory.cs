@@ -25,7 +25,6 @@ namespace WellaRia.Services.Measurements.Calibration
 
                     return new SizeAndZetaCalibrationService(_projectContext, new FullWidthNthMaximumService(), nanoporeZeta_mv.Value, calibrationParticleZetaMean_mv.Value);
 
-                case CalibrationType.SizeConcentrationAndDynamicRange:
                 case CalibrationType.SizeAndConcentration:
                     return new SizeAndConcentrationCalibrationService(_projectContext);
 

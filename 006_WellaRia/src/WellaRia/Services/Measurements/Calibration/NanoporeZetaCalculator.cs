@@ -8,7 +8,7 @@ namespace WellaRia.Services.Measurements.Calibration
         {
             return electrolyteType switch
             {
-                ElectrolyteType.KclIdsDefault => -11.0,
+                ElectrolyteType.PBS_137mM => -11.0,
                 _ => throw new NotImplementedException($"Nanopore Zeta calculation for electrolyte type '{electrolyteType}' is not supported."),
             };
         }

@@ -57,7 +57,7 @@ namespace WellaRia.Services.Measurements.Calibration
                 var particleDiameter_nm = particleRadius_nm * 2;
                 var particleVolume_nmCube = _calculateParticleVolume_nmCubed(particleRadius_nm);
 
-                particles.Add(new Particle(_calibrationParameters.CalibratedMeasurement, sampleBlockade, particleDiameter_nm, particleVolume_nmCube, ParticleZeta_mV: particleZeta));
+                particles.Add(new Particle(_calibrationParameters.CalibratedMeasurement, sampleBlockade, particleDiameter_nm, particleVolume_nmCube, charge_mV: particleZeta));
             }
 
             return particles;

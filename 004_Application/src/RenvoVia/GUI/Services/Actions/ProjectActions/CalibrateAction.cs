@@ -1,15 +1,10 @@
 using Application.Services.Actions.UserInputPrompts;
-using WellaRia.Entities.IonCurrents;
-using WellaRia.Entities.LinearCalibration;
 using WellaRia.Entities.Measurements;
-using WellaRia.Entities.SamplingRanges;
-using WellaRia.Services.AutoDetectThreshold;
 using WellaRia.Services.Measurements;
 using WellaRia.Services.Measurements.Calibration;
 using WellaRia.Services.ProjectItem;
 using WellaRia.Services.Projects;
 using WellaRia.Services.Repositories;
-using WellaRia.Services.TransitionAnalysis;
 using WellaRia.ValueObjects;
 using IdsInfrastructure.DataStructures.Widgets;
 using IdsInfrastructure.Services.Widget;
@@ -187,8 +182,7 @@ namespace Application.Services.Actions.ProjectActions
             Measurement calibrationMeasurement, Measurement sampleMeasurement,
             CalibratedMeasurement calibratedMeasurement)
         {
-            ICalibrationService<ILinearCalibration, IGaussianAutoDetectThresholdAnalysis,
-                ISamplingRangeDetection, ITransitionAnalysis> calibrationService =
+            ICalibrationService calibrationService =
                 _calibrationServiceFactory.Create(config.CalibrationType,
                     calibrationMeasurement.NanoporeZeta_mV, calibrationMeasurement.CalibrationParticleZetaMean_mV);
 

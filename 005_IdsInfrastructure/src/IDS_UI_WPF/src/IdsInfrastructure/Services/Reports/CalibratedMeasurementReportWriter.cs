@@ -1,13 +1,15 @@
 using System.Reflection;
 using System.Runtime.InteropServices;
-using IdsApplication.Services.Reports;
 using WellaRia.Other;
 using WellaRia.Other.Reports;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
-using PdfSharp.Fonts;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
+using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
+using PdfSharpCore.Fonts;
+using PdfSharpCore.Utils;
+using SixLabors.ImageSharp.PixelFormats;
 
 namespace IdsInfrastructure.Services.Reports;
 
@@ -77,8 +79,12 @@ public sealed class CalibratedMeasurementReportWriter : ICalibratedMeasurementRe
             if (_fontResolverInitialised)
                 return;
             // Only claim the slot if no resolver has been wired — never
-            // displace an application-level choice.
-            GlobalFontSettings.FontResolver ??= new WindowsFileFontResolver();
+            // displace an application-level choice (PdfSharpCore's getter
+            // hands out its own default resolver when none was set).
+            if (GlobalFontSettings.FontResolver is PdfSharpCore.Utils.FontResolver)
+                GlobalFontSettings.FontResolver = new FileFontResolver();
+            // MigraDocCore loads image files through this implementation.
+            ImageSource.ImageSourceImpl ??= new ImageSharpImageSource<Rgba32>();
             _fontResolverInitialised = true;
         }
     }
@@ -141,7 +147,7 @@ public sealed class CalibratedMeasurementReportWriter : ICalibratedMeasurementRe
             tempImageFiles.Add(logoFile);
 
             row.Cells[1].Format.Alignment = ParagraphAlignment.Right;
-            var logoImage = row.Cells[1].AddImage(logoFile);
+            var logoImage = row.Cells[1].AddImage(ImageSource.FromFile(logoFile));
             logoImage.LockAspectRatio = true;
             logoImage.Height = Unit.FromCentimeter(1.1);
         }
@@ -178,14 +184,14 @@ public sealed class CalibratedMeasurementReportWriter : ICalibratedMeasurementRe
         AddLabeledLine(leftCell, "d90/d10", stats.D90OverD10);
 
         var rightCell = row.Cells[1];
-        if (report.CalibrationType == CalibrationType.Belvonia)
+        if (report.CalibrationType == CalibrationType.SizeAndZeta)
         {
             AddLabeledLine(rightCell, "Mean Particle Zeta", $"{WithUnit("mV", stats.MeanParticleZeta ?? "")} (SD = {stats.MeanParticleZetaSd})");
             AddLabeledLine(rightCell, "z10, z50 (median), z90", $"{stats.Z10}, {stats.Z50}, {stats.Z90}");
             AddLabeledLine(rightCell, "Polydispersity (%Pd)", WithUnit("%", stats.PolydispersityPercent, ""));
             AddLabeledLine(leftCell, "Interquartile Range (IQR)", stats.Iqr ?? "");
         }
-        else if (report.CalibrationType == CalibrationType.Pas)
+        else if (report.CalibrationType == CalibrationType.SizeAndConcentration)
         {
             AddLabeledLine(rightCell, "Raw Concentration", WithUnit("particles/mL", stats.RawConcentration ?? ""));
             AddLabeledLine(rightCell, "Polydispersity (%Pd)", WithUnit("%", stats.PolydispersityPercent, ""));
@@ -209,7 +215,7 @@ public sealed class CalibratedMeasurementReportWriter : ICalibratedMeasurementRe
 
         var row = plotsTable.AddRow();
         AddImageToCell(row.Cells[0], sizeHistogramPng, tempImageFiles);
-        if (report.CalibrationType == CalibrationType.Belvonia && chargeHistogramPng is not null)
+        if (report.CalibrationType == CalibrationType.SizeAndZeta && chargeHistogramPng is not null)
             AddImageToCell(row.Cells[1], chargeHistogramPng, tempImageFiles);
     }
 
@@ -371,14 +377,14 @@ public sealed class CalibratedMeasurementReportWriter : ICalibratedMeasurementRe
         var analysisDetails = report.AnalysisDetails;
         AddLabeledLine(rightCell, "Calibration Particle Diameter",
             WithUnit("nm", analysisDetails.CalibrationParticleDiameter));
-        if (report.CalibrationType == CalibrationType.Belvonia)
+        if (report.CalibrationType == CalibrationType.SizeAndZeta)
         {
             AddLabeledLine(rightCell, "Calibration Particle Zeta",
                 WithUnit("mV", analysisDetails.CalibrationParticleZeta ?? ""));
             AddLabeledLine(rightCell, "Nanopore Zeta",
                 WithUnit("mV", analysisDetails.NanoporeZeta ?? ""));
         }
-        else if (report.CalibrationType == CalibrationType.Pas)
+        else if (report.CalibrationType == CalibrationType.SizeAndConcentration)
         {
             AddLabeledLine(rightCell, "Calibration Particle Concentration",
                 WithUnit("particles/mL", analysisDetails.CalibrationParticleConcentration ?? ""));
@@ -475,7 +481,7 @@ public sealed class CalibratedMeasurementReportWriter : ICalibratedMeasurementRe
         // Image is 8cm wide inside a 9cm cell, so two plots (exosome report)
         // sit side by side within the 18cm text area.
         const double cellWidthCm = 8.0;
-        var image = cell.AddImage(tempFile);
+        var image = cell.AddImage(ImageSource.FromFile(tempFile));
         image.LockAspectRatio = true;
         image.Width = Unit.FromCentimeter(cellWidthCm);
     }
@@ -483,21 +489,23 @@ public sealed class CalibratedMeasurementReportWriter : ICalibratedMeasurementRe
 
 /// <summary>
 /// PdfSharp global font resolver for the report writer. Reads .ttf files from
-/// the OS font directory, keyed by the family names MigraDoc's styles request.
+/// the installed DejaVu font directory (Debian package fonts-dejavu-core),
+/// keyed by the family names MigraDoc's styles request.
 /// Only the four per-face .ttf files named below are read.
 /// </summary>
-internal sealed class WindowsFileFontResolver : IFontResolver
+internal sealed class FileFontResolver : IFontResolver
 {
-    private static readonly string _fontsDirectory =
-        Environment.GetFolderPath(Environment.SpecialFolder.Fonts);
+    private static readonly string _fontsDirectory = "/usr/share/fonts/truetype/dejavu";
+
+    public string DefaultFontName => "Arial";
 
     private static readonly Dictionary<string, (string Regular, string Bold, string Italic, string BoldItalic)>
         _families = new(StringComparer.OrdinalIgnoreCase)
         {
             // MigraDoc's body style is Segoe UI; Arial is the fallback for any
-            // other requested family.
-            ["Segoe UI"] = ("segoeui.ttf", "segoeuib.ttf", "segoeuii.ttf", "segoeuiz.ttf"),
-            ["Arial"] = ("arial.ttf", "arialbd.ttf", "ariali.ttf", "arialbi.ttf"),
+            // other requested family. Both are drawn with DejaVu Sans.
+            ["Segoe UI"] = ("DejaVuSans.ttf", "DejaVuSans-Bold.ttf", "DejaVuSans-Oblique.ttf", "DejaVuSans-BoldOblique.ttf"),
+            ["Arial"] = ("DejaVuSans.ttf", "DejaVuSans-Bold.ttf", "DejaVuSans-Oblique.ttf", "DejaVuSans-BoldOblique.ttf"),
         };
 
     public FontResolverInfo ResolveTypeface(string familyName, bool isBold, bool isItalic)

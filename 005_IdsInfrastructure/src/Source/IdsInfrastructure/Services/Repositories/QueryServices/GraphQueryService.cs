@@ -1,7 +1,6 @@
 using WellaRia.Entities.Measurements;
 using WellaRia.Entities.Recordings;
 using WellaRia.Other.Widgets;
-using WellaRia.Services.Interfaces.Repositories;
 using static IdsInfrastructure.Services.Repositories.QueryServices.AggregateQueryService;
 using WellaRia.Services.Widgets;
 using IdsInfrastructure.Services.Widget.Graphing;
@@ -124,10 +123,10 @@ public class GraphQueryService: IGraphQueryService
     {
         return scatterPlotConfiguration.ScatterPlotType switch
         {
-            ScatterPlotType.BlockadeFwhmOverBlockadeDuration => GetBlockadeFwhmOverBlockadeDurationData(blockades, scatterPlotConfiguration, sampleFrequency_Hz),
-            ScatterPlotType.BlockadeFwhmOverBlockadeMagnitude => GetBlockadeFwhmOverBlockadeMagnitudeData(blockades, scatterPlotConfiguration),
+            ScatterPlotType.BlockadeFwhmVsDuration => GetBlockadeFwhmOverBlockadeDurationData(blockades, scatterPlotConfiguration, sampleFrequency_Hz),
+            ScatterPlotType.BlockadeFwhmVsMagnitude => GetBlockadeFwhmOverBlockadeMagnitudeData(blockades, scatterPlotConfiguration),
             ScatterPlotType.BlockadeDurationVsMagnitude => GetBlockadeDurationVsBlockadeMagnitude(blockades, scatterPlotConfiguration, sampleFrequency_Hz),
-            ScatterPlotType.BlockadeCountVsTime => GetBlockadeCountVsTimeData(blockades, scatterPlotConfiguration, sampleFrequency_Hz),
+            ScatterPlotType.BlockadeCountVsBlockadeStartTime => GetBlockadeCountVsTimeData(blockades, scatterPlotConfiguration, sampleFrequency_Hz),
             _ => throw new InvalidOperationException($"Cannot display {scatterPlotConfiguration.ScatterPlotType} for Blockades")
         };
     }
@@ -141,10 +140,10 @@ public class GraphQueryService: IGraphQueryService
         
         return scatterPlotConfiguration.ScatterPlotType switch
         {
-            ScatterPlotType.BlockadeFwhmOverParticleSize => GetBlockadeFwhmVsParticleSizeData(particles, blockades, scatterPlotConfiguration),
-            ScatterPlotType.BlockadeDurationOverParticleSize => GetBlockadeDurationVsParticleSizeData(particles, blockades, scatterPlotConfiguration, sampleFrequency_Hz),
-            ScatterPlotType.ParticleChargeOverParticleSize => GetParticleChargeVsParticleSizeData(particles, scatterPlotConfiguration),
-            ScatterPlotType.BlockadeCountVsTime => GetBlockadeCountVsTimeData(blockades, scatterPlotConfiguration, sampleFrequency_Hz),
+            ScatterPlotType.BlockadeFwhmVsParticleSize => GetBlockadeFwhmVsParticleSizeData(particles, blockades, scatterPlotConfiguration),
+            ScatterPlotType.BlockadeDurationVsParticleSize => GetBlockadeDurationVsParticleSizeData(particles, blockades, scatterPlotConfiguration, sampleFrequency_Hz),
+            ScatterPlotType.ParticleSizeVsCharge => GetParticleChargeVsParticleSizeData(particles, scatterPlotConfiguration),
+            ScatterPlotType.BlockadeCountVsBlockadeStartTime => GetBlockadeCountVsTimeData(blockades, scatterPlotConfiguration, sampleFrequency_Hz),
             _ => throw new InvalidOperationException($"Cannot display {scatterPlotConfiguration.ScatterPlotType} for Particles")
         };
     }
@@ -179,7 +178,7 @@ public class GraphQueryService: IGraphQueryService
             blockades, particle => particle.BlockadeId, blockade => blockade.Id,
             (particle, blockade) => new { Particle = particle, Blockade = blockade });
 
-        if (scatterPlotConfiguration.ParticleSizeUnit == ParticleSizeUnit.nanometers)
+        if (scatterPlotConfiguration.ParticleSizeUnit == ParticleSizeUnit.Diameter_nm)
         {
             return _widgetQueryService.CreateScatterPlotQuery(particleBlockadePair,
                 bp => bp.Particle.Diameter_nM,
@@ -201,7 +200,7 @@ public class GraphQueryService: IGraphQueryService
             blockades, particle => particle.BlockadeId, blockade => blockade.Id,
             (particle, blockade) => new { Particle = particle, Blockade = blockade });
 
-        if (scatterPlotConfiguration.ParticleSizeUnit == ParticleSizeUnit.nanometers)
+        if (scatterPlotConfiguration.ParticleSizeUnit == ParticleSizeUnit.Diameter_nm)
         {
             return _widgetQueryService.CreateScatterPlotQuery(particleBlockadePair,
                 bp => bp.Particle.Diameter_nM,

@@ -60,7 +60,7 @@ public class SummaryStatsQueryService : ISummaryStatsQueryService
         });
 
         var calibrationPressureFrequencies = pressureFrequencies.Where(p => p.RecordingType == RecordingType.Calibration).ToList();
-        var samplePressureFrequencies = pressureFrequencies.Where(p => p.RecordingType == RecordingType.Process).ToList();
+        var samplePressureFrequencies = pressureFrequencies.Where(p => p.RecordingType == RecordingType.Sample).ToList();
 
         if (calibrationPressureFrequencies.Count == 1)
         {
@@ -78,7 +78,7 @@ public class SummaryStatsQueryService : ISummaryStatsQueryService
             samplePressureFrequencies.Add(
             new
             {
-                RecordingType = RecordingType.Process,
+                RecordingType = RecordingType.Sample,
                 Pressure_Pa = 0,
                 BlockadeFrequency_Hz = 0.0
             });

@@ -56,4 +56,13 @@ public class TraceProcessor : ITraceProcessor
                 }
             }
         );
+
+    /// <summary>
+    /// The trace has ended: hands on the blockades still pending (waiting for their padding after the last batch).
+    /// </summary>
+    public IReadOnlyList<Blockade> Complete(ulong nextAvailableBlockadeId)
+        => collectBlockadesFoundDuring(
+            nextAvailableBlockadeId,
+            traceAnalysis: () => _traceAnalysisService.Complete()
+        );
 }

@@ -1,3 +1,5 @@
+using ValmemexCommon.Lannerel.RecordingDetails.RecordingDetailsXmlFormat;
+
 namespace WellaRia.Services.Recordings;
 
 public static class DeviceTypeService

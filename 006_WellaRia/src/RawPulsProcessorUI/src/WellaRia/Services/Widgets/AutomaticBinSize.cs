@@ -73,10 +73,10 @@ public static class AutomaticBinSize
         var finestStep = valid.Max(estimate => estimate.BinSizeStep);
 
         return new AutomaticBinSizeEstimate(
-            binSize: Math.Max(Math.Clamp(meanBinSize, totalRange / _mostBinsAcrossThePlot, totalRange / _fewestBinsAcrossThePlot), finestStep),
-            rangeLow: minimumViableNumberOfBins,
-            rangeHigh: maximumViableNumberOfBins,
-            binSizeStep: finestStep);
+            BinSize: Math.Max(Math.Clamp(meanBinSize, totalRange / _mostBinsAcrossThePlot, totalRange / _fewestBinsAcrossThePlot), finestStep),
+            RangeLow: minimumViableNumberOfBins,
+            RangeHigh: maximumViableNumberOfBins,
+            BinSizeStep: finestStep);
     }
 
     /// <summary>

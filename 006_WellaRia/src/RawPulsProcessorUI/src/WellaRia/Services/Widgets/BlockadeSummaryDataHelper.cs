@@ -29,15 +29,15 @@ public class BlockadeSummaryDataHelper : IBlockadeSummaryDataHelper
         return projectItem switch
         {
             CalibratedMeasurement calibratedMeasurement =>
-                uow.ParticleRepository.GetParticleCountFromCalibratedMeasurement(calibratedMeasurement)
+                (uow.ParticleRepository.GetParticleCountFromCalibratedMeasurement(calibratedMeasurement) - 1)
                     / particleSummaryConfiguration.PageSize + 1,
 
             MeasurementSubset measurementSubset =>
-                uow.ParticleRepository.GetParticleCountFromMeasurementSubset(measurementSubset)
+                (uow.ParticleRepository.GetParticleCountFromMeasurementSubset(measurementSubset) - 1)
                     / particleSummaryConfiguration.PageSize + 1,
 
             Recording recording =>
-                uow.BlockadeRepository.GetBlockadeCountFromRecording(recording)
+                (uow.BlockadeRepository.GetBlockadeCountFromRecording(recording) - 1)
                     / particleSummaryConfiguration.PageSize + 1,
 
             _ => throw new InvalidOperationException("Unsupported project item type for blockade summary"),
@@ -73,54 +73,54 @@ public class BlockadeSummaryDataHelper : IBlockadeSummaryDataHelper
         return projectItem switch
         {
             Recording recording => new BlockadeSummaryMetaData(
-                PrimaryItemName: recording.SampleName,
-                ElectrolyteName: recording.ElectrolyteName,
-                RecordingBias: recording.RecordingBias,
-                RecordingStretch: recording.RecordingStretch,
-                RecordingPressure: recording.RecordingPressure,
-                RecordingType: recording.RecordingType.ToString(),
-                CalibrationType: "N/A", // Recordings are not calibrated
-                ItemType: "Recording"),
+                projectItemName: recording.SampleName,
+                electrolyteName: recording.ElectrolyteName,
+                voltage_mV: recording.RecordingBias,
+                stretch_mm: recording.RecordingStretch,
+                pressure_Pa: recording.RecordingPressure,
+                recordingType: recording.RecordingType.ToString(),
+                calibrationType: "N/A", // Recordings are not calibrated
+                projectItemType: "Recording"),
 
 
             Measurement measurement => new BlockadeSummaryMetaData(
-                PrimaryItemName: measurement.MeasurementName,
-                ElectrolyteName: uow.RecordingRepository.GetAllFromMeasurement(measurement).First().ElectrolyteName, // First recording should be representative
-                RecordingBias: double.NaN, // Not applicable for measurements
-                RecordingStretch: double.NaN, // Not applicable for measurements
-                RecordingPressure: double.NaN, // Not applicable for measurements
-                RecordingType: measurement.RecordingType.ToString(),
-                CalibrationType: measurement.CalibrationType.ToString(),
-                ItemType: "Uncalibrated Measurement"),
+                projectItemName: measurement.MeasurementName,
+                electrolyteName: uow.RecordingRepository.GetAllFromMeasurement(measurement).First().ElectrolyteName, // First recording should be representative
+                voltage_mV: double.NaN, // Not applicable for measurements
+                stretch_mm: double.NaN, // Not applicable for measurements
+                pressure_Pa: double.NaN, // Not applicable for measurements
+                recordingType: measurement.RecordingType.ToString(),
+                calibrationType: measurement.CalibrationType.ToString(),
+                projectItemType: "Uncalibrated Measurement"),
 
             CalibratedMeasurement calibratedMeasurement => new BlockadeSummaryMetaData(
-                PrimaryItemName: calibratedMeasurement.Name,
-                ElectrolyteName: uow.RecordingRepository.GetAllFromMeasurement(
+                projectItemName: calibratedMeasurement.Name,
+                electrolyteName: uow.RecordingRepository.GetAllFromMeasurement(
                     uow.MeasurementRepository.GetSampleMeasurementFromCalibratedMeasurement(
                         calibratedMeasurement)).First().ElectrolyteName, // same as for uncalibrated measurement. calibrated measurements may not
                                                                          // have an electrolyte assigned if the calibration was done with an
                                                                          // electrolyte other than what is defined in the original recording.
-                RecordingBias: double.NaN, // Not applicable for calibrated measurements
-                RecordingStretch: double.NaN, // Not applicable for calibrated measurements
-                RecordingPressure: double.NaN, // Not applicable for calibrated measurements
-                RecordingType: "N/A", // Not shown for calibrated measurements
-                CalibrationType: calibratedMeasurement.CalibrationType.ToString(),
-                ItemType: "Calibrated Measurement"),
+                voltage_mV: double.NaN, // Not applicable for calibrated measurements
+                stretch_mm: double.NaN, // Not applicable for calibrated measurements
+                pressure_Pa: double.NaN, // Not applicable for calibrated measurements
+                recordingType: "N/A", // Not shown for calibrated measurements
+                calibrationType: calibratedMeasurement.CalibrationType.ToString(),
+                projectItemType: "Calibrated Measurement"),
 
             MeasurementSubset measurementSubset => new BlockadeSummaryMetaData(
-                PrimaryItemName: measurementSubset.MeasurementSubsetName,
-                ElectrolyteName: uow.RecordingRepository.GetAllFromMeasurement(
+                projectItemName: measurementSubset.MeasurementSubsetName,
+                electrolyteName: uow.RecordingRepository.GetAllFromMeasurement(
                     uow.MeasurementRepository.GetSampleMeasurementFromCalibratedMeasurement(
                         uow.CalibratedMeasurementRepository.GetFromMeasurementSubset(
                             measurementSubset))).First().ElectrolyteName, // same as for uncalibrated measurement. measurement subsets may not
                                                                           // have an electrolyte assigned if the calibration was done with an
                                                                           // electrolyte other than what is defined in the original recording.
-                RecordingBias: double.NaN, // Not applicable for measurement subsets
-                RecordingStretch: double.NaN, // Not applicable for measurement subsets
-                RecordingPressure: double.NaN, // Not applicable for measurement subsets
-                RecordingType: "N/A", // Not shown for measurement subsets
-                CalibrationType: uow.CalibratedMeasurementRepository.GetFromMeasurementSubset(measurementSubset).CalibrationType.ToString(),
-                ItemType: "Measurement Subset"),
+                voltage_mV: double.NaN, // Not applicable for measurement subsets
+                stretch_mm: double.NaN, // Not applicable for measurement subsets
+                pressure_Pa: double.NaN, // Not applicable for measurement subsets
+                recordingType: "N/A", // Not shown for measurement subsets
+                calibrationType: uow.CalibratedMeasurementRepository.GetFromMeasurementSubset(measurementSubset).CalibrationType.ToString(),
+                projectItemType: "Measurement Subset"),
 
             _ => throw new ArgumentException("Unsupported project item type for blockade summary"),
         };

@@ -57,7 +57,7 @@ namespace WellaRia.Services.Measurements.Calibration.Validation
 
             switch (config.CalibrationType)
             {
-                case CalibrationType.ParticleZeta:
+                case CalibrationType.SizeAndZeta:
                     condition = userSelectedSampleRecordings.Count() != 1 || userSelectedCalibrationRecordings.Count() != 4;
                     break;
                 case CalibrationType.SizeAndConcentration:

@@ -91,7 +91,7 @@ namespace WellaRia.Services.Measurements.Calibration.Validation
                 _addFailMessageIfExists(dataQualityResults, pressuresFailMessage, recordingType);
                 _addFailMessageIfExists(dataQualityResults, blockadeFrequencyFailMessage, recordingType);
             }
-            else if (calibrationType == CalibrationType.ChargeCalibration && recordingType == RecordingType.Calibration)
+            else if (calibrationType == CalibrationType.SizeAndZeta && recordingType == RecordingType.Calibration)
             {
                 allConditionsValid &= _sizeAndZetaHardConditionsService.CalibrationZetaVoltagesValidWithinRecordingGroup(recordings, out string voltagesFailMessage);
                 allConditionsValid &= _sizeAndZetaHardConditionsService.CalibrationZetaVoltagePolarityMatchesWithinRecordingGroup(recordings, out string polarityFailMessage);
@@ -121,7 +121,7 @@ namespace WellaRia.Services.Measurements.Calibration.Validation
             _addFailMessageIfExists(dataQualityCheckResults, stretchFailMessage);
 
             // S+C and S+Zeta hard conditions
-            if (calibrationType == CalibrationType.SizeAndConcentration || calibrationType == CalibrationType.ChargeCalibration)
+            if (calibrationType == CalibrationType.SizeAndConcentration || calibrationType == CalibrationType.SizeAndZeta)
             {
                 allConditionsValid &= _sizeAndZetaHardConditionsService.ElectrolyteMatchesAcrossRecordingGroupPairs(calibrationRecordings, sampleRecordings, out failMessage);
                 _addFailMessageIfExists(dataQualityCheckResults, failMessage);
@@ -137,7 +137,7 @@ namespace WellaRia.Services.Measurements.Calibration.Validation
         {
             bool allConditionsValid = true;
             string failMessage;
-            if (calibrationType == CalibrationType.ChargeCalibration)
+            if (calibrationType == CalibrationType.SizeAndZeta)
             {
                 allConditionsValid &= _sizeAndZetaSoftConditionsService.SampleVoltageEqualAcrossRecordingGroupPairs(calibrationRecordings, sampleRecordings, out failMessage);
                 _addFailMessageIfExists(dataQualityCheckResults, failMessage);
@@ -160,7 +160,7 @@ namespace WellaRia.Services.Measurements.Calibration.Validation
                 _addFailMessageIfExists(dataQualityCheckResults, concR2FailMessage, recordingType);
                 _addFailMessageIfExists(dataQualityCheckResults, pressureSpacingFailMessage, recordingType);
             }
-            else if (calibrationType == CalibrationType.ChargeCalibration && recordingType == RecordingType.Calibration)
+            else if (calibrationType == CalibrationType.SizeAndZeta && recordingType == RecordingType.Calibration)
             {
                 allConditionsValid &= _sizeAndZetaSoftConditionsService.ZetaCalibrantR2ValidWithinRecordingGroup(recordings, out string failMessage);
                 _addFailMessageIfExists(dataQualityCheckResults, failMessage, recordingType);

@@ -39,11 +39,11 @@ namespace WellaRia.Services.Measurements.Calibration.Validation
             failMessage = null;
             double rSquareThreshold = 0.95;
             var rSquaredValuesForDifferentX = new double[]{
-                unitOfWork.BlockadeRepository.GetRSquareOfParticleSpeedVsVoltageAtPorePositionFromRecordings(calibrationRecordings, xPosition: 0.3),
-                unitOfWork.BlockadeRepository.GetRSquareOfParticleSpeedVsVoltageAtPorePositionFromRecordings(calibrationRecordings, xPosition: 0.35),
-                unitOfWork.BlockadeRepository.GetRSquareOfParticleSpeedVsVoltageAtPorePositionFromRecordings(calibrationRecordings, xPosition: 0.4),
-                unitOfWork.BlockadeRepository.GetRSquareOfParticleSpeedVsVoltageAtPorePositionFromRecordings(calibrationRecordings, xPosition: 0.45),
-                unitOfWork.BlockadeRepository.GetRSquareOfParticleSpeedVsVoltageAtPorePositionFromRecordings(calibrationRecordings, xPosition: 0.5),
+                unitOfWork.BlockadeRepository.GetRSquareOfParticleSpeedVsVoltageAtPorePositionFromRecordings(calibrationRecordings, porePosition: 0.3),
+                unitOfWork.BlockadeRepository.GetRSquareOfParticleSpeedVsVoltageAtPorePositionFromRecordings(calibrationRecordings, porePosition: 0.35),
+                unitOfWork.BlockadeRepository.GetRSquareOfParticleSpeedVsVoltageAtPorePositionFromRecordings(calibrationRecordings, porePosition: 0.4),
+                unitOfWork.BlockadeRepository.GetRSquareOfParticleSpeedVsVoltageAtPorePositionFromRecordings(calibrationRecordings, porePosition: 0.45),
+                unitOfWork.BlockadeRepository.GetRSquareOfParticleSpeedVsVoltageAtPorePositionFromRecordings(calibrationRecordings, porePosition: 0.5),
             };
             if (rSquaredValuesForDifferentX.All((rSquare) => rSquare >= rSquareThreshold)) return true;
             failMessage = "Poor correlation between particle speed and voltage.";

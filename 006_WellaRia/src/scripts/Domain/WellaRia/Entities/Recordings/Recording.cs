@@ -5,6 +5,7 @@ using WellaRia.Other.Widgets;
 using WellaRia.Services.ProjectItem;
 using WellaRia.Services.Projects;
 using ValmemexCommon.Lannerel.RecordingDetails;
+using RecordingDetailsXmlFormat = ValmemexCommon.Lannerel.RecordingDetails.RecordingDetailsXmlFormat;
 
 namespace WellaRia.Entities.Recordings;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using WellaRia.Entities.Measurements;
 using WellaRia.Entities.Recordings;
-using WellaRia.Enums;
 using IdsInfrastructure.DataStructures.JunctionTables;
 using IdsInfrastructure.EF;
 using Microsoft.EntityFrameworkCore;

@@ -1,0 +1,6 @@
+namespace IdsInfrastructure.Services.BackgroundTasks;
+
+public interface IBackgroundTaskFactory
+{
+    IBackgroundTask CreateSaveProjectBackgroundTask();
+}

@@ -1,0 +1,10 @@
+using IdsInfrastructure.DataStructures.IdsConfiguration;
+
+namespace IdsInfrastructure.Services.IdsConfiguration
+{
+    public interface IUserConfigRepository
+    {
+        UserConfig? RetrieveUserConfig();
+        void UpdateAndPersistUserConfig(UserConfig? userConfig);
+    }
+}

@@ -1,0 +1,9 @@
+using WellaRia.Services.Repositories;
+using ValmemexCommon.Files;
+
+namespace IdsInfrastructure.Services.Repositories;
+
+public interface IUnitOfWorkFactory
+{
+    IUnitOfWork CreateUnitOfWork(ValmemexFileHandle dbFileHandle);
+}

@@ -1,0 +1,8 @@
+using WellaRia.Entities.Measurements;
+
+namespace WellaRia.Services.Measurements;
+
+public interface ICalibratedMeasurementFactory
+{
+    CalibratedMeasurement CreateCalibratedMeasurement(CalibratedMeasurementConfig calibratedMeasurementConfig);
+}

@@ -1,0 +1,10 @@
+namespace WellaRia.Other.Widgets;
+
+public enum HistogramType
+{
+    BlockadeDuration,
+    BlockadeFwhm,
+    BlockadeMagnitude,
+    ParticleSize,
+    ParticleCharge
+}

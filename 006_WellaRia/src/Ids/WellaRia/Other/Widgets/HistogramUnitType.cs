@@ -1,0 +1,8 @@
+namespace WellaRia.Other.Widgets;
+
+public enum HistogramUnitType
+{
+    Percentage,
+    Count,
+    Concentration_pPerMl
+}

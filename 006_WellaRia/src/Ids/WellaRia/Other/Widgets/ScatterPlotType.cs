@@ -1,0 +1,12 @@
+namespace WellaRia.Other.Widgets;
+
+public enum ScatterPlotType
+{
+    BlockadeFwhmVsMagnitude,
+    BlockadeFwhmVsDuration,
+    BlockadeDurationVsMagnitude,
+    ParticleSizeVsCharge,
+    BlockadeFwhmVsParticleSize,
+    BlockadeDurationVsParticleSize,
+    BlockadeCountVsBlockadeStartTime
+}

@@ -1,0 +1,6 @@
+namespace IdsInfrastructure.DataStructures.Widgets;
+
+public enum ScatterMarkerType
+{
+    Circle
+}

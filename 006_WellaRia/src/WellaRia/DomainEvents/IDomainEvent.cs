@@ -1,0 +1,8 @@
+using Domain.Services.DomainEvents;
+
+namespace WellaRia.DomainEvents;
+
+public interface IDomainEvent
+{
+    void Publish(IDomainEventPublisher publisher);
+}

@@ -1,0 +1,8 @@
+namespace WellaRia.DomainEvents;
+
+public interface IDomainEventContainer
+{
+    IReadOnlyList<IDomainEvent> DomainEvents { get; }
+    void AddDomainEvent(IDomainEvent domainEvent);
+    void ClearDomainEvents();
+}

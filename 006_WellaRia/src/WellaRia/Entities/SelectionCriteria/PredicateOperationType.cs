@@ -1,0 +1,11 @@
+using System.ComponentModel;
+
+namespace WellaRia.Entities.SelectionCriteria;
+
+public enum PredicateOperationType
+{
+    [Description(">")] GreaterThan,
+    [Description("<")] LessThan,
+    [Description(">=")] GreaterThanOrEqual,
+    [Description("<=")] LessThanOrEqual
+}

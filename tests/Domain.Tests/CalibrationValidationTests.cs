@@ -1,0 +1,96 @@
+using NSubstitute;
+using WellaRia.Entities.Measurements;
+using WellaRia.Entities.Measurements.Calibration.Validation;
+using WellaRia.Entities.Recordings;
+using WellaRia.Services.Measurements.Calibration.Validation;
+using WellaRia.Services.ProjectItem;
+using WellaRia.Services.Recordings;
+using static Domain.Tests.DomainTestData;
+
+namespace Domain.Tests;
+
+/// <summary>J9: form validation and the data-quality hard conditions of a calibration.</summary>
+public class CalibrationValidationTests
+{
+    private static UserDefinedCalibrationConfig _config(CalibrationType calibrationType, string name = "Calibrated 1") =>
+        new(Substitute.For<IProjectItemHandleService>())
+        {
+            CalibrationType = calibrationType,
+            CalibratedMeasurementName = name,
+            Electrolyte = ElectrolyteType.PBS_137mM,
+            CalibrationParticleZetaMean_mV = -30,
+        };
+
+    private static List<Recording> _recordings(int count, RecordingType type = RecordingType.Sample)
+        => Enumerable.Range(0, count).Select(i => Recording(type, pressure_Pa: 100 * i)).ToList();
+
+    [Theory]
+    [InlineData(CalibrationType.SizeAndConcentration, 1, 1, true)]
+    [InlineData(CalibrationType.SizeAndConcentration, 3, 3, true)]
+    [InlineData(CalibrationType.SizeAndConcentration, 0, 1, false)]
+    [InlineData(CalibrationType.SizeAndConcentration, 4, 1, false)]
+    [InlineData(CalibrationType.SizeAndConcentration, 1, 4, false)]
+    [InlineData(CalibrationType.SizeAndZeta, 4, 1, true)]
+    [InlineData(CalibrationType.SizeAndZeta, 3, 1, false)]
+    [InlineData(CalibrationType.SizeAndZeta, 4, 2, false)]
+    public void FormValidation_AcceptsOnlyTheRecordingCountsTheCalibrationTypeNeeds(CalibrationType calibrationType,
+        int calibrationRecordings, int sampleRecordings, bool valid)
+    {
+        Assert.Equal(valid, new CalibrationConfigurationFromValidationService().ConfigValid(_config(calibrationType),
+            _recordings(calibrationRecordings, RecordingType.Calibration), _recordings(sampleRecordings), out var failures));
+        Assert.Equal(valid ? 0 : 1, failures.Count);
+    }
+
+    [Theory]
+    [InlineData("")]
+    [InlineData("   ")]
+    public void FormValidation_RefusesAnEmptyName(string name)
+    {
+        Assert.False(new CalibrationConfigurationFromValidationService().ConfigValid(_config(CalibrationType.SizeAndConcentration, name),
+            _recordings(1, RecordingType.Calibration), _recordings(1), out var failures));
+        Assert.Equal("Please specify a name for your calibrated measurement.", Assert.Single(failures).Message);
+    }
+
+    [Fact]
+    public void FormValidation_AsksForTheCalibrantZetaOnlyForSizeAndZeta()
+    {
+        var sizeAndZeta = _config(CalibrationType.SizeAndZeta);
+        sizeAndZeta.CalibrationParticleZetaMean_mV = null;
+        var sizeAndConcentration = _config(CalibrationType.SizeAndConcentration);
+        sizeAndConcentration.CalibrationParticleZetaMean_mV = null;
+
+        Assert.True(sizeAndZeta.CalibrationParticleZetaRequired());
+        Assert.False(sizeAndConcentration.CalibrationParticleZetaRequired());
+        Assert.False(new CalibrationConfigurationFromValidationService().ConfigValid(sizeAndZeta,
+            _recordings(4, RecordingType.Calibration), _recordings(1), out _));
+        Assert.True(new CalibrationConfigurationFromValidationService().ConfigValid(sizeAndConcentration,
+            _recordings(1, RecordingType.Calibration), _recordings(1), out _));
+    }
+
+    public static TheoryData<Recording, string?> SampleRecordingsAgainstACalibrationOnNP1 => new()
+    {
+        { Recording(), null },
+        { Recording(nanoporeId: "NP-2"), "nanopore" },
+        { Recording(stretch: 40f), "All Recordings must have the same stretch." },
+        { Recording(sampleFrequency_Hz: 500_000), "All recordings must use the same sample rate." },
+        { Recording(deviceType: "NPS"), "All recordings must be from the same instrument type." },
+    };
+
+    [Theory]
+    [MemberData(nameof(SampleRecordingsAgainstACalibrationOnNP1))]
+    public void HardConditions_FailWhenSampleAndCalibrationRecordingsDoNotMatch(Recording sampleRecording, string? expectedFailure)
+    {
+        var dataQualityService = new DataQualityService(new SizeAndConcentrationHardConditionsService(null!),
+            new SizeAndConcentrationSoftConditionsService(null!), new SizeAndZetaHardConditionsService(Substitute.For<ISAndZRecordingService>()),
+            new SizeAndZetaSoftConditionsService(Substitute.For<ISAndZRecordingService>(), null!), new SharedHardConditionsService(),
+            new SharedSoftConditionsService(null!), Substitute.For<IProjectItemHandleService>());
+        var failures = new List<FailedRecordingGroupPairDataQualityCheckResult>();
+
+        var passed = dataQualityService.CheckRecordingGroupPairHardConditions(CalibrationType.SizeAndConcentration,
+            [Recording(RecordingType.Calibration)], [sampleRecording], failures);
+
+        Assert.Equal(expectedFailure == null, passed);
+        if (expectedFailure != null)
+            Assert.Contains(expectedFailure, Assert.Single(failures).FailMessage, StringComparison.OrdinalIgnoreCase);
+    }
+}
