@@ -23,7 +23,7 @@ public static class NumericBoxSelectAllOnFocusHandler
         InputElement.GotFocusEvent.AddClassHandler<TextBox>(_onTextBoxGotFocus);
     }
 
-    private static void _onTextBoxGotFocus(TextBox textBox, GotFocusEventArgs eventArgs)
+    private static void _onTextBoxGotFocus(TextBox textBox, FocusChangedEventArgs eventArgs)
     {
         if (textBox.TemplatedParent is not (NumericSpinnerControl or NumericUpDown))
         {

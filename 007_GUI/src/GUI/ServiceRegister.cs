@@ -42,7 +42,7 @@ public static class ServiceRegister
             .AddSingleton<IUserChooseImportPlotPrompt, UserChooseImportPlotPrompt>()
             .AddSingleton<IUserKeepCancelledImportPrompt, UserKeepCancelledImportPrompt>()
             .AddSingleton<IUserConvertArchivePrompt, UserConvertArchivePrompt>()
-            .AddSingleton<IUserAcknowledgeProjectUpgradePrompt, Services.Tabs.UserAcknowledgeProjectUpgradePrompt>()
+            .AddSingleton<IUserAcknowledgeProjectUpgradePrompt, Services.UserInputPrompts.UserAcknowledgeProjectUpgradePrompt>()
             .AddSingleton<IRecoverLastProjectPrompt, RecoverLastProjectPrompt>()
             .AddSingleton<IExecutableVersioningInformationService, ExecutableVersioningInformationService>()
             .AddSingleton<IdsInfrastructure.Services.Windows.IFileLauncherService, FileLauncherService>()
@@ -73,8 +73,8 @@ public static class ServiceRegister
             .AddSingleton<Services.PredicateClauses.IPredicateClauseViewModelFactory, Services.PredicateClauses.PredicateClauseViewModelFactory>()
             .AddSingleton<IMultiSelectProjectItemViewModelFactory, MultiSelectProjectItemViewModelFactory>()
             .AddSingleton<IFailedConditionsIndicatorViewModelFactory, FailedConditionsIndicatorViewModelFactory>()
-            .AddSingleton<IdsInfrastructure.Services.ProjectItems.IProjectDisplayService, ProjectDisplayService>()
-            .AddSingleton<Application.Services.Actions.ProjectItemActions.IWidgetDisplayService, Services.Tabs.WidgetDisplayService>()
+            .AddSingleton<IProjectDisplayService, ProjectDisplayService>()
+            .AddSingleton<Application.Services.Actions.ProjectItemActions.IWidgetDisplayService, Services.Widgets.WidgetDisplayService>()
             .AddSingleton<IRightClickProjectItemActionListFactory, RightClickProjectItemActionListFactory>()
             .AddSingleton<IRibbonButtonFactory, RibbonButtonFactory>();
     }
@@ -151,7 +151,6 @@ public static class ServiceRegister
             .AddSingleton<WellaRia.Services.TraceAnalysis.IBlockadeFactory, WellaRia.Services.TraceAnalysis.BlockadeFactory>()
             .AddSingleton<WelraVel.TraceAnalysis.TraceAnalysisServiceFactory>()
             .AddSingleton<WellaRia.Services.TraceAnalysis.ITraceProcessingServiceFactory, IdsInfrastructure.Services.TraceAnalysis.TraceProcessingServiceFactory>()
-            .AddSingleton<WellaRia.Services.TraceAnalysis.ITraceProcessingService, WellaRia.Services.TraceAnalysis.TraceProcessingService>()
             .AddSingleton<WellaRia.Services.ProjectItem.IProjectItemOperationFactory, WellaRia.Services.ProjectItem.ProjectItemOperationFactory>()
             .AddSingleton<WellaRia.Services.Measurements.ICalibratedMeasurementLifeCycleService, WellaRia.Services.Measurements.CalibratedMeasurementLifeCycleService>()
             .AddSingleton<WellaRia.Services.Projects.SummaryStatsDataService>()
@@ -179,7 +178,6 @@ public static class ServiceRegister
             .AddSingleton<IdsInfrastructure.Services.IdsConfiguration.IUserConfigRepository, IdsInfrastructure.Services.IdsConfiguration.UserConfigRepository>()
             .AddSingleton<Application.Services.DomainEventHandlers.ProjectModifiedWatcher>()
             .AddSingleton<ValmemexCommon.Files.IValmemexFileHandleService, ValmemexCommon.Files.ValmemexFileHandleService>()
-            .AddSingleton<ValmemexCommon.Lannerel.Archive.ArchiveManager.IArchiveFileManager, ValmemexCommon.Lannerel.Archive.ArchiveManager.LannerelArchiveFileManager>()
             .AddSingleton<Domain.Services.DomainEvents.IDomainEventPublisher, IdsInfrastructure.Services.DomainEventPublisher>()
             .AddSingleton<IdsInfrastructure.Services.BackgroundTasks.IBackgroundTaskService, IdsInfrastructure.Services.BackgroundTasks.BackgroundTaskService>()
             .AddSingleton<WellaRia.Services.ProjectItem.IProjectItemHandleService, IdsInfrastructure.Services.ProjectItems.ProjectItemHandleService>()
@@ -197,7 +195,7 @@ public static class ServiceRegister
     
     public static IServiceCollection ConfigureLogging(this IServiceCollection serviceCollection)
     {
-        var logFilePath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Belvonia", "IDS2", "Logs", $"IDS2-{DateTime.Now:yyyy-MM-dd-HH-mm-ss}.log");
+        var logFilePath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "Belvonia", "IDS2", "Logs", $"IDS2-{DateTime.Now:yyyy-MM-dd-HH-mm-ss}.log");
         
         var setup = NLog.LogManager
             .Setup()

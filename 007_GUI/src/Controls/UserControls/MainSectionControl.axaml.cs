@@ -14,11 +14,4 @@ public partial class MainSectionControl : UserControl
     {
         InitializeComponent();
     }
-
-    [ExcludeFromCodeCoverage]
-    public void InitializeComponent(bool loadXaml = true)
-    {
-        if (loadXaml)
-            AvaloniaXamlLoader.Load(this);
-    }
 }

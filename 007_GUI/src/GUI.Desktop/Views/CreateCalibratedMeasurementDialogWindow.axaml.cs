@@ -1,7 +1,5 @@
 using Avalonia.Controls;
 using Avalonia.Interactivity;
-using GUI.Translators;
-using GUI.ViewModels.Dialogs;
 
 namespace GUI.Views;
 

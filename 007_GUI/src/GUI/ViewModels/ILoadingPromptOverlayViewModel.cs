@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using GUI.Utils;
 using GUI.ViewModels.DialogWindows;
 using System.Threading;
 

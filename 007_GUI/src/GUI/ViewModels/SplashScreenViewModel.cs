@@ -1,7 +1,6 @@
 using Avalonia.Media;
 using Avalonia.Media.Imaging;
 using IdsInfrastructure;
-using ValmemexCommon.Extensions;
 using System;
 
 namespace GUI.ViewModels

@@ -9,12 +9,4 @@ public partial class RecoverLastProjectDialogWindow : Window
     {
         InitializeComponent();
     }
-
-    public void InitializeComponent(bool loadXaml = true)
-    {
-        if (loadXaml)
-        {
-            AvaloniaXamlLoader.Load(this);
-        }
-    }
 }

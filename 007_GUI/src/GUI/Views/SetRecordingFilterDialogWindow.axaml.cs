@@ -44,12 +44,4 @@ public partial class SetRecordingFilterDialogWindow : Window
         base.OnApplyTemplate( e );
         ResizingManager.AttachResizeToWindow( this, e );
     }
-
-    [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator",
-        "11.3.2.0")]
-    [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
-    public void InitializeComponent(bool loadXaml = true)
-    {
-        if (loadXaml) AvaloniaXamlLoader.Load(this);
-    }
 }

@@ -4,7 +4,7 @@ using Avalonia.Markup.Xaml;
 
 namespace GUI;
 
-public class RibbonControl : UserControl
+public partial class RibbonControl : UserControl
 {
     public RibbonControl()
     {

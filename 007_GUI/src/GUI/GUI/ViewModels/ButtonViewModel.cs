@@ -1,4 +1,3 @@
-using Application.Logging;
 using GUI.ViewModels.DialogWindows;
 using WellaRia.Entities.Measurements;
 using WellaRia.Entities.Measurements.Calibration.Validation;

@@ -3,6 +3,7 @@ using GUI.ViewModels.ProjectItems;
 using WellaRia.Entities;
 using WellaRia.Services.ProjectItem;
 using IdsInfrastructure.Services.ProjectItems;
+using GUI.Services.Project;
 using IdsInfrastructure.Services.Tabs;
 using IdsInfrastructure.Services.Windows;
 using Microsoft.Extensions.Logging;

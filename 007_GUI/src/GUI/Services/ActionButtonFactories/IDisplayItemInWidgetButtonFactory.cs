@@ -1,4 +1,3 @@
-using GUI.Converters;
 using GUI.ViewModels.ProjectItems;
 using GUI.ViewModels.ProjectSection;
 using WellaRia.Entities;

@@ -1,4 +1,3 @@
-using GUI.Converters;
 using GUI.ViewModels.ProjectItemActionButtons;
 
 namespace GUI.Services.ActionButtonFactories;

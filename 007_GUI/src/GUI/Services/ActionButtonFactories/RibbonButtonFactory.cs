@@ -9,6 +9,7 @@ using WellaRia.Other.Widgets;
 using WellaRia.Services.ProjectItem;
 using WellaRia.Services.Projects;
 using IdsInfrastructure.Services.ProjectItems;
+using GUI.Services.Project;
 using IdsInfrastructure.Services.Widget;
 using IdsInfrastructure.Services.Windows;
 using Microsoft.Extensions.Logging;

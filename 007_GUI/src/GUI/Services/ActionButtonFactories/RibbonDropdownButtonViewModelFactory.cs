@@ -8,6 +8,7 @@ using WellaRia.Other.Widgets;
 using WellaRia.Services.ProjectItem;
 using WellaRia.Services.Projects;
 using IdsInfrastructure.Services.ProjectItems;
+using GUI.Services.Project;
 using IdsInfrastructure.Services.Widget;
 using IdsInfrastructure.Services.Windows;
 using Microsoft.Extensions.Logging;
@@ -122,14 +123,14 @@ namespace GUI.Services.ActionButtonFactories
         public RibbonDropdownButtonViewModel CreateHistogramDropdownButtonViewModel()
         {
             List<RibbonDropdownButtonItemViewModel> items = Enum.GetValues<HistogramType>().Cast<HistogramType>().Select(ht => CreateHistogramDropdownItem(graphConfigService.CreateDefaultHistogramConfiguration(ht, null))).ToList();
-            return new RibbonDropdownButtonViewModel(selectedProjectItemService, selectedProjectItemsService, items, defaultIcon: new Bitmap(AssetLoader.Open(new Uri("avares://GUI/Assets/HistogramIcon.png"))));
+            return new RibbonDropdownButtonViewModel(selectedProjectItemService, selectedProjectItemsService, items, icon: new Bitmap(AssetLoader.Open(new Uri("avares://GUI/Assets/HistogramIcon.png"))));
         }
 
         /// <inheritdoc cref="IRibbonDropdownButtonViewModelFactory.CreateScatterPlotDropdownButtonViewModel"/>
         public RibbonDropdownButtonViewModel CreateScatterPlotDropdownButtonViewModel()
         {
             List<RibbonDropdownButtonItemViewModel> items = Enum.GetValues<ScatterPlotType>().Cast<ScatterPlotType>().Select(spt => CreateScatterPlotDropdownItem(graphConfigService.CreateDefaultScatterPlotConfiguration(spt))).ToList();
-            return new RibbonDropdownButtonViewModel(selectedProjectItemService, selectedProjectItemsService, items, defaultIcon: new Bitmap(AssetLoader.Open(new Uri("avares://GUI/Assets/ScatterPlotIcon.png"))));
+            return new RibbonDropdownButtonViewModel(selectedProjectItemService, selectedProjectItemsService, items, icon: new Bitmap(AssetLoader.Open(new Uri("avares://GUI/Assets/ScatterPlotIcon.png"))));
         }
         #endregion
     }

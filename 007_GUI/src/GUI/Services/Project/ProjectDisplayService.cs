@@ -86,7 +86,7 @@ public class ProjectDisplayService : IProjectDisplayService
 
                 // No target tab, not open and item not supported
                 // Create a scatter plot tab for this import session and add the items.
-                var defaultConfig = _graphConfigurationService.CreateDefaultScatterPlotConfiguration(ScatterPlotType.Recording);
+                var defaultConfig = _graphConfigurationService.CreateDefaultScatterPlotConfiguration(ScatterPlotType.BlockadeFwhmVsMagnitude);
                 var scatterPlotWidgetContext = _widgetContextFactory.CreateScatterPlotWidgetContext(defaultConfig);
 
                 _widgetDisplayService.DisplayWidget(scatterPlotWidgetContext, domainEvent.ItemHandle);

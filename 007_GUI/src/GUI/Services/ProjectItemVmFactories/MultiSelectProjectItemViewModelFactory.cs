@@ -99,7 +99,7 @@ public class MultiSelectProjectItemViewModelFactory : IMultiSelectProjectItemVie
             new("Recording Timestamp", recording.RecordingTimestamp == null ? "NA" : $"{recording.RecordingTimestamp}")
         };
 
-        if (recording.RecordingType == WellaRia.DomainEvents.Recordings.RecordingType.Calibration)
+        if (recording.RecordingType == global::RecordingType.Calibration)
         {
             data.Add(new("Diameter (nm)", $"{recording.CalibrationParticleDiameter_nm}"));
             data.Add(new("Concentration", $"{recording.CalibrationRawConcentration_pPerMl}"));

@@ -106,7 +106,7 @@ public class ProjectSectionItemViewModelFactory : IProjectSectionItemViewModelFa
         IDisplayItemInWidgetButtonViewModel displayItemInWidgetButtonViewModel =
             _displayItemInWidgetButtonFactory.CreateDisplayInWidgetButtonViewModel(recording);
         IList<ProjectItemContextMenuItemViewModel>
-            contextMenuViewModels = _contextMenuActionsFactory.Create(recording);
+            contextMenuViewModels = _contextMenuActionsFactory.Create(recording, null);
 
 
         IImage icon = new Bitmap(AssetLoader.Open(new Uri("avares://GUI/Assets/RecordingIcon.png")));
@@ -115,10 +115,10 @@ public class ProjectSectionItemViewModelFactory : IProjectSectionItemViewModelFa
             new ProjectSectionItemViewModel(displayItemInWidgetButtonViewModel, displayName, icon,
                 _domainEventPublisher,
                 _projectItemHandleService, _selectedProjectItemService, recordingHandle, contextSummaryItems, contextMenuViewModels, _selectedProjectItemsService,
-                null, null, canBeMultiSelected: true,
-                multiDeleteProjectItemsAction: _multiDeleteProjectItemsAction, canBeDeleted: true,
+                null, null, supportsMultiSelect: true,
+                multiDeleteProjectItemsAction: _multiDeleteProjectItemsAction,
                 reorderRecordingAction: isInRecordingsSection ? _reorderRecordingAction : null,
-                originalRecordingType: recording.RecordingType);
+                reorderSection: recording.RecordingType);
     }
 
     private IProjectSectionItemViewModel _createProjectSectionItemViewModelFromMeasurement(
@@ -137,7 +137,7 @@ public class ProjectSectionItemViewModelFactory : IProjectSectionItemViewModelFa
             new("Electrolyte", $"{measurement.ElectrolyteName ?? "NA"}")
         };
 
-        if (measurement is { CalibrationType: CalibrationType.Nanopore, RecordingType: RecordingType.Calibration })
+        if (measurement is { CalibrationType: CalibrationType.SizeAndZeta, RecordingType: RecordingType.Calibration })
         {
             if (measurement.NanoporeZeta_mV != null)
             {

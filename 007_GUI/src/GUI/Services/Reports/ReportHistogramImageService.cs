@@ -86,7 +86,7 @@ public class ReportHistogramImageService : IdsInfrastructure.Services.Reports.IR
         plot.XLabel(config.XAxisLabel);
         plot.YLabel(config.YAxisLabel);
 
-        plot.Axes.Left.TickGenerator = config.UnitType != HistogramUnitType.ConcentraionPerMilliliterPerNanometer
+        plot.Axes.Left.TickGenerator = config.UnitType != HistogramUnitType.Concentration_pPerMl
             ? new NumericAutomatic()
             : new NumericAutomatic { LabelFormatter = value => value.ToString("0.0E+0") };
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Application.Services.Actions.UserInputPrompts;
 using Avalonia.Threading;
-using GUI.SelectionCriteria;
 using GUI.Services.PredicateClauses;
 using GUI.Utilities;
 using GUI.ViewModels.DialogWindows;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Application.Services.Actions.UserInputPrompts;
 using Application.Services.Predicate;
 using Avalonia.Threading;
-using GUI.SelectionCriteria;
 using GUI.Services.PredicateClauses;
 using GUI.Utilities;
 using GUI.ViewModels.DialogWindows;

@@ -71,8 +71,8 @@ public class UserDefineNewCalibratedMeasurementPrompt : IUserDefineNewCalibrated
         var orphanSamples = uow.RecordingRepository.GetAllOrphanSampleRecordings().ToList();
         var calibrationRecordings = uow.RecordingRepository.GetAllCalibrationRecordings().ToList();
         var calibrationMeasurements = uow.MeasurementRepository.GetAllCalibrationMeasurements().ToList();
-        var wetCalMeasurements = calibrationMeasurements.Where(meas => meas.CalibrationType == CalibrationType.Wet).ToList();
-        var dryCalMeasurements = calibrationMeasurements.Where(meas => meas.CalibrationType == CalibrationType.Dry).ToList();
+        var wetCalMeasurements = calibrationMeasurements.Where(meas => meas.CalibrationType == CalibrationType.SizeAndConcentration).ToList();
+        var dryCalMeasurements = calibrationMeasurements.Where(meas => meas.CalibrationType == CalibrationType.SizeAndZeta).ToList();
 
         ICalibratedMeasurementSelectionViewModel selectionViewModel = _calibratedMeasurementSelectionViewModelFactory.CreateCalibratedMeasurementSelectionViewModel(
             orphanSamples,

@@ -9,8 +9,6 @@ using System.Threading.Tasks;
 using Avalonia.Threading;
 using GUI.Views;
 using Microsoft.Extensions.Logging;
-using WellaRia.Services.Projects.ProjectRecording;
-using WellaRia.Utility;
 
 namespace GUI.Services.UserInputPrompts
 {

@@ -7,7 +7,6 @@ using GUI.Services.Tabs;
 using GUI.ViewModels;
 using GUI.ViewModels.MainSection;
 using WellaRia.Entities.Measurements;
-using WellaRia.Entities.Settings;
 using WellaRia.Services.ProjectItem;
 using WellaRia.ValueObjects;
 using IdsInfrastructure;

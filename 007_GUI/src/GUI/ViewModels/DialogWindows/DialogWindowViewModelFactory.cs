@@ -76,7 +76,7 @@ public class DialogWindowViewModelFactory : IDialogWindowViewModelFactory
         var electrolyteTypes = System.Enum.GetValues<ElectrolyteType>().ToList();   
 
         if (recordingConfiguration.DeviceType == "NPS")
-            electrolyteTypes = new List<ElectrolyteType> { ElectrolyteType.CustomType, ElectrolyteType.NPSC };
+            electrolyteTypes = new List<ElectrolyteType> { ElectrolyteType.Custom, ElectrolyteType.PBS_137mM };
 
         return new EditRecordingDialogWindowViewModel(electrolyteTypes, _buttonViewModelFactory,
             recordingConfiguration, dialogWindowPrompt);

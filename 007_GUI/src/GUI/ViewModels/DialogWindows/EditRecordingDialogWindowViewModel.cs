@@ -27,7 +27,7 @@ public class EditRecordingDialogWindowViewModel : IEditRecordingDialogWindowView
         _recordingTypeSliderViewModel = new TwoOptionSliderButtonViewModel<RecordingType>(
             () => RecordingType,
             value => RecordingType = value,
-            RecordingType.Measurement,
+            RecordingType.Sample,
             RecordingType.Calibration,
             "Sample", 
             "Calibration");
@@ -112,7 +112,7 @@ public class EditRecordingDialogWindowViewModel : IEditRecordingDialogWindowView
         {
             _userDefinedConfiguration.ElectrolyteType = value;
 
-            if (value == ElectrolyteType.CustomType)
+            if (value == ElectrolyteType.Custom)
                 ElectrolyteIsCustom = true;
             else
                 ElectrolyteIsCustom = false;
@@ -134,7 +134,7 @@ public class EditRecordingDialogWindowViewModel : IEditRecordingDialogWindowView
         }
     }
 
-    [NullableNumeric("ConcentrationAndParticleSizeVisible")]
+    [DataAnnotations.NullableNumeric("ConcentrationAndParticleSizeVisible")]
     public double? CalibrationParticleSize_nm
     {
         get => _userDefinedConfiguration.CalibrationParticleSize_nm;
@@ -146,7 +146,7 @@ public class EditRecordingDialogWindowViewModel : IEditRecordingDialogWindowView
         }
     }
 
-    [NullableNumeric("ConcentrationAndParticleSizeVisible")]
+    [DataAnnotations.NullableNumeric("ConcentrationAndParticleSizeVisible")]
     public double? CalibrationParticleConcentration_pPerMl
     {
         get => _userDefinedConfiguration.CalibrationParticleConcentration_pPerMl;

@@ -1,10 +1,7 @@
-using GUI.Services.Navigation.History;
 using GUI.ViewModels.ProjectItems;
-using WellaRia.ArchiveMetadata;
 using WellaRia.DomainEvents.Recordings;
 using WellaRia.DomainEvents;
 using WellaRia.Entities.Measurements.Calibration;
-using WellaRia.Entities.Measurements.Filtering;
 using WellaRia.Entities.Measurements;
 using WellaRia.Entities.Recordings;
 using WellaRia.ValueObjects;
@@ -12,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using WellaRia.Entities.Measurements.Calibration.Validation;
-using WellaRia.ValueObjects.Selection;
 
 namespace GUI.ViewModels.DialogWindows;
 

@@ -1,4 +1,3 @@
-using WellaRia.Entities.Archives;
 using System.Collections.Generic;
 using System.ComponentModel;
 

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using GUI.ViewModels.Filters;
 using System.Windows.Input;
-using WellaRia.Filters;
 using WellaRia.Entities;
 
 namespace GUI.ViewModels.DialogWindows;

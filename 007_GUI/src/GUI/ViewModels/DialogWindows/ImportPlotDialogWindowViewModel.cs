@@ -10,7 +10,7 @@ namespace GUI.ViewModels.DialogWindows
     /// </summary>
     public class ImportPlotDialogWindowViewModel : IImportPlotDialogWindowViewModel
     {
-        public ImportPlotChoiceKind Choice { get; private set; } = ImportPlotChoiceKind.Cancel;
+        public ImportPlotChoiceKind Choice { get; private set; } = ImportPlotChoiceKind.Cancelled;
 
         public ImportPlotDialogWindowViewModel(IButtonViewModelFactory buttonViewModelFactory,
             IDialogWindowPrompt dialogWindowPrompt, string plotName)
@@ -19,10 +19,10 @@ namespace GUI.ViewModels.DialogWindows
             BodyText =
                 $"Add the imported recordings to the open plot \"{plotName}\", or show them in a new plot?";
 
-            var addCommand = ReactiveUI.ReactiveCommand.Create(() => _choose(ImportPlotChoiceKind.AddToExisting, dialogWindowPrompt));
+            var addCommand = ReactiveUI.ReactiveCommand.Create(() => _choose(ImportPlotChoiceKind.AddToPlot, dialogWindowPrompt));
             AddButtonViewModel = buttonViewModelFactory.CreateTextButton(addCommand, "Add");
 
-            var newCommand = ReactiveUI.ReactiveCommand.Create(() => _choose(ImportPlotChoiceKind.OpenNew, dialogWindowPrompt));
+            var newCommand = ReactiveUI.ReactiveCommand.Create(() => _choose(ImportPlotChoiceKind.NewPlot, dialogWindowPrompt));
             NewButtonViewModel = buttonViewModelFactory.CreateTextButton(newCommand, "New");
 
             var cancelCommand = ReactiveUI.ReactiveCommand.Create(() => dialogWindowPrompt.Close(true));

@@ -84,7 +84,7 @@ public class ScatterPlotConfigEditorViewModel : INotifyPropertyChanged
         });
     }
 
-    public bool IsParticleSizeScatterPlot => new List<ScatterPlotType>{ScatterPlotType.ParticleSize}.Contains(_scatterConfiguration.ScatterPlotType);
+    public bool IsParticleSizeScatterPlot => new List<ScatterPlotType>{ScatterPlotType.ParticleSizeVsCharge, ScatterPlotType.BlockadeFwhmVsParticleSize, ScatterPlotType.BlockadeDurationVsParticleSize}.Contains(_scatterConfiguration.ScatterPlotType);
 
     public IButtonViewModel UpdateScatterPlotWidgetContextButtonViewModel { get; }
     public ILegendLocationViewModel LegendLocationViewModel { get; }

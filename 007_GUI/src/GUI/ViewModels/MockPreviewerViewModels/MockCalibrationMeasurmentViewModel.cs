@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using Avalonia.Media;
-using GUI.Messages.MeasurementsWindow.CalibrationMeasurement;
 using WellaRia.Entities.Measurements;
 using WellaRia.Entities.Measurements.Calibration;
 using WellaRia.Entities.Measurements.Validation;

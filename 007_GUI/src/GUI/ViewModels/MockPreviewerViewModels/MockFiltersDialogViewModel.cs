@@ -28,9 +28,9 @@ public class MockFiltersDialogViewModel : ISetFilterDialogWindowViewModel
     {
         ProjectItemProperties = new List<PredicateProperty>
         {
-            PredicateProperty.SampleName,
-            PredicateProperty.CreationDateTime,
-            PredicateProperty.LastModifiedDateTime,
+            PredicateProperty.BlockadeBaseline_nA,
+            PredicateProperty.BlockadeMagnitude_nA,
+            PredicateProperty.ParticleDwellTime_ms,
         };
         
         AddClauseCommand = ReactiveCommand.Create(() => { });

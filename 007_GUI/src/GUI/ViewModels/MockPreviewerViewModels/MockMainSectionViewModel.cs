@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Avalonia.Media.Imaging;
 using Avalonia.Platform;
-using GUI.Messages;
 using GUI.ViewModels.MainSection;
 using ReactiveUI;
 

@@ -11,14 +11,14 @@ namespace GUI.ViewModels.MockPreviewerViewModels
         {
             ViewModel = new MockPredicateClauseViewModel
             {
-                PredicateProperty = PredicateProperty.Diameter,
+                PredicateProperty = PredicateProperty.ParticleDiameter_nM,
             };
 
             PredicateProperties = new List<PredicateProperty>()
             {
-                PredicateProperty.Diameter,
-                PredicateProperty.ID,
-                PredicateProperty.Name,
+                PredicateProperty.ParticleDiameter_nM,
+                PredicateProperty.ParticleVolume_nMCubed,
+                PredicateProperty.ParticleCharge_mV,
             };
         }
         public event PropertyChangedEventHandler? PropertyChanged;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using Avalonia.Media;
 using Avalonia.Media.Imaging;
 using Avalonia.Platform;
-using GUI.Messages;
 
 namespace GUI.ViewModels.MockPreviewerViewModels;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GUI.Messages;
 
 namespace GUI.ViewModels.MockPreviewerViewModels;
 

@@ -31,9 +31,9 @@ public class MockSubsetCreationDialogWindowViewModel : ISetCalibratedMeasurement
     {
         ProjectItemProperties = new List<PredicateProperty>
         {
-            PredicateProperty.SampleName,
-            PredicateProperty.CreationDateTime,
-            PredicateProperty.LastModifiedDateTime,
+            PredicateProperty.BlockadeBaseline_nA,
+            PredicateProperty.BlockadeMagnitude_nA,
+            PredicateProperty.ParticleDwellTime_ms,
         };
         
         AddClauseCommand = ReactiveCommand.Create(() => { });

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Avalonia.Media;
 using Avalonia.Media.Imaging;
 using Avalonia.Platform;
-using GUI.Messages;
 using GUI.ViewModels.MainSection;
 using ReactiveUI;
 

@@ -32,7 +32,7 @@ public class DetailsWidgetViewModel : SummaryWidgetViewModel
         PreviousPageCommand = ReactiveCommand.Create(_goToPreviousPage);
 
         PageHeightRows = Enumerable.Range(0, _linesPerPage)
-            .Select(_ => new SummaryItem("\u00A0", "\u00A0", PhysicalUnits.ParticleCountPerMilliliter))
+            .Select(_ => new SummaryItem("\u00A0", "\u00A0", PhysicalUnits.ParticlesPerMilliliter))
             .ToList();
 
         _pages = _createPages();

@@ -5,16 +5,8 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Application.Exceptions;
 using Application.Services.Actions.ProjectActions;
-using Application.Services.Measurements.CalibratedMeasurementFilterUpdaters;
-using Application.Services.Measurements.MeasurementSubsetFilterUpdaters;
-using Application.Services.Projects.ProjectItemViewModelCreators.ProjectSection;
-using Application.Services.Projects.ProjectUpdaters;
-using Application.Services.Recordings.RecordingFilterUpdaters;
-using Application.Services.Widget.WidgetUpdaters;
 using GUI.Services.ProjectItemVmFactories;
-using GUI.Widgets;
 using Domain.Services.DomainEvents;
 using WellaRia.Entities;
 using WellaRia.Services.Projects;
@@ -28,6 +20,8 @@ using WellaRia.Services;
 using WellaRia.Entities.Project;
 using Microsoft.Extensions.Logging;
 using GUI.ViewModels.ProjectItems;
+using GUI.Services;
+using GUI.Services.ActionButtonFactories;
 
 namespace GUI.ViewModels.ProjectSection;
 
@@ -115,6 +109,47 @@ public class ProjectSectionViewModel : INotifyPropertyChanged, IProjectSectionVi
     public bool ProjectOpen { get; private set; }
 
     public DetailsWidgetViewModel DetailsWidgetViewModel { get; private set; }
+
+    public ProjectSectionViewModel(
+        IDomainEventPublisher domainEventPublisher,
+        IProjectSectionItemViewModelFactory projectSectionItemViewModelFactory,
+        IProjectContext projectContext,
+        IEditProjectNameAction editProjectNameAction,
+        IRibbonButtonFactory ribbonButtonFactory,
+        ISelectedProjectItemService selectedProjectItemService,
+        IWidgetContextFactory widgetContextFactory,
+        IClipboardService clipboardService,
+        SynchronizationContext uiSynchronizationContext,
+        ILogger<ProjectSectionViewModel> logger)
+    {
+        _domainEventPublisher = domainEventPublisher;
+        _projectSectionItemViewModelFactory = projectSectionItemViewModelFactory;
+        _projectContext = projectContext;
+        _editProjectNameAction = editProjectNameAction;
+        _selectedProjectItemService = selectedProjectItemService;
+        _uiSynchronizationContext = uiSynchronizationContext;
+        _logger = logger;
+
+        OpenProjectButton = ribbonButtonFactory.CreateOpenProjectActionButtonViewModel();
+        EditProjectNameCommand = new ProjectActionCommand(editProjectNameAction);
+        DetailsWidgetViewModel = new DetailsWidgetViewModel(widgetContextFactory.CreateDetailWidgetContext(), "Details",
+            uiSynchronizationContext, clipboardService);
+
+        _eventHandler = new _domainEventsHandler(this);
+        _domainEventPublisher.Subscribe<ProjectOpenedEvent>(_eventHandler);
+        _domainEventPublisher.Subscribe<ProjectClosedEvent>(_eventHandler);
+        _domainEventPublisher.Subscribe<ProjectItemDeletedEvent>(_eventHandler);
+        _domainEventPublisher.Subscribe<ProjectItemCreatedEvent>(_eventHandler);
+        _domainEventPublisher.Subscribe<RecordingFilterUpdatedEvent>(_eventHandler);
+        _domainEventPublisher.Subscribe<CalibratedMeasurementFilterUpdatedEvent>(_eventHandler);
+        _domainEventPublisher.Subscribe<MeasurementSubsetFilterUpdatedEvent>(_eventHandler);
+        _domainEventPublisher.Subscribe<ProjectItemEditedEvent>(_eventHandler);
+        _domainEventPublisher.Subscribe<ProjectModifiedEvent>(_eventHandler);
+        _domainEventPublisher.Subscribe<ProjectSavedEvent>(_eventHandler);
+        _domainEventPublisher.Subscribe<RecordingsReorderedEvent>(_eventHandler);
+
+        _selectedProjectItemService.SelectedProjectItemChanged += _onSelectedProjectItemChanged;
+    }
 
     private ISelectedProjectItemService _selectedProjectItemService;
 

@@ -85,8 +85,8 @@ public class HistogramWidget : GraphWidget
         plot.Plot.YLabel(viewModel.HistogramConfiguration.YAxisLabel);
         plot.Plot.Axes.Left.TickGenerator = viewModel.HistogramConfiguration.UnitType switch
         {
-            HistogramUnitType.Magnitude => new NumericAutomatic(),
-            HistogramUnitType.Scientific => new NumericAutomatic
+            HistogramUnitType.Count => new NumericAutomatic(),
+            HistogramUnitType.Concentration_pPerMl => new NumericAutomatic
             {
                 LabelFormatter = (value) => value.ToString("0.0E+0")
             },

@@ -30,8 +30,10 @@ public class PredicateExpressionField : TemplatedControl
     {            
         Operations =
         [
-            PredicateOperationType.EqualTo,
-            PredicateOperationType.NotEqualTo
+            PredicateOperationType.GreaterThan,
+            PredicateOperationType.LessThan,
+            PredicateOperationType.GreaterThanOrEqual,
+            PredicateOperationType.LessThanOrEqual
         ];
     }
 }

@@ -1,4 +1,3 @@
-using Application.Interfaces.Views;
 using Avalonia.Controls;
 
 namespace GUI.Views;

@@ -1,5 +1,6 @@
 using System.Threading;
 using Avalonia;
+using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
@@ -7,7 +8,6 @@ using Avalonia.Threading;
 using GUI.ViewModels.MainSection;
 using ScottPlot;
 using ScottPlot.Avalonia;
-using ScottPlot.Control;
 
 namespace GUI;
 
@@ -78,7 +78,7 @@ public abstract class GraphWidget : TemplatedControl
             OnInvoke = plot =>
             {
                 // Set default filename
-                var defaultTitle = plot.Plot.Axes.Title.Label.Text ?? "Plot";
+                var defaultTitle = plot.Axes.Title.Label.Text ?? "Plot";
                 menu.DefaultSaveImageFilename = defaultTitle + ".png";
                 menu.OpenSaveImageDialog(plot);
             }
@@ -90,8 +90,8 @@ public abstract class GraphWidget : TemplatedControl
             Label = "Autoscale",
             OnInvoke = plot =>
             {
-                plot.Plot.Axes.AutoScale();
-                plot.Refresh();
+                plot.Axes.AutoScale();
+                plot.PlotControl?.Refresh();
             }
         };
 
@@ -124,7 +124,8 @@ public abstract class GraphWidget : TemplatedControl
 
             var clickPosition = args.GetPosition(_plot);
         
-            var titleHeight = _plot.Plot.Axes.Title.Measure();
+            using var paint = Paint.NewDisposablePaint();
+            var titleHeight = _plot.Plot.Axes.Title.Measure(paint);
 
             var isTitleClicked = clickPosition.Y >= 0 && clickPosition.Y <= titleHeight;
         

@@ -170,7 +170,7 @@ namespace Application.Services.Actions.ProjectActions
             {
                 unitOfWork.BeginTransaction();
 
-                while (traceProcessingService.ConsumeBatches(vcaxSampleReader) > 0)
+                while (traceProcessingService.ConsumeBatches(vcaxSampleReader, batchSize_Samples: 25000, batchCount: 16) > 0)
                 {
                     if (cancellationToken.IsCancellationRequested)
                     {

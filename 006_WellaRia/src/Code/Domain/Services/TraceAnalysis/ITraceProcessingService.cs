@@ -6,7 +6,7 @@ namespace WellaRia.Services.TraceAnalysis;
 
 public interface ITraceProcessingService
 {
-	int ConsumeBatches(IVcaxSampleReader sampleContainer, int batchSize_Samples = 65536, int batchCount = 16);
+	int ConsumeBatches(IVcaxSampleReader sampleContainer, int batchSize_Samples, int batchCount);
 	IReadOnlyList<Blockade> ExtractBlockades(IUnitOfWork uow);
 	IReadOnlyList<Blockade> ExtractRemainingBlockades(IUnitOfWork uow);
 	void UpdateRecordingStats(Recording recording);

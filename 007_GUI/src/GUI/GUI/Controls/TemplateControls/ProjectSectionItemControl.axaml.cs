@@ -12,7 +12,9 @@ namespace GUI.Controls.TemplateControls;
 
 public partial class ProjectSectionItemControl : ProjectItemControl
 {
+    private static readonly DataFormat<string> _reorderDataFormat = DataFormat.CreateInProcessFormat<string>("ProjectSectionItemReorder");
     private Point? _dragStartPoint;
+    private PointerPressedEventArgs? _pressedEventArgs;
     private bool _ctrlHeldOnPress;
     private Border? _dropIndicator;
     
@@ -34,6 +36,7 @@ public partial class ProjectSectionItemControl : ProjectItemControl
                           && DataContext is IProjectSectionItemViewModel { ReorderSection: not null } 
             ? e.GetPosition(this) 
             : null;
+        _pressedEventArgs = _dragStartPoint is null ? null : e;
         
         base.OnPointerPressed(e);
     }
@@ -42,7 +45,7 @@ public partial class ProjectSectionItemControl : ProjectItemControl
     {
         base.OnPointerMoved(e);
         
-        if (_dragStartPoint is not { } startPoint || 
+        if (_dragStartPoint is not { } startPoint || _pressedEventArgs is not { } pressedEventArgs ||
             DataContext is not IProjectSectionItemViewModel vm) 
             return;
         
@@ -58,10 +61,10 @@ public partial class ProjectSectionItemControl : ProjectItemControl
         _draggedItem = vm;
         try
         {
-            var data = new DataObject();
-            data.Set(_reorderDataFormat, vm.ItemName);
+            var data = new DataTransfer();
+            data.Add(DataTransferItem.Create(_reorderDataFormat, vm.ItemName));
             
-            await DragDrop.DoDragDrop(e, data, DragDropEffects.Move);
+            await DragDrop.DoDragDropAsync(pressedEventArgs, data, DragDropEffects.Move);
         }
         finally
         {

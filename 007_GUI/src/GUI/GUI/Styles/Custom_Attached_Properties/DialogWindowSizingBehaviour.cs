@@ -1,4 +1,3 @@
-using Application.Logging;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
@@ -56,7 +55,7 @@ namespace GUI.Styles.Custom_Attached_Properties {
 
         private static void _onTemplateApplied(object? sender, TemplateAppliedEventArgs e) {
             if(sender is Window w && !Design.IsDesignMode)
-                ResizingManager.AttachResizeToWindow(window: w, args: e);
+                ResizingManager.AttachResizeToWindow(window: w, e: e);
         }
     }
 }

@@ -1,4 +1,3 @@
-using Application.Logging;
 using Avalonia;
 using Avalonia.Input;
 using Avalonia.Interactivity;

@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using Application.Logging;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;
@@ -102,9 +101,9 @@ namespace GUI.Styles.Custom_Attached_Properties {
                         : new(0, 0))
                     + offset;
             newRenderTransform = OverlayDragPosition.Clamp(
-                    position: newRenderTransform,
-                    parentBounds: parent.Bounds.Size,
-                    elementBounds: element.Bounds.Size);
+                    offset: newRenderTransform,
+                    parent: parent.Bounds.Size,
+                    element: element.Bounds.Size);
 
             element.RenderTransform = new TranslateTransform(newRenderTransform.X, newRenderTransform.Y);
             element.SetValue(_dragOriginProperty, (Point?)mousePosition);

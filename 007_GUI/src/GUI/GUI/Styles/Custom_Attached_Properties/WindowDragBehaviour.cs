@@ -1,4 +1,3 @@
-using Application.Logging;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using Avalonia.Media;
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 using GUI.Services.UserInputPrompts;
 using ReactiveUI;
 using System.Windows.Input;

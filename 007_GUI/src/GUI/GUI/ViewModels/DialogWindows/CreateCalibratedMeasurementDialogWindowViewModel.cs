@@ -4,6 +4,7 @@ using WellaRia.Entities.Measurements;
 using WellaRia.Entities.Measurements.Calibration.Validation;
 using WellaRia.Services.Recordings;
 using ReactiveUI;
+using GUI.ViewModels.ProjectItems;
 
 namespace GUI.ViewModels.DialogWindows;
 
@@ -61,7 +62,7 @@ public class CreateCalibratedMeasurementDialogWindowViewModel : ICreateCalibrate
         _calibrationTypeSliderViewModel = new TwoOptionSliderButtonViewModel<CalibrationType>(
             () => SelectedCalibrationType,
             value => SelectedCalibrationType = value,
-            CalibrationType.SizeAndZetaPotential, CalibrationType.SizeAndConcentration,
+            CalibrationType.SizeAndConcentration, CalibrationType.SizeAndZeta,
             "Size & Concentration", "Size & Zeta");
     }
 

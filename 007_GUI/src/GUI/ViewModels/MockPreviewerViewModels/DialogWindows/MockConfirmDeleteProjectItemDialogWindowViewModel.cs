@@ -12,6 +12,6 @@ public class MockConfirmDeleteProjectItemDialogWindowViewModel : IConfirmDeleteP
     public string ItemName { get; set; } = "Si35_M5_CPN100_-600Pa_200mV";
     public string ItemListText => string.Empty;
     public bool CanSuppressPrompt => true;
-    public IButtonViewModel ActionButtonViewModel { get; } = new ButtonViewModel(null, null, "Delete");
-    public IButtonViewModel CancelButtonViewModel { get; } = new ButtonViewModel(null, null, "Cancel");
+    public IButtonViewModel ActionButtonViewModel { get; } = new ButtonViewModel(null, null, "Delete", null);
+    public IButtonViewModel CancelButtonViewModel { get; } = new ButtonViewModel(null, null, "Cancel", null);
 }

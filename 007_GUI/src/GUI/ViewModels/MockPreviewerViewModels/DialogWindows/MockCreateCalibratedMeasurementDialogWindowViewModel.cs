@@ -3,14 +3,15 @@ using Avalonia.Controls;
 using Avalonia.Media;
 using GUI.Services.MockServices;
 using GUI.ViewModels.DialogWindows;
+using GUI.ViewModels.ProjectItems;
 using GUI.ViewModels.MockPreviewerViewModels.ProjectSection;
 
 namespace GUI.ViewModels.MockPreviewerViewModels.DialogWindows;
 
 public class MockCreateCalibratedMeasurementDialogWindowViewModel : ICreateCalibratedMeasurementDialogWindowViewModel
 {
-    public IButtonViewModel ConfirmButtonViewModel { get; } = new MockButtonViewModel(caption: "Calibrate");
-    public IButtonViewModel CancelButtonViewModel { get; } = new MockButtonViewModel(caption: "Cancel");
+    public IButtonViewModel ConfirmButtonViewModel { get; } = new MockButtonViewModel(text: "Calibrate");
+    public IButtonViewModel CancelButtonViewModel { get; } = new MockButtonViewModel(text: "Cancel");
     public ICalibratedMeasurementSelectionViewModel SelectionViewModel { get; } = new MockCalibratedMeasurementSelectionViewModel();
     public double? CalibrationParticleZetaMean { get; set; }
     public double? NanoporeZeta { get; set; }
@@ -18,7 +19,7 @@ public class MockCreateCalibratedMeasurementDialogWindowViewModel : ICreateCalib
     public string? NanoporeZetaLabel { get; } = "Nanopore Zeta";
     public bool NanoporeZetaIsVisible { get; } = true;
     public bool CalibrationParticleZetaIsVisible { get; } = true;
-    public IButtonViewModel PerformDataQualityCheckButtonViewModel { get; } = new MockButtonViewModel(caption: "Check Selection");
+    public IButtonViewModel PerformDataQualityCheckButtonViewModel { get; } = new MockButtonViewModel(text: "Check Selection");
     public CalibrationType SelectedCalibrationType { get; set;} = CalibrationType.SizeAndZeta;
     public bool AllTestsPassed { get; } = true;
     public bool TestInProgress { get; }
@@ -29,7 +30,7 @@ public class MockCreateCalibratedMeasurementDialogWindowViewModel : ICreateCalib
     public MockCreateCalibratedMeasurementDialogWindowViewModel()
     {
         CalibrationTypeSliderViewModel = new TwoOptionSliderButtonViewModel<CalibrationType>(() => SelectedCalibrationType, value
-            => SelectedCalibrationType = value, CalibrationType.SizeAndZeta, CalibrationType.SingleParticleAnalysis,
+            => SelectedCalibrationType = value, CalibrationType.SizeAndConcentration, CalibrationType.SizeAndZeta,
             "Size & Concentration", "Size & Zeta");
     }
 

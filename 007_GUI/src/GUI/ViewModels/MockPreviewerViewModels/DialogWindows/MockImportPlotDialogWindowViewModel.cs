@@ -8,7 +8,7 @@ public class MockImportPlotDialogWindowViewModel : IImportPlotDialogWindowViewMo
 {
     public string TitleText => "Import Recordings";
     public string BodyText => "Add the imported recordings to the open plot \"Scatter plot 2\", or show them in a new plot?";
-    public IButtonViewModel AddButtonViewModel { get; } = new ButtonViewModel(ReactiveCommand.Create(() => { }), caption: "Add");
-    public IButtonViewModel NewButtonViewModel { get; } = new ButtonViewModel(ReactiveCommand.Create(() => { }), caption: "New");
-    public IButtonViewModel CancelButtonViewModel { get; } = new ButtonViewModel(ReactiveCommand.Create(() => { }), caption: "Cancel");
+    public IButtonViewModel AddButtonViewModel { get; } = new ButtonViewModel(ReactiveCommand.Create(() => { }), null, "Add", null);
+    public IButtonViewModel NewButtonViewModel { get; } = new ButtonViewModel(ReactiveCommand.Create(() => { }), null, "New", null);
+    public IButtonViewModel CancelButtonViewModel { get; } = new ButtonViewModel(ReactiveCommand.Create(() => { }), null, "Cancel", null);
 }

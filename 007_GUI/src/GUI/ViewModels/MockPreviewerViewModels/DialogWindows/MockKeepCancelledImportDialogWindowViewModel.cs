@@ -8,6 +8,6 @@ public class MockKeepCancelledImportDialogWindowViewModel : IKeepCancelledImport
 {
     public string TitleText => "Import Cancelled";
     public string BodyText => "3 recordings were imported before you cancelled.\n\nKeep them in the project or delete them?";
-    public IButtonViewModel KeepButtonViewModel { get; } = new ButtonViewModel(ReactiveCommand.Create(() => { }), caption: "Keep");
-    public IButtonViewModel DeleteButtonViewModel { get; } = new ButtonViewModel(ReactiveCommand.Create(() => { }), caption: "Delete");
+    public IButtonViewModel KeepButtonViewModel { get; } = new ButtonViewModel(ReactiveCommand.Create(() => { }), null, "Keep", null);
+    public IButtonViewModel DeleteButtonViewModel { get; } = new ButtonViewModel(ReactiveCommand.Create(() => { }), null, "Delete", null);
 }

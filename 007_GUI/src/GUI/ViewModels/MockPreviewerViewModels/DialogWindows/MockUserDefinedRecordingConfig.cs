@@ -11,6 +11,7 @@ public class MockUserDefinedRecordingConfig : IRecordingConfiguration, IUserDefi
     public string DeviceType => "NPS";
 
     public event EventHandler? ConfigurationChanged;
+    public bool ConfigurationIsValid() => true;
     public string InvestigationId { get; set; } = "Mock Investigation Id";
     public string Name { get; set; } = "Mock Name";
     public string NanoporeId { get; set; } = "Mock Nanopore Id";

@@ -7,7 +7,6 @@ using GUI.ViewModels.DialogWindows;
 using Application.Services.Actions.ProjectActions;
 using System.ComponentModel;
 using WellaRia.Services.ProjectItem;
-using GUI.ViewModels.Button;
 using IdsInfrastructure.Services.Tabs;
 
 // ReSharper disable CommentTypo

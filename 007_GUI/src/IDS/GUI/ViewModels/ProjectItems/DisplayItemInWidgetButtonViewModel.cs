@@ -4,6 +4,7 @@ using Avalonia.Media;
 using Avalonia.Media.Imaging;
 using WellaRia.ValueObjects;
 using IdsInfrastructure.Services.ProjectItems;
+using GUI.Services.Project;
 using IdsInfrastructure.Services.Tabs;
 using IdsInfrastructure.Services.Windows;
 using Microsoft.Extensions.Logging;

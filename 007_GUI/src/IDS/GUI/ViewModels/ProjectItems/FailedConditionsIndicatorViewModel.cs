@@ -1,6 +1,5 @@
 using Avalonia.Media;
 using WellaRia.Entities.Measurements.Calibration.Validation;
-using WellaRia.Interfaces.Entities;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

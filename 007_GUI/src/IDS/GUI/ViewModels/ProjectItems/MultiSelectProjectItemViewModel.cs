@@ -1,9 +1,7 @@
 using Domain.Services.DomainEvents;
-using Domain.Services.Project;
 using WellaRia.Entities;
 using WellaRia.Entities.Measurements;
 using WellaRia.Entities.Measurements.Calibration;
-using WellaRia.Enums;
 using WellaRia.Services.ProjectItem;
 using WellaRia.ValueObjects;
 using IdsInfrastructure.Services.ProjectItems;

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System;
 using System.Threading;
-using Application.Constants;
 using Application.Services.Actions.ProjectActions;
 using Application.Services.Actions.WidgetActions;
-using Application.Services.ProjectItemServices.Properties;
 using WellaRia.Entities;
 using WellaRia.Entities.Measurements;
 using WellaRia.Other.Widgets;
@@ -108,44 +106,44 @@ public class WidgetViewModelFactory : IWidgetViewModelFactory
             case CalibratedMeasurement calibratedMeasurement:
                 switch (calibratedMeasurement.CalibrationType)
                 {
-                    case CalibrationType.TwoDVertical:
+                    case CalibrationType.SizeAndConcentration:
                         availableUnitTypes = new List<HistogramUnitType>(3)
                         {
-                            HistogramUnitType.IdsBse,
-                            HistogramUnitType.IdsSe,
-                            HistogramUnitType.Valmemex
+                            HistogramUnitType.Percentage,
+                            HistogramUnitType.Count,
+                            HistogramUnitType.Concentration_pPerMl
                         };
-                        histogramConfig.UnitType = HistogramUnitType.Valmemex;
+                        histogramConfig.UnitType = HistogramUnitType.Concentration_pPerMl;
                         histogramWidgetContext.UpdateHistogramConfiguration(histogramConfig);
                         break;
                     default:
                         availableUnitTypes = new List<HistogramUnitType>(2)
                         {
-                            HistogramUnitType.IdsBse,
-                            HistogramUnitType.IdsSe
+                            HistogramUnitType.Percentage,
+                            HistogramUnitType.Count
                         };
                         break;
                 }
                 break;
             
             case MeasurementSubset measurementSubset:
-                if (uow.CalibratedMeasurementRepository.GetFromMeasurementSubset(measurementSubset).CalibrationType == CalibrationType.TwoDVertical)
+                if (uow.CalibratedMeasurementRepository.GetFromMeasurementSubset(measurementSubset).CalibrationType == CalibrationType.SizeAndConcentration)
                 {
                     availableUnitTypes = new List<HistogramUnitType>(3)
                     {
-                        HistogramUnitType.IdsBse,
-                        HistogramUnitType.IdsSe,
-                        HistogramUnitType.Valmemex
+                        HistogramUnitType.Percentage,
+                        HistogramUnitType.Count,
+                        HistogramUnitType.Concentration_pPerMl
                     };
-                    histogramConfig.UnitType = HistogramUnitType.Valmemex;
+                    histogramConfig.UnitType = HistogramUnitType.Concentration_pPerMl;
                     histogramWidgetContext.UpdateHistogramConfiguration(histogramConfig);
                 }
                 else
                 {
                     availableUnitTypes = new List<HistogramUnitType>(2)
                     {
-                        HistogramUnitType.IdsBse,
-                        HistogramUnitType.IdsSe
+                        HistogramUnitType.Percentage,
+                        HistogramUnitType.Count
                     };
                 }
                 break;
@@ -153,8 +151,8 @@ public class WidgetViewModelFactory : IWidgetViewModelFactory
             default:
                 availableUnitTypes = new List<HistogramUnitType>(2)
                 {
-                    HistogramUnitType.IdsBse,
-                    HistogramUnitType.IdsSe
+                    HistogramUnitType.Percentage,
+                    HistogramUnitType.Count
                 };
                 break;
         }

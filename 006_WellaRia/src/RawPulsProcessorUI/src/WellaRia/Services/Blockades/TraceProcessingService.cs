@@ -25,7 +25,7 @@ public class TraceProcessingService : ITraceProcessingService
         _blockadesExtractedFromCurrentBatches = true;
     }
 
-    public int ConsumeBatches(IVcaxSampleReader sampleContainer, int batchSize_Samples = 65536, int batchCount = 16)
+    public int ConsumeBatches(IVcaxSampleReader sampleContainer, int batchSize_Samples, int batchCount)
     {
         if (!_blockadesExtractedFromCurrentBatches)
         {

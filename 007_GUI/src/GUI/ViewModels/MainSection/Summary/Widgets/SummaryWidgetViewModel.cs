@@ -88,7 +88,7 @@ public class SummaryWidgetViewModel : IWidgetViewModel
                 sb.Append(item.Title);
                 sb.Append('\t');
                 sb.Append(item.PrimaryEntry);
-                if (item.Unit.HasValue && item.Unit.Value != WellaRia.ValueObjects.PhysicalUnits.None)
+                if (item.Unit.HasValue && item.Unit.Value != WellaRia.ValueObjects.PhysicalUnits.Unitless)
                 {
                     sb.Append(' ');
                     sb.Append(item.Unit.Value.GetDescription());

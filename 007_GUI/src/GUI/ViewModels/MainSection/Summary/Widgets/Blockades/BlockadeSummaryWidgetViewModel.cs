@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using Application.Services.Actions.WidgetActions;
-using GUI.ViewModels.Button;
 using WellaRia.Entities;
 using WellaRia.Entities.Measurements;
 using WellaRia.Entities.SelectionCriteria;
@@ -23,6 +22,7 @@ public class BlockadeSummaryWidgetViewModel : IBlockadeSummaryWidgetViewModel
     {
         PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(Blockades)));
         PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(PageNumber)));
+        PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(ContainsParticleData)));
         PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(TotalPages)));
         PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(PageNumberDisplay)));
         PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(IsFirstPage)));
@@ -37,6 +37,7 @@ public class BlockadeSummaryWidgetViewModel : IBlockadeSummaryWidgetViewModel
     public IButtonViewModel PreviousPageButton { get; }
     public IButtonViewModel ExportCsvButton { get; }
     public int PageNumber => _blockadeSummaryWidgetContext.BlockadeSummaryConfiguration.CurrentPageIndex + 1;
+    public bool ContainsParticleData => _blockadeSummaryWidgetContext.ProjectItemsInContext.Any(h => _projectItemHandleService.ResolveHandle(h) is CalibratedMeasurement or MeasurementSubset);
     public int TotalPages => _blockadeSummaryWidgetContext.GetTotalPageCount();
     public string PageNumberDisplay => $"{PageNumber} / {TotalPages}";
     public bool IsFirstPage => _blockadeSummaryWidgetContext.BlockadeSummaryConfiguration.CurrentPageIndex == 0;
@@ -69,15 +70,15 @@ public class BlockadeSummaryWidgetViewModel : IBlockadeSummaryWidgetViewModel
     {
         var blockadeSummaryOrderingType = orderingName switch
         {
-            "Baseline Current (nA)" => PredicateProperty.BaselineCurrent,
-            "Blockade Magnitude (nA)" => PredicateProperty.BlockadeMagnitude,
-            "RMS (nA)" => PredicateProperty.Rms,
-            "FWHM (ms)" => PredicateProperty.TAU_Fwhm,
-            "FWQM (ms)" => PredicateProperty.TAU_Fwqm,
-            "Duration (ms)" => PredicateProperty.TAU_Event,
-            "Particle Diameter (nm)" => PredicateProperty.ParticleDiameter,
-            "Particle Volume (nm3)" => PredicateProperty.ParticleVolume,
-            "Particle Zeta (mV)" => PredicateProperty.ParticleZeta,
+            "Baseline Current (nA)" => PredicateProperty.BlockadeBaseline_nA,
+            "Blockade Magnitude (nA)" => PredicateProperty.BlockadeMagnitude_nA,
+            "RMS (nA)" => PredicateProperty.ParticleBlockadeAverageNoise_nA,
+            "FWHM (ms)" => PredicateProperty.ParticleFWHM_ms,
+            "FWQM (ms)" => PredicateProperty.ParticleFWQM_ms,
+            "Duration (ms)" => PredicateProperty.ParticleDwellTime_ms,
+            "Particle Diameter (nm)" => PredicateProperty.ParticleDiameter_nM,
+            "Particle Volume (nm3)" => PredicateProperty.ParticleVolume_nMCubed,
+            "Particle Zeta (mV)" => PredicateProperty.ParticleCharge_mV,
             _ => throw new ArgumentException("Unknown ordering name: " + orderingName)
         };
         _changeBlockadeSummaryOrderingAction.ChangeOrdering(blockadeSummaryOrderingType);

@@ -1,0 +1,98 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Headless;
+using GUI.ViewModels;
+using GUI.Views;
+using Microsoft.Extensions.DependencyInjection;
+using ReactiveUI.Avalonia;
+
+// One Avalonia application per process: the tests share it, one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GUI.Tests;
+
+public static class TestAppBuilder
+{
+    public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<App>()
+        .UseHeadless(new AvaloniaHeadlessPlatformOptions())
+        .UseReactiveUI(_ => { });
+}
+
+public class GuiStartTests
+{
+    private static readonly HeadlessUnitTestSession _session = _startSession();
+
+    private static HeadlessUnitTestSession _startSession()
+    {
+        // Keep the user config, logs and working folders of the start out of the real home folder.
+        string home = Directory.CreateTempSubdirectory("gui-tests-").FullName;
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(home, "data")).FullName);
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(home, "config")).FullName);
+        return HeadlessUnitTestSession.StartNew(typeof(TestAppBuilder));
+    }
+
+    private static Task<(ClassicDesktopStyleApplicationLifetime Lifetime, Window? FirstWindow)> _startApp(params string[] args) => _session.Dispatch(() =>
+    {
+        // The session's application is already set up; the start runs on an App given its own lifetime and arguments.
+        var lifetime = new ClassicDesktopStyleApplicationLifetime { Args = args };
+        new App { ApplicationLifetime = lifetime }.OnFrameworkInitializationCompleted();
+        return (lifetime, lifetime.MainWindow);
+    }, CancellationToken.None);
+
+    [Fact]
+    public async Task EveryServiceThatServiceRegisterRegistersResolves()
+    {
+        List<string> failures = await _session.Dispatch(() =>
+        {
+            IServiceCollection services = App.CreateServiceCollection();
+            using ServiceProvider provider = services.BuildServiceProvider();
+            var failed = new List<string>();
+            foreach (ServiceDescriptor descriptor in services.Where(d => !d.ServiceType.IsGenericTypeDefinition))
+            {
+                try
+                {
+                    provider.GetRequiredService(descriptor.ServiceType);
+                }
+                catch (Exception e)
+                {
+                    failed.Add($"{descriptor.ServiceType}: {e.Message}");
+                }
+            }
+            return failed;
+        }, CancellationToken.None);
+
+        Assert.Empty(failures);
+    }
+
+    [Fact]
+    public async Task SecondInstanceArgumentShowsOnlyTheInstanceAlreadyRunningWindow()
+    {
+        var (lifetime, _) = await _startApp("--instance-already-running");
+        await Task.Delay(200);
+
+        bool onlyThatWindow = await _session.Dispatch(
+            () => lifetime.MainWindow is InstanceAlreadyRunningWindow && !lifetime.Windows.Any(w => w is SplashScreen or MainWindow),
+            CancellationToken.None);
+        Assert.True(onlyThatWindow);
+    }
+
+    [Fact]
+    public async Task StartShowsTheSplashScreenThenTheMainWindow()
+    {
+        var (lifetime, firstWindow) = await _startApp();
+        Assert.IsType<SplashScreen>(firstWindow);
+
+        bool mainWindowShown = false;
+        for (int i = 0; i < 100 && !mainWindowShown; i++)
+        {
+            await Task.Delay(100);
+            mainWindowShown = await _session.Dispatch(
+                () => lifetime.MainWindow is MainWindow { IsVisible: true, DataContext: IMainWindowViewModel }
+                      && !lifetime.Windows.Any(w => w is SplashScreen),
+                CancellationToken.None);
+        }
+
+        Assert.True(mainWindowShown);
+    }
+}
