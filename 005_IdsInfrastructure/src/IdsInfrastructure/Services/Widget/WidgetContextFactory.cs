@@ -46,7 +46,7 @@ namespace IdsInfrastructure.Services.Widget
 
         public BlockadeSummaryWidgetContext CreateBlockadeSummaryWidgetContext()
         {
-            var blockadeSummaryConfiguration = new BlockadeSummaryConfiguration(0, 100, PredicateProperty.ParticleDiameter_nM, true);
+            var blockadeSummaryConfiguration = new BlockadeSummaryConfiguration(0, 100, PredicateProperty.ParticleStartTime_s, true);
             var blockadeSummaryDataService = _graphDataServiceFactory.CreateBlockadeSummaryService(blockadeSummaryConfiguration);
             var contextLogger = _loggerFactory.CreateLogger<BlockadeSummaryWidgetContext>();
             return new BlockadeSummaryWidgetContext(contextLogger, blockadeSummaryDataService, _projectItemHandleService, blockadeSummaryConfiguration, _projectItemNameService);

@@ -12,7 +12,6 @@ using IdsInfrastructure.DataStructures.Widgets.Graphing;
 
 namespace IdsInfrastructure.Services.Widget.Graphing;
 
-
     public class ProjectItemHistogramDataService : ProjectItemGraphDataService
     {
 	private IProjectContext _projectContext;

@@ -11,7 +11,6 @@ using WellaRia.ValueObjects;
 
 namespace IdsInfrastructure.Services.Widget.Graphing;
 
-
     public class ProjectItemScatterPlotDataService : ProjectItemGraphDataService
     {
 	readonly ILogger<ProjectItemScatterPlotDataService> _logger;
