@@ -90,7 +90,7 @@ public class BlockadeRepository:IBlockadeRepository
         return _blockadeQueryService.GetPageFromBlockades(blockadeQuery,pageIndex, pageSize, orderByExpression, true).ToList();
     }
 
-    public Blockade? GetLatestBlockade() => _blockadeQueryService.GetAll().OrderByDescending(b => b.Id).FirstOrDefault();
+    public Blockade? GetLatestBlockade() => _blockadeQueryService.GetAll().OrderByDescending(b => (long)b.Id).FirstOrDefault();
 
     public GraphPoints GetHistogramDataFromRecording(Recording recording,
         HistogramConfiguration histogramConfiguration)

@@ -57,7 +57,7 @@ namespace IdsInfrastructure.Services.Widget
         private List<List<object>> _swapColumnsWithRows(List<IDictionary<string, object>> rows)
         {
             List<List<object>> columnsAsRows = [];
-            for (var colIndex = 0; colIndex < rows[0].Count; colIndex++)
+            for (var colIndex = 0; colIndex < (rows.FirstOrDefault()?.Count ?? 0); colIndex++)
             {
                 // each list item will contain the name of the column as well as the value for each project item summary
                 List<object> row = [];

@@ -1,0 +1,233 @@
+using Application.Services.Actions.ProjectActions;
+using Application.Services.Actions.ProjectItemActions;
+using WellaRia.Entities.Measurements;
+using WellaRia.Entities.Recordings;
+using WellaRia.Entities.SelectionCriteria;
+
+namespace Application.Tests;
+
+/// The project's jobs through the actions, on the real infrastructure (SQLite project files, the archive tool).
+public sealed class ActionTests : IDisposable
+{
+    readonly string _dir = Directory.CreateTempSubdirectory("app-tests-").FullName;
+    readonly List<TestApp> _apps = new();
+
+    public void Dispose()
+    {
+        _apps.ForEach(app => app.Dispose());
+        Directory.Delete(_dir, true);
+    }
+
+    string Dir(string name) => Directory.CreateDirectory(Path.Combine(_dir, name)).FullName;
+
+    TestApp NewApp(params string[] arguments)
+    {
+        var app = new TestApp(arguments);
+        _apps.Add(app);
+        return app;
+    }
+
+    /// A new app with a project created by OpenProjectAction in the (empty) folder.
+    async Task<TestApp> CreateProject(string folder)
+    {
+        var app = NewApp();
+        app.Answers.ProjectDirectory = folder;
+        await app.Get<IOpenProjectAction>().ExecuteAsync();
+        Assert.True(app.Context.ProjectContextIsSet, string.Join("\n", app.Windows.Errors));
+        return app;
+    }
+
+    async Task Import(TestApp app, string archive)
+    {
+        app.Windows.ArchivesToImport = new[] { archive };
+        await app.Get<IImportRecordingsAction>().ExecuteAsync();
+    }
+
+    static string Archive(string dir) => Archives.Create(dir, "run.idf2", ("cal", true), ("sample", false));
+
+    [Fact]
+    public async Task CreateImportSaveAndReopen()
+    {
+        string folder = Dir("Beads");
+        TestApp app = await CreateProject(folder);
+        Assert.Equal("Beads", app.Context.ProjectName);
+
+        await Import(app, Archive(_dir));
+        Assert.True(app.Windows.Errors.Count == 0, string.Join("\n", app.Windows.Errors));
+        Assert.Equal(new[] { "cal", "sample" }, app.Recordings().Select(r => r.SampleName).Order());
+        Assert.All(app.Recordings(), r => Assert.True(app.Item(uow => uow.BlockadeRepository.GetBlockadeCountFromRecording(r)) > 0));
+        Assert.True(app.Context.HasUnsavedChanges);
+
+        await app.Get<SaveProjectAction>().ExecuteAsync();
+        Assert.False(app.Context.HasUnsavedChanges);
+        app.Context.CloseCurrentProject();
+
+        TestApp reopened = NewApp();
+        reopened.Answers.ProjectDirectory = folder;
+        await reopened.Get<IOpenProjectAction>().ExecuteAsync();
+        Assert.Equal("Beads", reopened.Context.ProjectName);
+        Assert.Equal(2, reopened.Recordings().Count);
+    }
+
+    [Fact]
+    public async Task Startup_OpensTheProjectGivenAsTheFirstArgument()
+    {
+        string folder = Dir("Startup");
+        TestApp app = await CreateProject(folder);
+        await app.Get<SaveProjectAction>().ExecuteAsync();
+        app.Context.CloseCurrentProject();
+
+        TestApp started = NewApp(Directory.GetFiles(folder, "*.Idsproj").Single());
+
+        Assert.Equal("Startup", started.Context.ProjectName);
+    }
+
+    [Fact]
+    public async Task OpenProject_AsksWhichProjectWhenTheFolderHoldsSeveral()
+    {
+        string folder = Dir("Several");
+        TestApp app = await CreateProject(folder);
+        await app.Get<SaveProjectAction>().ExecuteAsync();
+        app.Context.CloseCurrentProject();
+        string project = Directory.GetFiles(folder, "*.Idsproj").Single();
+        File.Copy(project, Path.Combine(folder, "Other.Idsproj"));
+
+        TestApp reopened = NewApp();
+        reopened.Answers.ProjectDirectory = folder;
+        List<string>? offered = null;
+        reopened.Answers.ChooseProject = paths => (offered = paths.ToList()).Single(p => p.EndsWith("Other.Idsproj"));
+        await reopened.Get<IOpenProjectAction>().ExecuteAsync();
+
+        Assert.Equal(2, offered!.Count);
+        Assert.True(reopened.Context.ProjectContextIsSet);
+    }
+
+    [Fact]
+    public async Task ArchivesBesideANewProject_AreOfferedForImport()
+    {
+        string folder = Dir("WithArchive");
+        Archive(folder);
+        TestApp app = NewApp();
+        app.Answers.ProjectDirectory = folder;
+        app.Answers.ChooseArchives = paths => paths.ToList();
+        await app.Get<IOpenProjectAction>().ExecuteAsync();
+
+        Assert.Equal(2, app.Recordings().Count);
+    }
+
+    [Fact]
+    public async Task ImportingAnArchiveAgain_SkipsItsRecordingsAsDuplicates()
+    {
+        TestApp app = await CreateProject(Dir("Dup"));
+        string archive = Archive(_dir);
+        var import = app.Get<IImportRecordingsAction>();
+
+        await import.ImportArchiveFilesAsync(new[] { archive }, checkForDuplicates: true, CancellationToken.None);
+        await import.ImportArchiveFilesAsync(new[] { archive }, checkForDuplicates: true, CancellationToken.None);
+
+        Assert.Equal(2, app.Recordings().Count);
+        Assert.Contains(app.Windows.Errors, e => e.Contains("Skipped 2 recording(s)"));
+    }
+
+    [Theory]
+    [InlineData(true, 1)]
+    [InlineData(false, 0)]
+    public async Task CancelledImport_KeepsOrRemovesWhatWasImportedBeforeTheCancel(bool keep, int recordingsLeft)
+    {
+        TestApp app = await CreateProject(Dir("Cancel"));
+        using var cancellation = new CancellationTokenSource();
+        // the user cancels while the second recording is being read
+        app.Windows.OnLoadingText = text => { if (text.Contains("Recording 2 of 2")) cancellation.Cancel(); };
+        app.Answers.KeepCancelledImport = keep;
+
+        ImportProblems? problems = await app.Get<IImportRecordingsAction>()
+            .ImportArchiveFilesAsync(new[] { Archive(_dir) }, checkForDuplicates: false, cancellation.Token);
+
+        Assert.Null(problems);
+        Assert.Equal(1, app.Answers.KeepCancelledImportAsked);
+        Assert.Equal(recordingsLeft, app.Recordings().Count);
+    }
+
+    /// Calibrates the imported sample recording against the calibration recording, as the user sets it up in the prompt.
+    static async Task Calibrate(TestApp app)
+    {
+        var config = new UserDefinedCalibrationConfig(app.Get<WellaRia.Services.ProjectItem.IProjectItemHandleService>())
+        {
+            CalibratedMeasurementName = "Calibrated"
+        };
+        foreach (var recording in app.Recordings())
+            config.AddHandleToSelection(app.Handle(recording));
+        app.Answers.Calibration = () => config;
+        await app.Get<CalibrateAction>().ExecuteAsync();
+    }
+
+    [Fact]
+    public async Task Calibrate_MakesTheCalibratedMeasurement_AndItsRecordingsCanNoLongerBeEditedOrDeleted()
+    {
+        TestApp app = await CreateProject(Dir("Calibrate"));
+        await Import(app, Archive(_dir));
+
+        await Calibrate(app);
+
+        Assert.Empty(app.Windows.Errors);
+        var calibrated = app.Item(uow => uow.CalibratedMeasurementRepository.GetAll().ToList()).Single();
+        Assert.Equal("Calibrated", calibrated.Name);
+        Assert.Equal(2, app.Item(uow => uow.MeasurementRepository.GetAllSampleMeasurements().Count() + uow.MeasurementRepository.GetAllCalibrationMeasurements().Count()));
+        Assert.True(app.Item(uow => uow.ParticleRepository.GetParticleCountFromCalibratedMeasurement(calibrated)) > 0);
+
+        app.Select(app.Recordings().Single(r => r.SampleName == "sample"));
+        Assert.False(app.Get<EditRecordingAction>().CanExecute());
+        Assert.False(app.Get<DeleteProjectItemAction>().CanExecute());
+    }
+
+    [Fact]
+    public async Task DeleteRecording_RemovesAnUnusedRecording()
+    {
+        TestApp app = await CreateProject(Dir("Delete"));
+        await Import(app, Archive(_dir));
+        app.Select(app.Recordings().First());
+
+        Assert.True(app.Get<DeleteProjectItemAction>().CanExecute());
+        await app.Get<DeleteProjectItemAction>().ExecuteAsync();
+
+        Assert.Single(app.Recordings());
+    }
+
+    [Theory]
+    [InlineData(PredicateProperty.BlockadeMagnitude_nA, true)]
+    [InlineData(PredicateProperty.ParticleDiameter_nM, false)]
+    public async Task RecordingFilter_TakesBlockadePropertiesOnly(PredicateProperty property, bool accepted)
+    {
+        TestApp app = await CreateProject(Dir("Filter"));
+        await Import(app, Archive(_dir));
+        Recording recording = app.Recordings().First();
+        app.Select(recording);
+        app.Answers.DefineFilter = configuration =>
+            new UserDefinedRecordingFilterConfiguration(new() { new RecordingFilterClause(property, PredicateOperationType.GreaterThan, 0.1) });
+
+        await app.Get<SetRecordingFilterAction>().ExecuteAsync();
+
+        var filter = app.Item(uow => uow.RecordingRepository.Get(recording.Id).Filter);
+        Assert.Equal(accepted ? 1 : 0, filter?.UserDefinedClauses.Count() ?? 0);
+        Assert.Equal(accepted, app.Windows.Errors.Count == 0);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public async Task ExportAllStatistics_WritesTheRecordingAndCalibratedMeasurementCsvs(bool calibrated)
+    {
+        TestApp app = await CreateProject(Dir("Export"));
+        await Import(app, Archive(_dir));
+        if (calibrated) await Calibrate(app);
+        app.Answers.StatisticsDirectory = Dir("out");
+
+        await app.Get<ExportAllStatisticsAction>().ExecuteAsync();
+
+        Assert.True(app.Windows.Errors.Count == 0, string.Join("\n", app.Windows.Errors));
+        var files = Directory.GetFiles(app.Answers.StatisticsDirectory).Select(Path.GetFileName).ToList();
+        Assert.Contains(files, f => f!.StartsWith("Export Recordings "));
+        Assert.Contains(files, f => f!.StartsWith("Export Calibrated Measurements "));
+        Assert.Contains("sample", File.ReadAllText(Directory.GetFiles(app.Answers.StatisticsDirectory, "*Recordings*").Single()));
+    }
+}
