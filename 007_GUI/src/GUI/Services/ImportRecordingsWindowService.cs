@@ -38,7 +38,7 @@ public class ImportRecordingsWindowService : IImportRecordingsWindowService
             [
                 new FilePickerFileType("Archive File")
                 {
-                    Patterns = [ "*.Lannerel", "*.Idf2" ]
+                    Patterns = [ "*.lannerel", "*.idf2" ]
                 }
             ]
         };

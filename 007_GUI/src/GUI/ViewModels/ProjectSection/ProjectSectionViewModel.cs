@@ -131,7 +131,7 @@ public class ProjectSectionViewModel : INotifyPropertyChanged, IProjectSectionVi
         _logger = logger;
 
         OpenProjectButton = ribbonButtonFactory.CreateOpenProjectActionButtonViewModel();
-        EditProjectNameCommand = new ProjectActionCommand(editProjectNameAction);
+        EditProjectNameCommand = ReactiveUI.ReactiveCommand.CreateFromTask(editProjectNameAction.ExecuteAsync); // ProjectActionCommand never re-queries CanExecute: the button stayed disabled after a project opened
         DetailsWidgetViewModel = new DetailsWidgetViewModel(widgetContextFactory.CreateDetailWidgetContext(), "Details",
             uiSynchronizationContext, clipboardService);
 
