@@ -120,10 +120,10 @@ public sealed class ActionTests : IDisposable
     {
         TestApp app = await CreateProject(Dir("Dup"));
         string archive = Archive(_dir);
-        var import = app.Get<IImportRecordingsAction>();
 
-        await import.ImportArchiveFilesAsync(new[] { archive }, checkForDuplicates: true, CancellationToken.None);
-        await import.ImportArchiveFilesAsync(new[] { archive }, checkForDuplicates: true, CancellationToken.None);
+        // the ribbon's Import Recordings, twice
+        await Import(app, archive);
+        await Import(app, archive);
 
         Assert.Equal(2, app.Recordings().Count);
         Assert.Contains(app.Windows.Errors, e => e.Contains("Skipped 2 recording(s)"));

@@ -71,7 +71,7 @@ public class ImportRecordingsAction(
                 await loadingPromptDialogWindowService.ShowLoadingPromptDialog("Importing Recordings...");
                 cancellation = new CancellationTokenSource();
                 loadingPromptDialogWindowService.AllowCancellation(cancellation);
-                problems = await ImportArchiveFilesAsync(archiveFilePaths, checkForDuplicates: false,
+                problems = await ImportArchiveFilesAsync(archiveFilePaths, checkForDuplicates: true,
                     cancellation.Token, plotChoice.Tab);
             }
             catch (Exception e)
