@@ -46,4 +46,25 @@ public class ProjectTests : IDisposable
         using var uow = recovered.CreateUnitOfWork();
         Assert.Equal("R1", Assert.Single(uow.RecordingRepository.GetAllRecordings()).SampleName);
     }
+
+    [Fact]
+    public void ALaterRunFindsTheUserConfig_EvenWhenTheDataFolderDidNotExistYet()
+    {
+        string dataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME")!;
+        string missing = Path.Combine(dataHome, "not-yet");
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", missing);
+        try
+        {
+            var config = new UserConfigFactory().CreateDefaultUserConfig();
+            config.UpdateProjectPaths("p.Idsproj", "work");
+            new UserConfigRepository().UpdateAndPersistUserConfig(config);
+            Directory.CreateDirectory(missing); // e.g. made by another program before the next run
+
+            Assert.Equal("work", new UserConfigRepository().RetrieveUserConfig()?.LastWorkingDirectoryPath);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
+        }
+    }
 }

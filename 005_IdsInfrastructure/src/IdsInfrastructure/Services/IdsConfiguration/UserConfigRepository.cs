@@ -8,7 +8,7 @@ namespace IdsInfrastructure.Services.IdsConfiguration
     public class UserConfigRepository : IUserConfigRepository
     {
         private readonly string userConfigFilePath = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create),
             "Belvonia_Science_Limited", "IDS2", "UserConfig.json");
 
         private object _lock = new();
