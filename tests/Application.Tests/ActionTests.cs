@@ -3,6 +3,7 @@ using Application.Services.Actions.ProjectItemActions;
 using WellaRia.Entities.Measurements;
 using WellaRia.Entities.Recordings;
 using WellaRia.Entities.SelectionCriteria;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace Application.Tests;
 
@@ -229,5 +230,62 @@ public sealed class ActionTests : IDisposable
         Assert.Contains(files, f => f!.StartsWith("Export Recordings "));
         Assert.Contains(files, f => f!.StartsWith("Export Calibrated Measurements "));
         Assert.Contains("sample", File.ReadAllText(Directory.GetFiles(app.Answers.StatisticsDirectory, "*Recordings*").Single()));
+    }
+
+    [Fact]
+    public async Task ExportBlockadeSummaryCsv_WritesTheMetadataAndOneRowPerBlockadeOfTheItem()
+    {
+        TestApp app = await CreateProject(Dir("Summary"));
+        await Import(app, Archive(_dir));
+        Recording recording = app.Recordings().Single(r => r.SampleName == "sample");
+        var summary = ActivatorUtilities.CreateInstance<IdsInfrastructure.Services.Widget.WidgetContextFactory>(app.Services).CreateBlockadeSummaryWidgetContext();
+        summary.AddProjectItemToContext(app.Handle(recording));
+        var user = new ExportAnswers(Path.Combine(_dir, "summary.csv"));
+
+        await new Application.Services.Actions.WidgetActions.ExportBlockadeSummaryCsvAction(summary, user, app.Windows).ExportToCsvAsync();
+
+        Assert.True(app.Windows.Errors.Count == 0, string.Join("\n", app.Windows.Errors));
+        string[] lines = File.ReadAllLines(user.Path);
+        Assert.Equal("# Project Item Name: sample", lines[0]);
+        Assert.Equal(app.Item(uow => uow.BlockadeRepository.GetBlockadeCountFromRecording(recording)), lines.Count(l => !l.StartsWith('#')) - 1);
+    }
+
+    [Fact]
+    public async Task GenerateReport_WritesThePdfOfTheSelectedCalibratedMeasurement_ThenOpensIt()
+    {
+        TestApp app = await CreateProject(Dir("Report"));
+        await Import(app, Archive(_dir));
+        await Calibrate(app);
+        app.Select(app.Item(uow => uow.CalibratedMeasurementRepository.GetAll().Single()));
+        var user = new ExportAnswers(Path.Combine(_dir, "report.pdf"));
+        // the user's answers stand for the path prompt, the histogram images (drawn by the GUI) and the system's PDF viewer
+        var action = ActivatorUtilities.CreateInstance<GenerateCalibratedMeasurementReportAction>(app.Services, user, user, user,
+            ActivatorUtilities.CreateInstance<IdsInfrastructure.Services.Reports.CalibratedMeasurementReportDataService>(app.Services),
+            new IdsInfrastructure.Services.Reports.CalibratedMeasurementReportWriter());
+
+        await action.ExecuteAsync();
+
+        Assert.True(app.Windows.Errors.Count == 0, string.Join("\n", app.Windows.Errors));
+        Assert.Equal(user.Path, user.Opened);
+        using var pdf = PdfSharpCore.Pdf.IO.PdfReader.Open(user.Path, PdfSharpCore.Pdf.IO.PdfDocumentOpenMode.Import);
+        Assert.Equal(1, pdf.PageCount);
+        string text = System.Text.Encoding.Latin1.GetString(pdf.Pages[0].Contents.CreateSingleContent().Stream.UnfilteredValue);
+        Assert.Contains("(Calibrated) Tj", text); // the title: the calibrated measurement's name
+        Assert.Contains("(sample) Tj", text); // the recording overview
+    }
+
+    sealed class ExportAnswers(string path) : Application.Services.Actions.UserInputPrompts.IUserSelectBlockadeSummaryCsvPathPrompt,
+        Application.Services.Actions.UserInputPrompts.IUserSelectReportPdfPathPrompt,
+        IdsInfrastructure.Services.Reports.IReportHistogramImageService, IdsInfrastructure.Services.Windows.IFileLauncherService
+    {
+        public string Path => path;
+        public string? Opened;
+        static readonly byte[] _png = Convert.FromBase64String(
+            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
+        public Task<string?> PromptUserAsync() => Task.FromResult<string?>(path);
+        public Task<string?> PromptUserAsync(string suggestedFileName) => Task.FromResult<string?>(path);
+        public byte[] RenderParticleSizeHistogram(CalibratedMeasurement calibratedMeasurement, int widthPx, int heightPx) => _png;
+        public byte[] RenderParticleChargeHistogram(CalibratedMeasurement calibratedMeasurement, int widthPx, int heightPx) => _png;
+        public Task<bool> OpenFileAsync(string file) { Opened = file; return Task.FromResult(false); }
     }
 }

@@ -6,6 +6,7 @@ using Application.Services.Actions.UserInputPrompts;
 using Application.Services.DomainEventHandlers;
 using Application.Services.UserInputPrompts;
 using Domain.Services.DomainEvents;
+using GUI;
 using GUI.Services;
 using GUI.Services.Project;
 using GUI.Services.UserInputPrompts;
@@ -23,7 +24,7 @@ using WellaRia.ValueObjects;
 
 namespace Application.Tests;
 
-/// The services as the GUI's ServiceRegister registers them for the actions; the user's answers come from
+/// The services as the GUI's ServiceRegister registers them for the actions and below; the user's answers come from
 /// <see cref="Answers"/> (the prompt interfaces) and the windows are <see cref="Windows"/>.
 public sealed class TestApp : IDisposable
 {
@@ -38,7 +39,9 @@ public sealed class TestApp : IDisposable
     {
         // Each app has its own user config (UserConfigRepository keeps it under LocalApplicationData), out of the real one.
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", _home);
-        var services = new ServiceCollection().AddLogging();
+        var services = new ServiceCollection().AddLogging()
+            .RegisterApplicationServices().RegisterDomainServices().RegisterInfrastructureServices();
+        // the GUI's services that the actions use: the doubles, registered last so that they are the ones resolved
         foreach (Type prompt in typeof(Answers).GetInterfaces())
             services.AddSingleton(prompt, Answers);
         services
@@ -48,9 +51,6 @@ public sealed class TestApp : IDisposable
             .AddSingleton<IProjectDisplayService>(Windows)
             .AddSingleton<IExecutableVersioningInformationService>(Windows)
             .AddSingleton<IImportPlotTargets, ImportPlotTargets>();
-        RegisterInfrastructure(services);
-        RegisterDomain(services);
-        RegisterApplication(services);
         Services = services.BuildServiceProvider();
         // as at the program's start: these subscribe in their constructors
         Services.GetRequiredService<ProjectModifiedWatcher>();
@@ -81,79 +81,6 @@ public sealed class TestApp : IDisposable
         Services.Dispose();
         Directory.Delete(_home, true);
     }
-
-    static void RegisterInfrastructure(IServiceCollection s) => s
-        .AddSingleton<ValmemexCommon.Lannerel.Archive.ArchiveManager.IArchiveFileManager, ValmemexCommon.Lannerel.Archive.ArchiveManager.LannerelArchiveFileManager>()
-        .AddSingleton<IProjectContext, IdsInfrastructure.Services.Project.ProjectContext>()
-        .AddSingleton<IdsInfrastructure.Services.Project.IProjectFactory, IdsInfrastructure.Services.Project.ProjectFactory>()
-        .AddSingleton<IdsInfrastructure.Services.Directories.IProjectDirectoryFactory, IdsInfrastructure.Services.Directories.ProjectDirectoryFactory>()
-        .AddSingleton<IdsInfrastructure.Services.Directories.IWorkingDirectoryFactory, IdsInfrastructure.Services.Directories.WorkingDirectoryFactory>()
-        .AddSingleton<IdsInfrastructure.Services.IdsConfiguration.IUserConfigFactory, IdsInfrastructure.Services.IdsConfiguration.UserConfigFactory>()
-        .AddSingleton<IdsInfrastructure.Services.IdsConfiguration.IUserConfigRepository, IdsInfrastructure.Services.IdsConfiguration.UserConfigRepository>()
-        .AddSingleton<ProjectModifiedWatcher>()
-        .AddSingleton<ValmemexCommon.Files.IValmemexFileHandleService, ValmemexCommon.Files.ValmemexFileHandleService>()
-        .AddSingleton<IDomainEventPublisher, IdsInfrastructure.Services.DomainEventPublisher>()
-        .AddSingleton<IBackgroundTaskService, BackgroundTaskService>()
-        .AddSingleton<WellaRia.Services.ProjectItem.IProjectItemHandleService, ProjectItemHandleService>()
-        .AddSingleton<ISelectedProjectItemsService, SelectedProjectItemsService>()
-        .AddSingleton<ISelectedProjectItemService, SelectedProjectItemService>()
-        .AddSingleton<ValmemexCommon.Lannerel.Archive.ArchiveManager.IArchiveFileFactory, ValmemexCommon.Lannerel.Archive.ArchiveManager.ArchiveFileFactory>()
-        .AddSingleton<WellaRia.Services.Widgets.ISummaryStatsCsvWriterFactory, IdsInfrastructure.Services.Widget.SummaryStatsCsvWriterFactory>()
-        .AddSingleton<WellaRia.Services.Widget.IBlockadeSummaryCsvWriterFactory, IdsInfrastructure.Services.Widget.BlockadeSummaryCsvWriterFactory>()
-        .AddSingleton<IFileSystem, FileSystem>();
-
-    static void RegisterDomain(IServiceCollection s) => s
-        .AddSingleton<WellaRia.Services.Measurements.Calibration.Validation.ICalibrationConfigurationFormValidationService, WellaRia.Services.Measurements.Calibration.Validation.CalibrationConfigurationFromValidationService>()
-        .AddSingleton<WellaRia.Services.Measurements.Calibration.Validation.IDataQualityService, WellaRia.Services.Measurements.Calibration.Validation.DataQualityService>()
-        .AddSingleton<WellaRia.Services.Recordings.ISAndZRecordingService, WellaRia.Services.Recordings.SAndZRecordingService>()
-        .AddSingleton<WellaRia.Entities.Measurements.Calibration.Validation.SharedHardConditionsService>()
-        .AddSingleton<WellaRia.Services.Measurements.Calibration.Validation.SharedSoftConditionsService>()
-        .AddSingleton<WellaRia.Services.Measurements.Calibration.Validation.SizeAndZetaSoftConditionsService>()
-        .AddSingleton<WellaRia.Services.Measurements.Calibration.Validation.SizeAndZetaHardConditionsService>()
-        .AddSingleton<WellaRia.Services.Measurements.Calibration.Validation.SizeAndConcentrationSoftConditionsService>()
-        .AddSingleton<WellaRia.Services.Measurements.Calibration.Validation.SizeAndConcentrationHardConditionsService>()
-        .AddSingleton<IdsInfrastructure.Services.Repositories.QueryServices.IQueryExpressionService, IdsInfrastructure.Services.Repositories.QueryServices.QueryExpressionService>()
-        .AddSingleton<IdsInfrastructure.DataStructures.Widgets.Graphing.IColourGenerator, IdsInfrastructure.DataStructures.Widgets.Graphing.ColourGenerator>()
-        .AddSingleton<IdsInfrastructure.Services.ProjectItems.Filters.IFilterClauseService, IdsInfrastructure.Services.ProjectItems.Filters.FilterClauseService>()
-        .AddSingleton<IdsInfrastructure.Services.Filters.IFilterService, IdsInfrastructure.Services.ProjectItems.Filters.FilterService>()
-        .AddSingleton<IdsInfrastructure.Services.Repositories.MeasurementRepositoryFactory>()
-        .AddSingleton<IdsInfrastructure.Services.Widget.Graphing.IProjectItemGraphConfigServiceFactory, IdsInfrastructure.Services.Widget.Graphing.ProjectItemGraphConfigServiceFactory>()
-        .AddSingleton<IdsInfrastructure.Services.Repositories.RecordingRepositoryFactory>()
-        .AddSingleton<IdsInfrastructure.Services.Repositories.IParticleRepositoryFactory, IdsInfrastructure.Services.Repositories.ParticleRepositoryFactory>()
-        .AddSingleton<IdsInfrastructure.Services.Repositories.BlockadeRepositoryFactory>()
-        .AddSingleton<IdsInfrastructure.Services.Repositories.IUnitOfWorkFactory, IdsInfrastructure.Services.Repositories.LocalDbUnitOfWorkFactory>()
-        .AddSingleton<WellaRia.Services.ProjectItem.IProjectItemSummaryFactory, WellaRia.Services.ProjectItem.ProjectItemSummaryFactory>()
-        .AddSingleton<WellaRia.Services.Recordings.IRecordingConfigurationFactory, WellaRia.Services.Recordings.RecordingConfigurationFactory>()
-        .AddSingleton<WellaRia.Services.ProjectItem.IProjectItemNameService, WellaRia.Services.ProjectItem.ProjectItemNameService>()
-        .AddSingleton<WellaRia.Services.Recordings.IRecordingFactory, WellaRia.Services.Recordings.RecordingFactory>()
-        .AddSingleton<WellaRia.Services.TraceAnalysis.IBlockadeFactory, WellaRia.Services.TraceAnalysis.BlockadeFactory>()
-        .AddSingleton<WelraVel.TraceAnalysis.TraceAnalysisServiceFactory>()
-        .AddSingleton<WellaRia.Services.TraceAnalysis.ITraceProcessingServiceFactory, IdsInfrastructure.Services.TraceAnalysis.TraceProcessingServiceFactory>()
-        .AddSingleton<WellaRia.Services.ProjectItem.IProjectItemOperationFactory, WellaRia.Services.ProjectItem.ProjectItemOperationFactory>()
-        .AddSingleton<WellaRia.Services.Measurements.ICalibratedMeasurementLifeCycleService, WellaRia.Services.Measurements.CalibratedMeasurementLifeCycleService>()
-        .AddSingleton<WellaRia.Services.Projects.SummaryStatsDataService>()
-        .AddSingleton<WellaRia.Services.Measurements.IMeasurementFactory, WellaRia.Services.Measurements.MeasurementFactory>()
-        .AddSingleton<WellaRia.Services.Measurements.ICalibratedMeasurementFactory, WellaRia.Services.Measurements.CalibratedMeasurementFactory>()
-        .AddSingleton<WellaRia.Services.Measurements.Calibration.ICalibrationServiceFactory, WellaRia.Services.Measurements.Calibration.CalibrationServiceFactory>()
-        .AddSingleton<IdsInfrastructure.Services.Widget.IGraphConfigurationService, IdsInfrastructure.Services.Widget.GraphConfigurationService>()
-        .AddSingleton<IdsInfrastructure.Services.Widget.IProjectItemGraphConfigFactory, IdsInfrastructure.Services.Widget.GraphConfigFactory>()
-        .AddSingleton<IdsInfrastructure.Services.Widget.Graphing.IWidgetDataServiceFactory, IdsInfrastructure.Services.Widget.Graphing.WidgetDataServiceFactory>()
-        .AddSingleton<WellaRia.Services.Widgets.IBlockadeSummaryDataHelper, WellaRia.Services.Widgets.BlockadeSummaryDataHelper>();
-
-    static void RegisterApplication(IServiceCollection s) => s
-        .AddSingleton<StartupAction>()
-        .AddSingleton<EditRecordingAction>()
-        .AddSingleton<ICreateRecordingAction, CreateRecordingAction>()
-        .AddSingleton<IdsInfrastructure.Services.BackgroundTasks.IBackgroundTaskFactory, Application.Services.BackgroundTasks.BackgroundTaskFactory>()
-        .AddSingleton<ExportAllStatisticsAction>()
-        .AddSingleton<SetRecordingFilterAction>()
-        .AddSingleton<ProjectItemDeleter>()
-        .AddSingleton<DeleteProjectItemAction>()
-        .AddSingleton<CalibrateAction>()
-        .AddSingleton<SaveProjectAction>()
-        .AddSingleton<IOpenProjectAction, OpenProjectAction>()
-        .AddSingleton<IImportRecordingsAction, ImportRecordingsAction>()
-        .AddSingleton<CalibratedMeasurementDeletedEventHandler>();
 }
 
 /// The user's answers, one settable function per prompt.

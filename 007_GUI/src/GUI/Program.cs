@@ -37,5 +37,6 @@ sealed class Program
             .UsePlatformDetect()
             .WithInterFont()
             .LogToTrace()
+            .WithDataAnnotationsValidation()
             .UseReactiveUI(_ => { });
 }
