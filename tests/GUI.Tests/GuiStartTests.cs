@@ -95,4 +95,25 @@ public class GuiStartTests
 
         Assert.True(mainWindowShown);
     }
+
+    [Fact]
+    public async Task CalibrationDialogShowsAGroupsFailedConditionsAtThatGroup()
+    {
+        var (calibrationMessages, sampleIndicatorVisible) = await _session.Dispatch(() =>
+        {
+            using ServiceProvider provider = App.CreateServiceCollection().BuildServiceProvider();
+            var config = new WellaRia.Entities.Measurements.UserDefinedCalibrationConfig(
+                provider.GetRequiredService<WellaRia.Services.ProjectItem.IProjectItemHandleService>());
+            var results = new WellaRia.Entities.Measurements.Calibration.Validation.CalibrationConfigurationValidityResults(config);
+            var selection = provider.GetRequiredService<GUI.ViewModels.DialogWindows.ICalibratedMeasurementSelectionViewModelFactory>()
+                .CreateCalibratedMeasurementSelectionViewModel([], [], [], [], config, results);
+            results.DataQualityCheckResults.Update([], [], [], [new WellaRia.Entities.Measurements.Validation.FailedRecordingGroupDataQualitycheckResult(
+                "Pressures must be different.", RecordingType.Calibration)], [], []);
+            return (selection.FailedCalibrationHardConditionsIndicatorViewModel.FailedConditionMessages,
+                selection.FailedSampleHardConditionsIndicatorViewModel.IndicatorVisible);
+        }, CancellationToken.None);
+
+        Assert.Equal(["Pressures must be different."], calibrationMessages);
+        Assert.False(sampleIndicatorVisible);
+    }
 }

@@ -179,9 +179,15 @@ namespace WellaRia.Services.Measurements
             var resultsConcrete = (CalibrationConfigurationValidityResults)results;
             resultsConcrete.Reset();
             results.TestInProgress = true;
-            var valid = _checkConfigValidity(config, resultsConcrete);
-            resultsConcrete.IsValid = valid;
-            results.TestInProgress = false;
+            try
+            {
+                var valid = _checkConfigValidity(config, resultsConcrete);
+                resultsConcrete.IsValid = valid;
+            }
+            finally
+            {
+                results.TestInProgress = false;
+            }
         }
 
         public MeasurementConfig GetSampleMeasurementConfig(IUserDefinedCalibrationConfig calibratedMeasuremntConfig)

@@ -71,10 +71,10 @@ public class CalibratedMeasurementSelectionViewModelFactory(
             availableSampleRecordingsViewModels,
             availableSizeAndConcentrationCalibrationMeasurementsViewModels,
             availableSizeAndZetaCalibrationMeasurementsViewModels,
-            failedHardCondition2Indicator,
             failedHardCondition1Indicator,
-            failedSoftCondition2Indicator,
+            failedHardCondition2Indicator,
             failedSoftCondition1Indicator,
+            failedSoftCondition2Indicator,
             validityResults,
             calibrationConfig
         );
