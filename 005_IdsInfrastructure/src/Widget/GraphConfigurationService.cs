@@ -139,7 +139,7 @@ public class GraphConfigurationService : IGraphConfigurationService
 
     public ScatterPlotConfiguration UpdateScatterPlotConfigurationParticleSizeUnitLabel(ScatterPlotConfiguration existingConfiguration)
     {
-        if (existingConfiguration.ScatterPlotType == ScatterPlotType.ParticleSizeVsCharge)
+        if (existingConfiguration.ScatterPlotType is ScatterPlotType.ParticleSizeVsCharge or ScatterPlotType.BlockadeFwhmVsParticleSize or ScatterPlotType.BlockadeDurationVsParticleSize)
         {
             var xAxisString = existingConfiguration.ParticleSizeUnit switch
             {

@@ -177,7 +177,7 @@ public class BlockadeRepository:IBlockadeRepository
         //Get Enumerable Blockades because a constructed Expression "x" from below will throw an exception rather than return a null value if we have a null blockade in the GetPageFromBlockades method
         var orderByExpression = _queryExpressionService.GetBlockadePropertyExpression(blockadeSummaryConfiguration.OrderedProperty, recording.SampleFrequency_Hz);
         return _blockadeQueryService.GetPageFromBlockades(blockadeQuery, blockadeSummaryConfiguration.CurrentPageIndex, blockadeSummaryConfiguration.PageSize, orderByExpression, blockadeSummaryConfiguration.OrderAscending).ToList()
-            .Select(b => _blockadeSummaryFactory.CreateBlockadeSummary(b, recording.SampleFrequency_Hz, null));
+            .Select(b => _blockadeSummaryFactory.CreateBlockadeSummary(b, recording.SampleFrequency_Hz, [recording]));
     }
 
     public double GetRSquareOfBlockadeRateVsPressureFromMeasurement(Measurement parentMeasurement)

@@ -14,7 +14,7 @@ public class BlockadeSummaryFactory : IBlockadeSummaryFactory
         var orderedDurations = blockade.Durations.OrderBy(d => d.BlockadeMagnitudeProportion).ToList();
         var blockadeSummary = new BlockadeSummary
         {
-            RecordingName = "",
+            RecordingName = particle.Recording.SampleName,
             BlockadeStartTime_s = (double)(blockade.BlockadeStartIndex + 1) / sampleFrequency_Hz,
             BaselineSignal_nA = particle.Blockade.BaselineSignal,
             AverageNoiseSignal_nA = particle.Blockade.AverageNoiseSignal,

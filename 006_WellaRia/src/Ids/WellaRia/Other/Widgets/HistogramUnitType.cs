@@ -1,8 +1,10 @@
+using System.ComponentModel;
+
 namespace WellaRia.Other.Widgets;
 
 public enum HistogramUnitType
 {
-    Percentage,
-    Count,
-    Concentration_pPerMl
+    [Description("% Population")] Percentage,
+    [Description("Count")] Count,
+    [Description("Concentration (particles/mL)")] Concentration_pPerMl
 }

@@ -1,7 +1,9 @@
+using System.ComponentModel;
+
 namespace WellaRia.Other.Widgets;
 
 public enum ParticleSizeUnit
 {
-    Diameter_nm,
-    Volume_fL
+    [Description("Diameter (nm)")] Diameter_nm,
+    [Description("Volume (fL)")] Volume_fL
 }
