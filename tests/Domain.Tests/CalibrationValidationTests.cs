@@ -4,6 +4,7 @@ using WellaRia.Entities.Measurements.Calibration.Validation;
 using WellaRia.Entities.Recordings;
 using WellaRia.Services.Measurements.Calibration.Validation;
 using WellaRia.Services.ProjectItem;
+using WellaRia.Services.Measurements;
 using WellaRia.Services.Recordings;
 using static Domain.Tests.DomainTestData;
 
@@ -92,5 +93,22 @@ public class CalibrationValidationTests
         Assert.Equal(expectedFailure == null, passed);
         if (expectedFailure != null)
             Assert.Contains(expectedFailure, Assert.Single(failures).FailMessage, StringComparison.OrdinalIgnoreCase);
+    }
+
+    [Fact]
+    public void DataQualityCheck_ThatThrows_IsNoLongerInProgress()
+    {
+        // e.g. recordings of two instrument types: SAndZRecordingService refuses them; the dialog must not stay "Validating"
+        var formValidation = Substitute.For<ICalibrationConfigurationFormValidationService>();
+        formValidation.ConfigValid(default!, default!, default!, out _).ReturnsForAnyArgs(true);
+        var dataQuality = Substitute.For<IDataQualityService>();
+        dataQuality.CheckRecordingGroupHardConditions(default, default!, default!)
+            .ReturnsForAnyArgs(_ => throw new ArgumentException("All recordings must be from the same device type."));
+        var config = _config(CalibrationType.SizeAndZeta);
+        var results = new CalibrationConfigurationValidityResults(config);
+
+        Assert.ThrowsAny<Exception>(() => new CalibratedMeasurementLifeCycleService(null!, formValidation, dataQuality,
+            Substitute.For<IProjectItemHandleService>(), null!).CheckConfigValidity(config, results));
+        Assert.False(results.TestInProgress);
     }
 }
