@@ -175,6 +175,14 @@ public sealed class ActionTests : IDisposable
         Assert.Equal("Calibrated", calibrated.Name);
         Assert.Equal(2, app.Item(uow => uow.MeasurementRepository.GetAllSampleMeasurements().Count() + uow.MeasurementRepository.GetAllCalibrationMeasurements().Count()));
         Assert.True(app.Item(uow => uow.ParticleRepository.GetParticleCountFromCalibratedMeasurement(calibrated)) > 0);
+        // the sample's concentration: its blockade rate over the calibration's (both at one pressure), times the
+        // calibration's raw concentration over its dilution; the recordings are 1 s long, so the blockade times are fractions of a second
+        double Rate(string name) => app.Item(uow => uow.BlockadeRepository.GetBlockadeFreqFromRecording(app.Recordings().Single(r => r.SampleName == name)));
+        Recording calibration = app.Recordings().Single(r => r.SampleName == "cal");
+        double expected = Rate("sample") / Rate("cal") * calibration.CalibrationRawConcentration_pPerMl / calibration.DilutionFactor;
+        double concentration = app.Item(uow => uow.ParticleRepository.GetParticleConcentrationFromCalibratedMeasurement(calibrated));
+        Assert.True(double.IsFinite(concentration), $"concentration {concentration}");
+        Assert.Equal(expected, concentration, expected * 1e-9);
 
         app.Select(app.Recordings().Single(r => r.SampleName == "sample"));
         Assert.False(app.Get<EditRecordingAction>().CanExecute());
@@ -258,10 +266,9 @@ public sealed class ActionTests : IDisposable
         await Calibrate(app);
         app.Select(app.Item(uow => uow.CalibratedMeasurementRepository.GetAll().Single()));
         var user = new ExportAnswers(Path.Combine(_dir, "report.pdf"));
-        // the user's answers stand for the path prompt, the histogram images (drawn by the GUI) and the system's PDF viewer
-        var action = ActivatorUtilities.CreateInstance<GenerateCalibratedMeasurementReportAction>(app.Services, user, user, user,
-            ActivatorUtilities.CreateInstance<IdsInfrastructure.Services.Reports.CalibratedMeasurementReportDataService>(app.Services),
-            new IdsInfrastructure.Services.Reports.CalibratedMeasurementReportWriter());
+        // the user's answers stand for the path prompt and the system's PDF viewer; the histograms are drawn by the GUI's service
+        var action = ActivatorUtilities.CreateInstance<GenerateCalibratedMeasurementReportAction>(app.Services, user, user,
+            ActivatorUtilities.CreateInstance<GUI.Services.Reports.ReportHistogramImageService>(app.Services));
 
         await action.ExecuteAsync();
 
@@ -269,23 +276,41 @@ public sealed class ActionTests : IDisposable
         Assert.Equal(user.Path, user.Opened);
         using var pdf = PdfSharpCore.Pdf.IO.PdfReader.Open(user.Path, PdfSharpCore.Pdf.IO.PdfDocumentOpenMode.Import);
         Assert.Equal(1, pdf.PageCount);
-        string text = System.Text.Encoding.Latin1.GetString(pdf.Pages[0].Contents.CreateSingleContent().Stream.UnfilteredValue);
-        Assert.Contains("(Calibrated) Tj", text); // the title: the calibrated measurement's name
-        Assert.Contains("(sample) Tj", text); // the recording overview
+        string text = PageText(pdf.Pages[0]);
+        Assert.Contains("Calibrated", text); // the title: the calibrated measurement's name
+        Assert.Contains("sample", text); // the recording overview
+        Assert.Contains("should be ≥300.", text); // the warnings: the test recordings have fewer particles
+        Assert.Contains("/XObject", pdf.Pages[0].Resources.Elements.Keys); // the size histogram
+    }
+
+    /// The page's words: the text is written in glyph ids (Unicode fonts), read back through each font's ToUnicode map.
+    static string PageText(PdfSharpCore.Pdf.PdfPage page)
+    {
+        var fonts = page.Resources.Elements.GetDictionary("/Font")!;
+        var words = new List<string>();
+        Dictionary<string, string> map = new();
+        string content = System.Text.Encoding.Latin1.GetString(page.Contents.CreateSingleContent().Stream.UnfilteredValue);
+        foreach (System.Text.RegularExpressions.Match op in System.Text.RegularExpressions.Regex.Matches(content, @"(/\w+) [\d.]+ Tf|<([0-9A-F]+)> Tj"))
+        {
+            if (op.Groups[1].Success)
+            {
+                var toUnicode = (PdfSharpCore.Pdf.PdfDictionary)((PdfSharpCore.Pdf.PdfDictionary)fonts.Elements.GetReference(op.Groups[1].Value)!.Value).Elements.GetReference("/ToUnicode")!.Value;
+                map = System.Text.RegularExpressions.Regex.Matches(System.Text.Encoding.Latin1.GetString(toUnicode.Stream.UnfilteredValue), "<(\\w{4})><\\w{4}><(\\w{4})>")
+                    .ToDictionary(m => m.Groups[1].Value, m => ((char)Convert.ToInt32(m.Groups[2].Value, 16)).ToString());
+            }
+            else
+                words.Add(string.Concat(op.Groups[2].Value.Chunk(4).Select(glyph => map[new string(glyph)])));
+        }
+        return string.Join(" ", words);
     }
 
     sealed class ExportAnswers(string path) : Application.Services.Actions.UserInputPrompts.IUserSelectBlockadeSummaryCsvPathPrompt,
-        Application.Services.Actions.UserInputPrompts.IUserSelectReportPdfPathPrompt,
-        IdsInfrastructure.Services.Reports.IReportHistogramImageService, IdsInfrastructure.Services.Windows.IFileLauncherService
+        Application.Services.Actions.UserInputPrompts.IUserSelectReportPdfPathPrompt, IdsInfrastructure.Services.Windows.IFileLauncherService
     {
         public string Path => path;
         public string? Opened;
-        static readonly byte[] _png = Convert.FromBase64String(
-            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
         public Task<string?> PromptUserAsync() => Task.FromResult<string?>(path);
         public Task<string?> PromptUserAsync(string suggestedFileName) => Task.FromResult<string?>(path);
-        public byte[] RenderParticleSizeHistogram(CalibratedMeasurement calibratedMeasurement, int widthPx, int heightPx) => _png;
-        public byte[] RenderParticleChargeHistogram(CalibratedMeasurement calibratedMeasurement, int widthPx, int heightPx) => _png;
         public Task<bool> OpenFileAsync(string file) { Opened = file; return Task.FromResult(false); }
     }
 }

@@ -2,6 +2,9 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Headless;
+using Avalonia.Input;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
 using GUI.ViewModels;
 using GUI.Views;
 using Microsoft.Extensions.DependencyInjection;
@@ -115,5 +118,58 @@ public class GuiStartTests
 
         Assert.Equal(["Pressures must be different."], calibrationMessages);
         Assert.False(sampleIndicatorVisible);
+    }
+
+    /// The blockade summary widget of a recording with 101 blockades (pages of 100), or of a calibrated measurement with 4,
+    /// as the program makes it (WidgetContextFactory, WidgetViewModelFactory), in a window; the user presses Prev and Next.
+    static Task<T> _withBlockadeSummary<T>(bool calibratedMeasurement, Func<Window, BlockadeSummaryWidget, Func<string, IDSButton>, T> use) => _session.Dispatch(() =>
+    {
+        using var project = new Infrastructure.Tests.TestProject();
+        var recording = project.CreateWithRecording(blockadeCount: calibratedMeasurement ? 4 : 101);
+        IServiceCollection services = App.CreateServiceCollection().AddSingleton<WellaRia.Services.Projects.IProjectContext>(project.Context);
+        using ServiceProvider provider = services.BuildServiceProvider();
+        var context = provider.GetRequiredService<IdsInfrastructure.Services.Widget.IWidgetContextFactory>().CreateBlockadeSummaryWidgetContext();
+        context.AddProjectItemToContext(provider.GetRequiredService<WellaRia.Services.ProjectItem.IProjectItemHandleService>()
+            .CreateHandle<WellaRia.Entities.IProjectItem>(calibratedMeasurement ? project.AddCalibratedMeasurement(recording) : recording));
+        var widget = new BlockadeSummaryWidget { DataContext = provider.GetRequiredService<GUI.Services.Widgets.IWidgetViewModelFactory>().CreateBlockadeSummaryWidgetviewModel(context) };
+        var window = new Window { Width = 1600, Height = 800, Content = widget };
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+        IDSButton Button(string text) => widget.GetVisualDescendants().OfType<IDSButton>().Single(b => ((IButtonViewModel)b.DataContext!).Text == text);
+        try { return use(window, widget, Button); } finally { window.Close(); }
+    }, CancellationToken.None);
+
+    static string _press(Window window, BlockadeSummaryWidget widget, IDSButton button)
+    {
+        Point centre = button.TranslatePoint(new Point(button.Bounds.Width / 2, button.Bounds.Height / 2), window)!.Value;
+        window.MouseDown(centre, MouseButton.Left);
+        window.MouseUp(centre, MouseButton.Left);
+        Dispatcher.UIThread.RunJobs();
+        return ((GUI.ViewModels.MainSection.BlockadeSummaryWidgetViewModel)widget.DataContext!).PageNumberDisplay;
+    }
+
+    static bool _particleColumnsShown(BlockadeSummaryWidget widget) => widget.GetVisualDescendants().OfType<Control>()
+        .Where(c => Grid.GetColumn(c) == 8 && c is Button or TextBlock && c.GetVisualParent() is Grid)
+        .All(c => c.IsVisible);
+
+    [Fact]
+    public async Task BlockadeSummaryPagesToItsLastPageAndBackToTheFirstAndNoFurther_WithoutParticleColumnsForARecording()
+    {
+        var (pages, particleColumnsShown) = await _withBlockadeSummary(false, (window, widget, button) =>
+            (new[] { _press(window, widget, button("Prev")), _press(window, widget, button("Next")), _press(window, widget, button("Next")),
+                _press(window, widget, button("Prev")), _press(window, widget, button("Prev")) }, _particleColumnsShown(widget)));
+
+        Assert.Equal(["1 / 2", "2 / 2", "2 / 2", "1 / 2", "1 / 2"], pages);
+        Assert.False(particleColumnsShown);
+    }
+
+    [Fact]
+    public async Task BlockadeSummaryOfLessThanAPageCanNotBePaged_WithParticleColumnsForACalibratedMeasurement()
+    {
+        var (enabled, particleColumnsShown) = await _withBlockadeSummary(true, (window, widget, button) =>
+            (button("Prev").IsEffectivelyEnabled || button("Next").IsEffectivelyEnabled, _particleColumnsShown(widget)));
+
+        Assert.False(enabled);
+        Assert.True(particleColumnsShown);
     }
 }

@@ -72,6 +72,23 @@ public class ExportTests : IDisposable
     }
 
     [Fact]
+    public void SummaryStatsOfACalibrationRecordingShowItsRawConcentrationAndParticleDiameter_ASamplesDoNot()
+    {
+        var sample = _project.CreateWithRecording();
+        var calibration = _project.AddRecording("C1", RecordingType.Calibration, 101);
+        List<string> Titles(WellaRia.Entities.Recordings.Recording recording)
+        {
+            var summaryStats = new ProjectItemSummaryStatsDataService(NullLogger<ProjectItemSummaryStatsDataService>.Instance, new ProjectItemSummaryFactory(), _project.Context);
+            summaryStats.Visit(recording);
+            return summaryStats.GetSummaryGroups().SelectMany(g => g.Items).Select(i => i.Title).ToList();
+        }
+
+        Assert.Contains("Raw Concentration", Titles(calibration));
+        Assert.Contains("Mean Calibration Particle Diameter", Titles(calibration));
+        Assert.DoesNotContain("Raw Concentration", Titles(sample));
+    }
+
+    [Fact]
     public async Task ReportOfACalibratedMeasurementIsWrittenAsAPdf()
     {
         var calibratedMeasurement = _project.AddCalibratedMeasurement(_project.CreateWithRecording());

@@ -59,23 +59,23 @@ public sealed class TestProject : IDisposable
             new ProjectDirectoryFactory(fileSystem, handles), unitOfWorkFactory, handles, events);
     }
 
-    /// <summary>Opens a new project and gives it a sample recording "R1" with four blockades.</summary>
-    public Recording CreateWithRecording(string projectName = "Test")
+    /// <summary>Opens a new project and gives it a sample recording "R1" with four (or the given count of) blockades.</summary>
+    public Recording CreateWithRecording(string projectName = "Test", int blockadeCount = 4)
     {
         Context.SetCurrentProject(Factory.CreateNewProject(Folder, projectName));
-        var recording = AddRecording("R1", RecordingType.Sample, 1);
+        var recording = AddRecording("R1", RecordingType.Sample, 1, blockadeCount);
         using var graphConfigs = GraphConfigServices.CreateGraphConfigService();
         graphConfigs.AddNewGraphConfig(GraphConfigFactory.Create(recording)!);
         return recording;
     }
 
     /// <summary>
-    /// A recording whose blockades i = 1..4 have baseline 9+i nA, noise i/4 nA, magnitude i nA, start i s,
+    /// A recording whose blockades i = 1..4 (or the given count) have baseline 9+i nA, noise i/4 nA, magnitude i nA, start i s,
     /// duration i ms and full width at proportion p of the maximum (1 - p) i ms, as trace analysis measures them.
     /// </summary>
     private static readonly double[] _proportions = [0.05, 0.1, 0.15, 0.2, 0.25, 0.3, 0.35, 0.4, 0.45, 0.5, 0.6, 0.7, 0.8, 0.9];
 
-    public Recording AddRecording(string name, RecordingType type, ulong firstBlockadeId)
+    public Recording AddRecording(string name, RecordingType type, ulong firstBlockadeId, int blockadeCount = 4)
     {
         using var uow = Context.CreateUnitOfWork();
         var project = uow.ProjectRepository.GetProject();
@@ -84,7 +84,7 @@ public sealed class TestProject : IDisposable
         uow.RecordingRepository.Add(recording);
         uow.Commit();
 
-        uow.BlockadeRepository.DirectInsert(Enumerable.Range(1, 4).Select(i =>
+        uow.BlockadeRepository.DirectInsert(Enumerable.Range(1, blockadeCount).Select(i =>
         {
             var id = firstBlockadeId + (ulong)i - 1;
             var start = (ulong)(i * SampleFrequency_Hz);

@@ -38,7 +38,7 @@ public class ProjectItemSummaryStatsDataService : ISummaryGroupDataService, IPro
         summaryGroup1.AddItem(new SummaryItem("Blockade Rate", summary.BlockadeRate_perMin.ToString(StatisticFormat.BlockadeRate_perMin), PhysicalUnits.ParticlesPerMinute));
         summaryGroup1.AddItem(new SummaryItem("Blockade Count", summary.BlockadeCount.ToString(), PhysicalUnits.Unitless));
         
-        if (recording.RecordingType == RecordingType.Sample)
+        if (recording.RecordingType == RecordingType.Calibration)
         {
             summaryGroup1.AddItem(new SummaryItem("Raw Concentration", recording.CalibrationRawConcentration_pPerMl.ToString(StatisticFormat.Concentration_pPerMl), PhysicalUnits.ParticlesPerMilliliter));
             summaryGroup1.AddItem(new SummaryItem("Mean Calibration Particle Diameter", recording.CalibrationParticleDiameter_nm.ToString(StatisticFormat.ParticleDiameter_nm), PhysicalUnits.NanoMeters));

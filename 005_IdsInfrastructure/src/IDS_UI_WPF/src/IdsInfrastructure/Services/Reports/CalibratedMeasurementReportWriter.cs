@@ -48,7 +48,7 @@ public sealed class CalibratedMeasurementReportWriter : ICalibratedMeasurementRe
             try
             {
                 var doc = BuildDocument(report, sizeHistogramPng, chargeHistogramPng, tempImageFiles);
-                var renderer = new PdfDocumentRenderer { Document = doc };
+                var renderer = new PdfDocumentRenderer(unicode: true) { Document = doc };
                 renderer.RenderDocument();
                 renderer.PdfDocument.Save(targetPath);
             }

@@ -42,7 +42,7 @@ public class SummaryStatsQueryService : ISummaryStatsQueryService
         calibrationBlockades = calibrationBlockades.ToList().AsQueryable();
         sampleBlockades = sampleBlockades.ToList().AsQueryable();
 
-        var sampleFrequency_Hz = calibrationRecordings.First().SampleFrequency_Hz;
+        var sampleFrequency_Hz = (double)calibrationRecordings.First().SampleFrequency_Hz;
         var calibrationRawConcentration_pPerMl = (double)calibrationRecordings.First().CalibrationRawConcentration_pPerMl;
         var dilutionFactor = calibrationRecordings.First().DilutionFactor;
 
