@@ -177,14 +177,15 @@ public sealed class ActionTests : IDisposable
         Assert.True(app.Item(uow => uow.ParticleRepository.GetParticleCountFromCalibratedMeasurement(calibrated)) > 0);
         // the sample's concentration: its blockade rate over the calibration's (both at one pressure), times the
         // calibration's raw concentration over its dilution; the recordings are 1 s long, so the blockade times are fractions of a second
-        double Rate(string name) => app.Item(uow => uow.BlockadeRepository.GetBlockadeFreqFromRecording(app.Recordings().Single(r => r.SampleName == name)));
         Recording calibration = app.Recordings().Single(r => r.SampleName == "cal");
-        double expected = Rate("sample") / Rate("cal") * calibration.CalibrationRawConcentration_pPerMl / calibration.DilutionFactor;
+        Recording sample = app.Recordings().Single(r => r.SampleName == "sample");
+        double Rate(Recording recording) => app.Item(uow => uow.BlockadeRepository.GetBlockadeFreqFromRecording(recording));
+        double expected = Rate(sample) / Rate(calibration) * calibration.CalibrationRawConcentration_pPerMl / calibration.DilutionFactor;
         double concentration = app.Item(uow => uow.ParticleRepository.GetParticleConcentrationFromCalibratedMeasurement(calibrated));
         Assert.True(double.IsFinite(concentration), $"concentration {concentration}");
         Assert.Equal(expected, concentration, expected * 1e-9);
 
-        app.Select(app.Recordings().Single(r => r.SampleName == "sample"));
+        app.Select(sample);
         Assert.False(app.Get<EditRecordingAction>().CanExecute());
         Assert.False(app.Get<DeleteProjectItemAction>().CanExecute());
     }
