@@ -36,6 +36,7 @@ namespace ValmemexCommon.Lannerel.RecordingDetails
             _assertNotDisposed();
             _file.Position = 0;
             Serializer.Serialize(_file, newData);
+            _file.SetLength(_file.Position);
             _recordingDetails = newData;
             _file.Flush();
         }
