@@ -120,7 +120,7 @@ namespace ValmemexCommon.Lannerel.Archive
             using (_valmemexFileHandleService.ObtainExclusiveOwnership(destinationDirectoryPath)) {
                 _assertNotDisposed();
 
-                using (var original = File.Open(_archiveFilePath, FileMode.Open)) {
+                using (var original = File.Open(_archiveFilePath, FileMode.Open, FileAccess.Read, FileShare.Read)) {
                     using (var newArchiveFile = File.Open(destinationFilePath, FileMode.CreateNew)) {
                         original.CopyTo(newArchiveFile);
                     }
