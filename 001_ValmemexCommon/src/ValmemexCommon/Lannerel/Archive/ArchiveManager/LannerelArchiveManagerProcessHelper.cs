@@ -12,9 +12,15 @@ namespace ValmemexCommon.Lannerel.Archive.ArchiveManager
     {
         private static readonly TimeSpan ArchiveManagerTimeout = TimeSpan.FromMinutes(2);
 
+        private static string _quoteArgument(string arg)
+        {
+            var trailingBackslashes = arg.Length - arg.TrimEnd('\\').Length;
+            return "\"" + arg + new string('\\', trailingBackslashes) + "\"";
+        }
+
         private static bool _tryExecuteCommand(string command, string[] commandArgs, out string output)
         {
-            var value = command + " " + string.Join(" ", commandArgs.Select(x => $"\"{x}\""));
+            var value = command + " " + string.Join(" ", commandArgs.Select(_quoteArgument));
             return TryExecuteProcess(AppContext.BaseDirectory + "LannerelArchiveManager.exe", value, ArchiveManagerTimeout,
                 out output);
         }
