@@ -25,9 +25,14 @@ namespace Application.Services.Actions.WidgetActions
             _logger.LogInformation("Adding project item to widget context...");
             await _loadingPrompt.ShowLoadingPromptDialog("Adding project item to widget...");
 
-            _tabService.GetTabContext(_tabService.CurrentTab.Value).AddProjectItemToContext(projectItemHandle);
-
-            _loadingPrompt.CloseLoadingPromptDialog();
+            try
+            {
+                _tabService.GetTabContext(_tabService.CurrentTab.Value).AddProjectItemToContext(projectItemHandle);
+            }
+            finally
+            {
+                _loadingPrompt.CloseLoadingPromptDialog();
+            }
             _logger.LogInformation("Project item added to widget context.");
         }
     }

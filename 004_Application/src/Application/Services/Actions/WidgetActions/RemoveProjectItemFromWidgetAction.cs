@@ -21,8 +21,14 @@ namespace Application.Services.Actions.WidgetActions
         public async Task RemoveProjectItemFromCurrentWidgetAsync(ProjectItemHandle projectItemHandle)
         {
             await _loadingPrompt.ShowLoadingPromptDialog("Removing project item from widget...");
-            _tabService.GetTabContext(_tabService.CurrentTab.Value).RemoveProjectItemFromContext(projectItemHandle);
-            _loadingPrompt.CloseLoadingPromptDialog();
+            try
+            {
+                _tabService.GetTabContext(_tabService.CurrentTab.Value).RemoveProjectItemFromContext(projectItemHandle);
+            }
+            finally
+            {
+                _loadingPrompt.CloseLoadingPromptDialog();
+            }
         }
     }
 }
