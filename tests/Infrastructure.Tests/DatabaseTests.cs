@@ -76,6 +76,11 @@ public class DatabaseTests : IDisposable
                 INSERT INTO MeasurementRecording VALUES (1, 1);
                 INSERT INTO MeasurementFilter VALUES (1, 1);
                 INSERT INTO MeasurementFilterClause VALUES (1, 1, 2, 0, 1.5);
+                INSERT INTO Measurement (Id, MeasurementName, RecordingType, CalibrationType, ElectrolyteType, DeviceType,
+                    NanoporeId, SampleFrequency_Hz, Stretch_mm, DilutionFactor) VALUES (2, 'M2', 1, 0, 0, 'Exoid', 'P', 250000, 45, 1);
+                INSERT INTO MeasurementRecording VALUES (2, 1);
+                INSERT INTO MeasurementFilter VALUES (2, 2);
+                INSERT INTO MeasurementFilterClause VALUES (2, 2, 2, 2, 9);
                 """);
             Assert.Equal(4, context.Database.GetPendingMigrations().Count());
         }

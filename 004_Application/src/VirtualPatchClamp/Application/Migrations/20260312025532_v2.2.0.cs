@@ -90,12 +90,13 @@ CREATE TABLE ""RecordingFilterClause_Temp"" (
 );
 
 insert into RecordingFilter_Temp (RecordingId, OldMeasurementFilterId)
-select MeasurementRecording.RecordingId, MeasurementFilter.Id
+select MeasurementRecording.RecordingId, min(MeasurementFilter.Id)
 from MeasurementFilter
 inner join Measurement 
 	on MeasurementFilter.MeasurementId = Measurement.Id
 inner join MeasurementRecording
-	on Measurement.Id = MeasurementRecording.MeasurementId;
+	on Measurement.Id = MeasurementRecording.MeasurementId
+group by MeasurementRecording.RecordingId;
 	
 insert into RecordingFilterClause_Temp (RecordingFilterId, PredicateProperty, PredicateOperation, NumericOperand)
 select RecordingFilter_Temp.Id, MeasurementFilterClause.PredicateProperty, MeasurementFilterClause.PredicateOperation, MeasurementFilterClause.NumericOperand
