@@ -81,7 +81,8 @@ public sealed class CalibratedMeasurementReportWriter : ICalibratedMeasurementRe
             // Only claim the slot if no resolver has been wired — never
             // displace an application-level choice (PdfSharpCore's getter
             // hands out its own default resolver when none was set).
-            if (GlobalFontSettings.FontResolver is PdfSharpCore.Utils.FontResolver)
+            if (GlobalFontSettings.FontResolver is PdfSharpCore.Utils.FontResolver
+                && RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
                 GlobalFontSettings.FontResolver = new FileFontResolver();
             // MigraDocCore loads image files through this implementation.
             ImageSource.ImageSourceImpl ??= new ImageSharpImageSource<Rgba32>();
