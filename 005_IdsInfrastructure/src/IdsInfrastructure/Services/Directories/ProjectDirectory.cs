@@ -39,9 +39,19 @@ namespace IdsInfrastructure.Services.Directories
 
                 _fileSystem.File.Move(projectFileHandle.FilePath, oldProjectPath);
 
-                _projectFilePath = Path.Combine(_directoryPath, newProjectName + ProjectDirectoryFactory.ProjectFileExtension);
+                string newProjectFilePath = Path.Combine(_directoryPath, newProjectName + ProjectDirectoryFactory.ProjectFileExtension);
 
-                _fileSystem.File.Copy(tempProjectFileHandle.Path, _projectFilePath);
+                try
+                {
+                    _fileSystem.File.Copy(tempProjectFileHandle.Path, newProjectFilePath);
+                }
+                catch
+                {
+                    _fileSystem.File.Move(oldProjectPath, projectFileHandle.FilePath);
+                    throw;
+                }
+
+                _projectFilePath = newProjectFilePath;
 
                 _fileSystem.File.Delete(oldProjectPath);
             }
