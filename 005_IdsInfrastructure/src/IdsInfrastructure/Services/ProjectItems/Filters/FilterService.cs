@@ -43,7 +43,7 @@ namespace IdsInfrastructure.Services.ProjectItems.Filters
             return Expression.Lambda<Func<ParticleBlockadeJoin, bool>>(
                 recording.Filter.UserDefinedClauses
                     .Select(clause => _parseUserDefinedClause(parameterExpression, clause, recording.SampleFrequency_Hz))
-                    .Aggregate(Expression.AndAlso),
+                    .Aggregate((Expression)Expression.Constant(true), Expression.AndAlso),
                 parameterExpression);
         }
 
@@ -57,7 +57,7 @@ namespace IdsInfrastructure.Services.ProjectItems.Filters
             return Expression.Lambda<Func<ParticleBlockadeJoin, bool>>(
                 calibratedMeasurement.Filter.UserDefinedClauses
                     .Select(clause => _parseUserDefinedClause(parameterExpression, clause, 0))
-                    .Aggregate(Expression.AndAlso),
+                    .Aggregate((Expression)Expression.Constant(true), Expression.AndAlso),
                 parameterExpression);
         }
 
@@ -68,7 +68,7 @@ namespace IdsInfrastructure.Services.ProjectItems.Filters
             return Expression.Lambda<Func<ParticleBlockadeJoin, bool>>(
                 measurementSubset.UserDefinedClauses
                     .Select(clause => _parseUserDefinedClause(parameterExpression, clause, 0))
-                    .Aggregate(Expression.AndAlso),
+                    .Aggregate((Expression)Expression.Constant(true), Expression.AndAlso),
                 parameterExpression);
         }
 
