@@ -1,3 +1,5 @@
+using WellaRia.Entities.Measurements;
+using WellaRia.Entities.SelectionCriteria;
 using IdsInfrastructure.Services.Widget;
 using IdsInfrastructure.Services.Widget.Graphing;
 using Microsoft.Extensions.Logging.Abstractions;
@@ -30,6 +32,32 @@ public class GraphTests : IDisposable
         Assert.Equal([(0.0, 25.0), (2.0, 50.0), (4.0, 25.0)], graph.Points.XAxis.Zip(graph.Points.YAxis).Order());
         Assert.Equal(recording.GetDisplayName(), graph.Points.LegendText);
         Assert.Equal("#FFF04B9E", graph.Config.Colour);
+    }
+
+    [Fact]
+    public void BlockadeMagnitudeHistogramOfAMeasurementSubsetGivesThePercentagePerBin()
+    {
+        var calibratedMeasurement = _project.AddCalibratedMeasurement(_project.CreateWithRecording());
+        MeasurementSubset subset;
+        using (var uow = _project.Context.CreateUnitOfWork())
+        {
+            subset = uow.CalibratedMeasurementRepository.Get(calibratedMeasurement.Id).CreateSubset(
+                [new MeasurementSubsetClause(PredicateProperty.ParticleDiameter_nM, PredicateOperationType.LessThanOrEqual, 300)], "Small");
+            uow.MeasurementSubsetRepository.Add(subset);
+            uow.Commit();
+        }
+        using (var graphConfigs = _project.GraphConfigServices.CreateGraphConfigService())
+            graphConfigs.AddNewGraphConfig(_project.GraphConfigFactory.Create(subset)!);
+        var configuration = _graphConfigurations.CreateDefaultHistogramConfiguration(HistogramType.BlockadeMagnitude);
+        configuration.BinSize = 2;
+        var service = new ProjectItemHistogramDataService(NullLogger<ProjectItemHistogramDataService>.Instance,
+            _project.Context, configuration, _project.GraphConfigServices);
+
+        service.Visit(subset);
+
+        // The particles up to 300 nm are those of the blockades of 1, 2 and 3 nA.
+        var graph = Assert.Single(service.ProjectItemGraphData);
+        Assert.Equal([(0.0, 33.3), (2.0, 66.7)], graph.Points.XAxis.Zip(graph.Points.YAxis, (x, y) => (x, Math.Round(y, 1))).Order());
     }
 
     [Fact]

@@ -116,7 +116,8 @@ public class BlockadeRepository:IBlockadeRepository
         var calibrationMeasurement = _measurementQueryService.GetCalibrationMeasurementFromCalibratedMeasurement(calibratedMeasurement);
         var blockadeQuery = _blockadeQueryService.GetAllFromMeasurementSubset(measurementSubset);
         var bins = _graphQueryService.GetHistogramQuery(blockadeQuery,histogramConfiguration,calibrationMeasurement.SampleFrequency_Hz);
-        return _graphPointsFactory.CreateGraphPoints(bins.ToList());
+        var transformedBins = _transformHistogramBinsUnits(bins.ToList(),histogramConfiguration, blockadeQuery.Count());
+        return _graphPointsFactory.CreateGraphPoints(transformedBins);
     }
 
     public AutomaticBinSizeEstimate? GetAutomaticHistogramBinSizeFromRecording(Recording recording,
