@@ -146,7 +146,7 @@ public class SummaryStatsQueryService : ISummaryStatsQueryService
         return blockades
         .SelectMany(b => b.Durations)
         .Where(d => d.BlockadeMagnitudeProportion > porePosition - 0.01 && d.BlockadeMagnitudeProportion < porePosition + 0.01)
-        .Average(d => 1.0 / (1_000.0 * d.Duration_Seconds!.Value));
+        .Average(d => (double?)(1.0 / (1_000.0 * d.Duration_Seconds!.Value))) ?? double.NaN;
     }
 
     public double GetBlockadeFwqmMean_ms(IQueryable<Blockade> blockades)
