@@ -59,7 +59,7 @@ public class SAndZRecordingService : ISAndZRecordingService
         _assertRecordingsAreCalibrationRecordings(recordings);
         _assertRecordingsAreFromSameDeviceType(recordings);
         v2p1 = null;
-        var deviceType = recordings.First().DeviceType;
+        var deviceType = recordings.FirstOrDefault()?.DeviceType;
         if (!this.TryGetV1p1FromRecordings(recordings, out Recording? v1p1))
         {
             return false;
@@ -77,7 +77,7 @@ public class SAndZRecordingService : ISAndZRecordingService
         _assertRecordingsAreCalibrationRecordings(recordings);
         _assertRecordingsAreFromSameDeviceType(recordings);
         v3p1 = null;
-        var deviceType = recordings.First().DeviceType;
+        var deviceType = recordings.FirstOrDefault()?.DeviceType;
         if (!this.TryGetV1p1FromRecordings(recordings, out Recording? v1p1))
         {
             return false;
@@ -95,7 +95,7 @@ public class SAndZRecordingService : ISAndZRecordingService
         _assertRecordingsAreCalibrationRecordings(recordings);
         _assertRecordingsAreFromSameDeviceType(recordings);
         v1p2 = null;
-        var deviceType = recordings.First().DeviceType;
+        var deviceType = recordings.FirstOrDefault()?.DeviceType;
         if (!this.TryGetV1p1FromRecordings(recordings, out Recording? v1p1))
         {
             return false;
