@@ -6,8 +6,8 @@ namespace WellaRia.DomainEvents.Projects;
 
 public class ProjectItemGraphConfigUpdatedEvent : IDomainEvent
 {
-    public ProjectItemHandle ProjectItemHandle { get; }
-    public ulong GraphConfigId { get; }
+    public ProjectItemHandle ProjectItemHandle { get; init; }
+    public ulong GraphConfigId { get; init; }
     public void Publish(IDomainEventPublisher publisher)
         => publisher.PublishEvent(this);
 }
