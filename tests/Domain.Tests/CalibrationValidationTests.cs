@@ -1,10 +1,12 @@
 using NSubstitute;
 using WellaRia.Entities.Measurements;
 using WellaRia.Entities.Measurements.Calibration.Validation;
+using WellaRia.Entities.Measurements.Validation;
 using WellaRia.Entities.Recordings;
 using WellaRia.Services.Measurements.Calibration.Validation;
 using WellaRia.Services.ProjectItem;
 using WellaRia.Services.Measurements;
+using WellaRia.Services.Projects;
 using WellaRia.Services.Recordings;
 using static Domain.Tests.DomainTestData;
 
@@ -68,6 +70,12 @@ public class CalibrationValidationTests
             _recordings(1, RecordingType.Calibration), _recordings(1), out _));
     }
 
+    private static DataQualityService _dataQualityService(IProjectContext projectContext) => new(
+        new SizeAndConcentrationHardConditionsService(projectContext), new SizeAndConcentrationSoftConditionsService(null!),
+        new SizeAndZetaHardConditionsService(Substitute.For<ISAndZRecordingService>()),
+        new SizeAndZetaSoftConditionsService(Substitute.For<ISAndZRecordingService>(), null!), new SharedHardConditionsService(),
+        new SharedSoftConditionsService(null!), Substitute.For<IProjectItemHandleService>());
+
     public static TheoryData<Recording, string?> SampleRecordingsAgainstACalibrationOnNP1 => new()
     {
         { Recording(), null },
@@ -81,18 +89,30 @@ public class CalibrationValidationTests
     [MemberData(nameof(SampleRecordingsAgainstACalibrationOnNP1))]
     public void HardConditions_FailWhenSampleAndCalibrationRecordingsDoNotMatch(Recording sampleRecording, string? expectedFailure)
     {
-        var dataQualityService = new DataQualityService(new SizeAndConcentrationHardConditionsService(null!),
-            new SizeAndConcentrationSoftConditionsService(null!), new SizeAndZetaHardConditionsService(Substitute.For<ISAndZRecordingService>()),
-            new SizeAndZetaSoftConditionsService(Substitute.For<ISAndZRecordingService>(), null!), new SharedHardConditionsService(),
-            new SharedSoftConditionsService(null!), Substitute.For<IProjectItemHandleService>());
         var failures = new List<FailedRecordingGroupPairDataQualityCheckResult>();
 
-        var passed = dataQualityService.CheckRecordingGroupPairHardConditions(CalibrationType.SizeAndConcentration,
+        var passed = _dataQualityService(null!).CheckRecordingGroupPairHardConditions(CalibrationType.SizeAndConcentration,
             [Recording(RecordingType.Calibration)], [sampleRecording], failures);
 
         Assert.Equal(expectedFailure == null, passed);
         if (expectedFailure != null)
             Assert.Contains(expectedFailure, Assert.Single(failures).FailMessage, StringComparison.OrdinalIgnoreCase);
+    }
+
+    [Theory]
+    [InlineData("NPS", -0.5, true)]
+    [InlineData("NPS", 0.5, false)]
+    [InlineData("Exoid", 0.5, true)]
+    [InlineData("Exoid", -0.5, false)]
+    public void HardConditions_PulsoidBlockadeRateMustFallAsPressureRises_ExoidsMustRise(string deviceType, double gradient, bool passes)
+    {
+        var projectContext = Substitute.For<IProjectContext>();
+        projectContext.CreateUnitOfWork().BlockadeRepository.GetGradientOfBlockadeRateVsPressureFromRecordings(default!).ReturnsForAnyArgs(gradient);
+        var failures = new List<FailedRecordingGroupDataQualitycheckResult>();
+
+        Assert.Equal(passes, _dataQualityService(projectContext).CheckRecordingGroupHardConditions(CalibrationType.SizeAndConcentration,
+            [Recording(pressure_Pa: 100, deviceType: deviceType), Recording(pressure_Pa: 200, deviceType: deviceType)], failures));
+        Assert.Equal(passes ? 0 : 1, failures.Count);
     }
 
     [Fact]

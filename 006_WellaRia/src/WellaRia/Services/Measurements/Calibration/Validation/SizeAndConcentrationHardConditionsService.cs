@@ -54,7 +54,7 @@ namespace WellaRia.Services.Measurements.Calibration.Validation
             if (recordingGroup.Count() == 1) return true; // Can't check with only one recording
             using var unitOfWork = _projectContext.CreateUnitOfWork();
 
-            if (unitOfWork.BlockadeRepository.GetGradientOfBlockadeRateVsPressureFromRecordings(recordingGroup) > 0.0) return true;
+            if (unitOfWork.BlockadeRepository.GetGradientOfBlockadeRateVsPressureFromRecordings(recordingGroup) < 0.0) return true;
             failMessage = "The blockade rate must be higher at more negative pressures.";
             return false;
         }
