@@ -157,6 +157,6 @@ public class ProjectItemSummaryStatsDataService : ISummaryGroupDataService, IPro
 
     public bool ProjectItemSupported(IProjectItem projectItem)
     {
-        return true;
+        return projectItem.GetType() != typeof(Measurement);
     }
 }
