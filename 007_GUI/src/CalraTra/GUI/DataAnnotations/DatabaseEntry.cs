@@ -12,7 +12,7 @@ namespace GUI.DataAnnotations
 
         public override bool IsValid(object value)
         {
-            var input = value.ToString();
+            var input = value == null ? string.Empty : value.ToString();
 
             var pattern = @"^[A-Za-z0-9\s.,;:_()\-\?!]+$";  
             return Regex.IsMatch(input, pattern);
