@@ -31,8 +31,9 @@ public class UserAcknowledgeProjectUpgradePrompt(
             {
                 DataContext = windowViewModel
             };
-            return _dialogWindow.ShowDialog<bool>(mainWindowContainerService.MainWindowInstance!);
-        });
+            _dialogWindow.Closed += (_, _) => _dialogWindow = null;
+            return _dialogWindow.ShowDialog<bool?>(mainWindowContainerService.MainWindowInstance!);
+        }) ?? true;
     }
 
     public void Close(bool cancelled)
