@@ -46,7 +46,7 @@ public class UserDefineMeasurementFilterPrompt : IUserDefineFilterPrompt, IDialo
 
         ISetFilterDialogWindowViewModel windowViewModel = _dialogWindowViewModelFactory.CreateFilterDialogWindowViewModel(properties, this, _filterClauseViewModelFactory, filterConfiguration);
 
-        bool dialogCancelled = await Dispatcher.UIThread.InvokeAsync(() =>
+        bool? dialogCancelled = await Dispatcher.UIThread.InvokeAsync(() =>
         {
 
             _dialogWindow = new SetRecordingFilterDialogWindow
@@ -54,10 +54,12 @@ public class UserDefineMeasurementFilterPrompt : IUserDefineFilterPrompt, IDialo
                 DataContext = windowViewModel
             };
 
-            return _dialogWindow.ShowDialog<bool>(_mainWindowContainerService.MainWindowInstance);
+            return _dialogWindow.ShowDialog<bool?>(_mainWindowContainerService.MainWindowInstance);
         });
 
-        if (dialogCancelled == true)
+        _dialogWindow = null;
+
+        if (dialogCancelled != false)
         {
             return null;
         }
