@@ -54,17 +54,19 @@ public class UserDefineMeasurementSubsetPrompt : IUserDefineMeasurementSubsetPro
 
         ISetCalibratedMeasurementSubsetDialogWindowViewModel windowViewModel = _dialogWindowViewModelFactory.CreateSubsetDialogWindowViewModel(properties, this, _filterClauseViewModelFactory, windowConfig);
 
-        bool dialogCancelled = await Dispatcher.UIThread.InvokeAsync(() =>
+        bool? dialogCancelled = await Dispatcher.UIThread.InvokeAsync(() =>
         {
             _dialogWindow = new SetCalibratedMeasurementSubsetDialogWindow
             {
                 DataContext = windowViewModel
             };
 
-            return _dialogWindow.ShowDialog<bool>(_mainWindowContainerService.MainWindowInstance);
+            return _dialogWindow.ShowDialog<bool?>(_mainWindowContainerService.MainWindowInstance);
         });
 
-        if (dialogCancelled == true)
+        _dialogWindow = null;
+
+        if (dialogCancelled != false)
         {
             return null;
         }
