@@ -120,6 +120,31 @@ public class GuiStartTests
         Assert.False(sampleIndicatorVisible);
     }
 
+    [Fact]
+    public async Task DeleteDialogClosedByTheWindowsCloseButtonDeletesNothing_AndOpensAgain()
+    {
+        List<bool> deleteDesired = await _session.Dispatch(async () =>
+        {
+            using ServiceProvider provider = App.CreateServiceCollection().BuildServiceProvider();
+            var mainWindow = new MainWindow();
+            provider.GetRequiredService<GUI.Utilities.MainWindowContainerService>().MainWindowInstance = mainWindow;
+            mainWindow.Show();
+            var prompt = provider.GetRequiredService<Application.Services.Actions.UserInputPrompts.IUserDeleteProjectItemPrompt>();
+            var answers = new List<bool>();
+            for (int i = 0; i < 2; i++)
+            {
+                var answer = prompt.PromptUserAsync(["R1"], 0);
+                Dispatcher.UIThread.RunJobs();
+                mainWindow.OwnedWindows.OfType<ConfirmDeleteProjectItemDialogWindow>().Single().Close();
+                answers.Add((await answer).DeleteDesired);
+            }
+            mainWindow.Close();
+            return answers;
+        }, CancellationToken.None);
+
+        Assert.Equal([false, false], deleteDesired);
+    }
+
     /// The blockade summary widget of a recording with 101 blockades (pages of 100), or of a calibrated measurement with 4,
     /// as the program makes it (WidgetContextFactory, WidgetViewModelFactory), in a window; the user presses Prev and Next.
     static Task<T> _withBlockadeSummary<T>(bool calibratedMeasurement, Func<Window, BlockadeSummaryWidget, Func<string, IDSButton>, T> use) => _session.Dispatch(() =>

@@ -111,7 +111,7 @@ public class UserDeleteProjectItemPrompt : IUserDeleteProjectItemPrompt, IDialog
         var userConfig = new UserConfirmDeleteProjectItemConfiguration();
         var windowViewModel = createViewModel(userConfig);
 
-        bool dialogCancelled = await Dispatcher.UIThread.InvokeAsync(() =>
+        bool? dialogResult = await Dispatcher.UIThread.InvokeAsync(() =>
         {
 
             _dialogWindow = new ConfirmDeleteProjectItemDialogWindow
@@ -119,9 +119,11 @@ public class UserDeleteProjectItemPrompt : IUserDeleteProjectItemPrompt, IDialog
                 DataContext = windowViewModel
             };
 
-            return _dialogWindow.ShowDialog<bool>(_mainWindowContainerService.MainWindowInstance);
+            return _dialogWindow.ShowDialog<bool?>(_mainWindowContainerService.MainWindowInstance);
         });
 
+        _dialogWindow = null;
+        bool dialogCancelled = dialogResult ?? true;
         userConfig.DeleteDesired = !dialogCancelled;
 
         return userConfig;

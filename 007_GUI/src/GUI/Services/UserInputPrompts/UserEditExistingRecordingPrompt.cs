@@ -46,17 +46,17 @@ public class UserEditExistingRecordingPrompt: IDialogWindowPrompt, IUserEditExis
 
         IEditRecordingDialogWindowViewModel windowViewModel = _dialogWindowViewModelFactory.CreateRecordingEditingDialogWindowViewModel(this, recordingConfig);
 
-        bool dialogCancelled = await Dispatcher.UIThread.InvokeAsync(() => {
+        bool? dialogCancelled = await Dispatcher.UIThread.InvokeAsync(() => {
 
             _dialogWindow = new EditRecordingDialogWindow
             {
                 DataContext = windowViewModel
             };
 
-            return _dialogWindow.ShowDialog<bool>(_mainWindowContainerService.MainWindowInstance);
+            return _dialogWindow.ShowDialog<bool?>(_mainWindowContainerService.MainWindowInstance);
         });
 
-        if(dialogCancelled == true)
+        if(dialogCancelled != false)
         {
             return null;
         }

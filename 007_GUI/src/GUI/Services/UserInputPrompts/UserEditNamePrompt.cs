@@ -40,17 +40,19 @@ public class UserEditNamePrompt : IUserEditNamePrompt, IDialogWindowPrompt
 
         IEditNameDialogWindowViewModel windowViewModel = _dialogWindowViewModelFactory.CreateEditNameDialogWindowViewModel(this, config, itemToRename);
 
-        bool dialogCancelled = await Dispatcher.UIThread.InvokeAsync(() =>
+        bool? dialogCancelled = await Dispatcher.UIThread.InvokeAsync(() =>
         {
             _dialogWindow = new EditNameDialogWindow
             {
                 DataContext = windowViewModel
             };
 
-            return _dialogWindow.ShowDialog<bool>(_mainWindowContainerService.MainWindowInstance);
+            return _dialogWindow.ShowDialog<bool?>(_mainWindowContainerService.MainWindowInstance);
         });
 
-        if (dialogCancelled == true)
+        _dialogWindow = null;
+
+        if (dialogCancelled != false)
         {
             return null;
         }

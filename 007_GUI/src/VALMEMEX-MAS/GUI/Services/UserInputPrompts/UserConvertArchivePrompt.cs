@@ -49,8 +49,8 @@ public class UserConvertArchivePrompt : IUserConvertArchivePrompt, IDialogWindow
                 {
                     DataContext = windowViewModel
                 };
-                return _dialogWindow.ShowDialog<bool>(_mainWindowContainerService.MainWindowInstance);
-            });
+                return _dialogWindow.ShowDialog<bool?>(_mainWindowContainerService.MainWindowInstance);
+            }) ?? true;
         }
         finally
         {
