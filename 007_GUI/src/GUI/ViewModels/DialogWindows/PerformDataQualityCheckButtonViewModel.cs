@@ -55,6 +55,7 @@ public class PerformDataQualityCheckButtonViewModel : IButtonViewModel
 
         _validityResults.StatusChanged += _checkButtonEnabled;
         _calibrationConfig.ConfigurationChanged += _checkButtonEnabled;
+        _checkButtonEnabled(this, EventArgs.Empty);
     }
 
     public ICommand Command { get; }
