@@ -37,12 +37,13 @@ namespace GUI.ViewModels.MainSection;
 
     private void _widgetContextUpdatedEventHandler(object sender, System.EventArgs e)
     {
-        _summaryStatsItems.Clear();
-        _summaryStatsItems.AddRange(_summaryStatsWidgetContext.SummaryData);
+        var items = _summaryStatsWidgetContext.SummaryData.ToList();
+        _summaryStatsItems = items;
+        SummaryStatsGroups = items;
         this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SummaryStatsGroups)));
     }
 
-    public IReadOnlyList<SummaryStatsGroup> SummaryStatsGroups { get; }
+    public IReadOnlyList<SummaryStatsGroup> SummaryStatsGroups { get; private set; }
     public string Title { get; private set; }
 
         /// <summary>
