@@ -26,6 +26,7 @@ public class HistogramWidget : GraphWidget
     {
         base.OnLoaded(e);
 
+        ((HistogramWidgetViewModel)ViewModel).HistogramConfigurationUpdated -= _histogramConfigurationUpdatedEventHandler;
         ((HistogramWidgetViewModel)ViewModel).HistogramConfigurationUpdated += _histogramConfigurationUpdatedEventHandler;
     }
 

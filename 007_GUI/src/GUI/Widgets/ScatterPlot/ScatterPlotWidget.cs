@@ -24,6 +24,7 @@ public class ScatterPlotWidget : GraphWidget
     {
         base.OnLoaded(e);
 
+        ((ScatterPlotWidgetViewModel)ViewModel).ScatterPlotConfigurationUpdated -= _scatterPlotConfigurationUpdatedEventHandler;
         ((ScatterPlotWidgetViewModel)ViewModel).ScatterPlotConfigurationUpdated += _scatterPlotConfigurationUpdatedEventHandler;
     }
 
