@@ -44,7 +44,7 @@ namespace GUI.ViewModels
             //Assign other props
             ScatterPlotConfigEditorViewModel = scatterPlotConfigViewModel;
             HistogramConfigEditorViewModel = histogramConfigEditorViewModel;
-            SaveColoursButtonViewModel = buttonViewModelFactory.CreateTextButton(ReactiveCommand.Create(_updateColours), "Save Colours");
+            SaveColoursButtonViewModel = buttonViewModelFactory.CreateTextButton(ReactiveCommand.CreateFromTask(_updateColours), "Save Colours");
         }
 
         // Used for data binding to UI. Stops you having to manually set a handler for every little thing in the xaml file.
@@ -70,7 +70,7 @@ namespace GUI.ViewModels
                 updatedConfigs.Add(viewModel.GraphConfig);
             }
 
-            _updateGraphConfigsAction.UpdateProjectItemGraphConfigsAsync(updatedConfigs);
+            await _updateGraphConfigsAction.UpdateProjectItemGraphConfigsAsync(updatedConfigs);
         }
 
         // Get properties from the widget's model. 
