@@ -78,7 +78,7 @@ namespace WelraVel.TraceAnalysis.DataStructures
 
                 return true;
             }
-            else if(sampleIndex >= _extraPastStates.Front().SampleIndex && sampleIndex <= _extraPastStates.Back().SampleIndex)
+            else if(!_extraPastStates.IsEmpty && sampleIndex >= _extraPastStates.Front().SampleIndex && sampleIndex <= _extraPastStates.Back().SampleIndex)
             {
                 int index = (int)(sampleIndex - _extraPastStates.Front().SampleIndex);
                 state = _extraPastStates[index];
