@@ -3,7 +3,7 @@ using WellaRia.Services.Widgets;
 
 namespace Domain.Tests;
 
-/// <summary>J11: the automatic bin size of a histogram.</summary>
+/// <summary>The automatic bin size of a histogram.</summary>
 public class AutomaticBinSizeTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using static Domain.Tests.DomainTestData;
 
 namespace Domain.Tests;
 
-/// <summary>J11: a page of the blockade summary is ordered by the property the widget asks for.</summary>
+/// <summary>A page of the blockade summary is ordered by the property the widget asks for.</summary>
 public class BlockadeSummaryOrderingTests
 {
     private static readonly WellaRia.Entities.Recordings.Blockade[] _blockades =

@@ -11,7 +11,7 @@ using static Domain.Tests.DomainTestData;
 
 namespace Domain.Tests;
 
-/// <summary>J11/J12: the blockade summary widget pages through a recording's blockades.</summary>
+/// <summary>The blockade summary widget pages through a recording's blockades.</summary>
 public class BlockadeSummaryTests
 {
     private readonly IUnitOfWork _uow = Substitute.For<IUnitOfWork>();

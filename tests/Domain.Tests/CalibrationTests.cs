@@ -9,7 +9,7 @@ using static Domain.Tests.DomainTestData;
 
 namespace Domain.Tests;
 
-/// <summary>J9: the calibration services turn the sample blockades into particles.</summary>
+/// <summary>The calibration services turn the sample blockades into particles.</summary>
 public class CalibrationTests
 {
     private readonly IUnitOfWork _uow = Substitute.For<IUnitOfWork>();

@@ -12,7 +12,7 @@ using static Domain.Tests.DomainTestData;
 
 namespace Domain.Tests;
 
-/// <summary>J9: form validation and the data-quality hard conditions of a calibration.</summary>
+/// <summary>Form validation and the data-quality hard conditions of a calibration.</summary>
 public class CalibrationValidationTests
 {
     private static UserDefinedCalibrationConfig _config(CalibrationType calibrationType, string name = "Calibrated 1") =>

@@ -10,7 +10,7 @@ using static Domain.Tests.DomainTestData;
 
 namespace Domain.Tests;
 
-/// <summary>J8: renaming measurements and calibrated measurements, and the naming rules.</summary>
+/// <summary>Renaming measurements and calibrated measurements, and the naming rules.</summary>
 public class RenamingTests
 {
     private static CalibratedMeasurement _calibratedMeasurement()

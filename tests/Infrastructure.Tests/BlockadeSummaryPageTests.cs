@@ -5,7 +5,7 @@ using WellaRia.Services.Widgets;
 
 namespace Infrastructure.Tests;
 
-/// <summary>The blockade summary widget's pages (J11): paging, ordering and each row's recording.</summary>
+/// <summary>The blockade summary widget's pages: paging, ordering and each row's recording.</summary>
 public class BlockadeSummaryPageTests : IDisposable
 {
     private readonly TestProject _project = new();

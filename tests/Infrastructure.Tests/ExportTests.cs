@@ -16,7 +16,7 @@ using WellaRia.Services.Widgets;
 
 namespace Infrastructure.Tests;
 
-/// <summary>Blockade-summary and summary-statistics CSV files (J12) and the PDF report (J13).</summary>
+/// <summary>Blockade-summary and summary-statistics CSV files and the PDF report.</summary>
 public class ExportTests : IDisposable
 {
     private readonly TestProject _project = new();
