@@ -7,15 +7,15 @@ namespace GUI.ViewModels.DialogWindows;
 
 public class UnsavedChangesPromptWindowViewModel : IUnsavedChangesPromptWindowViewModel
 {
-    public UnsavedChangesPromptWindowViewModel(IButtonViewModelFactory buttonViewModelFactory, UserUnsavedChangesPrompt promptWindowViewModel, DateTime lastSavedAt)
+    public UnsavedChangesPromptWindowViewModel(IButtonViewModelFactory buttonViewModelFactory, UserUnsavedChangesPrompt unsavedChangesPrompt, DateTime lastSavedAt)
     {
-        ICommand dontSaveCommand = ReactiveCommand.Create(() => promptWindowViewModel.Close(false));
-        ICommand saveCommand = ReactiveCommand.Create(() => promptWindowViewModel.Close(true));
-        ICommand dismissCommand = ReactiveCommand.Create(promptWindowViewModel.Dismiss);
+        ICommand saveCommand = ReactiveCommand.Create(() => unsavedChangesPrompt.Close(false));
+        ICommand dontSaveCommand = ReactiveCommand.Create(() => unsavedChangesPrompt.Close(true));
+        ICommand dismissCommand = ReactiveCommand.Create(unsavedChangesPrompt.Dismiss);
 
-        DontSaveButtonViewModel = buttonViewModelFactory.CreateTextButton(saveCommand, "Discard");
+        DontSaveButtonViewModel = buttonViewModelFactory.CreateTextButton(dontSaveCommand, "Discard");
 
-        SaveButtonViewModel = buttonViewModelFactory.CreateTextButton(dontSaveCommand, "Save");
+        SaveButtonViewModel = buttonViewModelFactory.CreateTextButton(saveCommand, "Save");
 
         CloseButtonViewModel = new ButtonViewModel(dismissCommand, null, "✕", "Close");
 
