@@ -228,8 +228,8 @@ namespace WelraVel.Blockade {
                 rawAllTimes_s[i] = state.RawSampleTime_s;
                 rawAllSignals_nA[i] = state.RawSignal_nA;
                 rawAllBaseline[i] = state.RawBaselineSignal_nA;
-                rawAllBaseLineMinusTreholdFactorSigma[i] = state.RawBaselineSignal_nA - _timesSigmaThreshold * state.RawAverageNoiseSignal_nA; ;
-                allBaseLineMinusTreholdFactorSigma[i] = state.BaselineSignal_nA - _timesSigmaThreshold * state.AverageNoiseSignal_nA; ;
+                rawAllBaseLineMinusTreholdFactorSigma[i] = state.RawBaselineSignal_nA - _timesSigmaThreshold * state.RawAverageNoiseSignal_nA;
+                allBaseLineMinusTreholdFactorSigma[i] = state.BaselineSignal_nA - _timesSigmaThreshold * state.AverageNoiseSignal_nA;
 
                 allTimes_s[i] = state.SampleTime_s;
                 rawAllResiduals_nA[i] = state.RawResidual_nA;

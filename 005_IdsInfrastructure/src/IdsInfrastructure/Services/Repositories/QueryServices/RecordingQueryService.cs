@@ -134,7 +134,7 @@ namespace IdsInfrastructure.Services.Repositories.QueryServices
                 (recBase, mcm) => new { Recording = recBase.r, mcm }).Where(
                 join => join.mcm.CalibratedMeasurementId == calibratedMeasurement.Id 
                         && join.Recording.RecordingType == RecordingType.Sample)
-                .Select(join => join.Recording);;
+                .Select(join => join.Recording);
 
            return recordingsForCalibratedMeasurement;
         }
