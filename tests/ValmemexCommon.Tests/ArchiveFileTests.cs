@@ -114,7 +114,13 @@ public sealed class ArchiveFileTests : IDisposable
                 Assert.True(IsCloseOnExec(vcax.InheritableFileHandle));
             }
             vcax.Dispose();
+            SaveRecord updated = details.GetData();
+            updated.SrNotes = "updated";
+            ((Gen2RecordingDetailsXmlV1File)details).Update(updated);
+            string detailsPath = details.GetPath();
             details.Dispose();
+            using (var reopened = new Gen2RecordingDetailsFactory().Open(detailsPath))
+                Assert.Equal("updated", reopened.GetData().SrNotes);
             AddRecording(created, "rec2", gen2);
         }
 

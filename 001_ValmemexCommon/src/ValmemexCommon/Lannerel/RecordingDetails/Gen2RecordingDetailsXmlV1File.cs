@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using ProtoBuf;
+using System.Xml.Serialization;
 using ValmemexCommon.Lannerel.RecordingDetails.RecordingDetailsXmlFormat;
 
 namespace ValmemexCommon.Lannerel.RecordingDetails
@@ -35,7 +35,7 @@ namespace ValmemexCommon.Lannerel.RecordingDetails
         {
             _assertNotDisposed();
             _file.Position = 0;
-            Serializer.Serialize(_file, newData);
+            new XmlSerializer(typeof(SaveRecord)).Serialize(_file, newData);
             _file.SetLength(_file.Position);
             _recordingDetails = newData;
             _file.Flush();
