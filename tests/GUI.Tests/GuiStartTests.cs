@@ -145,6 +145,23 @@ public class GuiStartTests
         Assert.Equal([false, false], deleteDesired);
     }
 
+    [Fact]
+    public async Task GraphEditorOfAScatterPlotShowsItsConfiguredLegendPositionSelected()
+    {
+        var (topLeft, bottomRight) = await _session.Dispatch(() =>
+        {
+            using ServiceProvider provider = App.CreateServiceCollection().BuildServiceProvider();
+            var context = provider.GetRequiredService<IdsInfrastructure.Services.Widget.IWidgetContextFactory>().CreateScatterPlotWidgetContext(
+                new WellaRia.Other.Widgets.ScatterPlotConfiguration("Plot", "x", "y", default, legend: WellaRia.Other.Widgets.LegendPosition.UpperLeft));
+            var legend = provider.GetRequiredService<GUI.Services.Widgets.IWidgetViewModelFactory>().CreateScatterPlotWidgetViewModel(context)
+                .GraphEditorViewModel.ScatterPlotConfigEditorViewModel.LegendLocationViewModel;
+            return (legend.TopLeftButtonViewModel.IsSelected, legend.BottomRightButtonViewModel.IsSelected);
+        }, CancellationToken.None);
+
+        Assert.True(topLeft);
+        Assert.False(bottomRight);
+    }
+
     /// The blockade summary widget of a recording with 101 blockades (pages of 100), or of a calibrated measurement with 4,
     /// as the program makes it (WidgetContextFactory, WidgetViewModelFactory), in a window; the user presses Prev and Next.
     static Task<T> _withBlockadeSummary<T>(bool calibratedMeasurement, Func<Window, BlockadeSummaryWidget, Func<string, IDSButton>, T> use) => _session.Dispatch(() =>

@@ -38,7 +38,7 @@ public class HistogramConfigEditorViewModel : INotifyPropertyChanged
 
         UpdateHistogramWidgetButton = buttonViewModelFactory.CreateTextButton(ReactiveCommand.CreateFromTask(_callUpdateHistogramConfigActionAsync), "Update Histogram");
 
-        LegendLocationViewModel = legendLocationViewModelFactory.CreateLegendLocationViewModel();
+        LegendLocationViewModel = legendLocationViewModelFactory.CreateLegendLocationViewModel(_histogramConfiguration.LegendPosition);
         LegendLocationViewModel.LegendLocationChanged +=
             (sender, newlegendPosition) => { SelectedLegendLocation = newlegendPosition; };
     }

@@ -1,6 +1,8 @@
+using WellaRia.Other.Widgets;
+
 namespace GUI.ViewModels.Graphing;
 
 public interface ILegendLocationViewModelFactory
 {
-    public ILegendLocationViewModel CreateLegendLocationViewModel();
+    public ILegendLocationViewModel CreateLegendLocationViewModel(LegendPosition selectedLegendPosition);
 }

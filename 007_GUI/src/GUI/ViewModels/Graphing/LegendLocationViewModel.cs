@@ -27,7 +27,7 @@ public class LegendLocationViewModel : ILegendLocationViewModel
         LegendLocationChanged?.Invoke(this, newPosition);
     }
 
-    public LegendLocationViewModel(ILegendLocationButtonFactory legendLocationButtonFactory)
+    public LegendLocationViewModel(ILegendLocationButtonFactory legendLocationButtonFactory, LegendPosition selectedLegendPosition)
     {
         TopLeftButtonViewModel = legendLocationButtonFactory.CreateTopLeftButton();
         TopRightButtonViewModel = legendLocationButtonFactory.CreateTopRightButton();
@@ -39,7 +39,15 @@ public class LegendLocationViewModel : ILegendLocationViewModel
         BottomCenterButtonViewModel = legendLocationButtonFactory.CreateBottomCenterButton();
             
         BottomRightButtonViewModel = legendLocationButtonFactory.CreateBottomRightButton();
-        BottomRightButtonViewModel.IsSelected = true;
+        (selectedLegendPosition switch
+        {
+            LegendPosition.UpperLeft => TopLeftButtonViewModel,
+            LegendPosition.UpperCenter => TopCenterButtonViewModel,
+            LegendPosition.UpperRight => TopRightButtonViewModel,
+            LegendPosition.LowerLeft => BottomLeftButtonViewModel,
+            LegendPosition.LowerCenter => BottomCenterButtonViewModel,
+            _ => BottomRightButtonViewModel
+        }).IsSelected = true;
         _allButtons = [TopLeftButtonViewModel, TopRightButtonViewModel, TopCenterButtonViewModel,BottomLeftButtonViewModel,BottomCenterButtonViewModel, BottomRightButtonViewModel];
         foreach (var button in _allButtons)
         {

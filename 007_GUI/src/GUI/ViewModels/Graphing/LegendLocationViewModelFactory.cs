@@ -1,3 +1,5 @@
+using WellaRia.Other.Widgets;
+
 namespace GUI.ViewModels.Graphing;
 
 public class LegendLocationViewModelFactory:ILegendLocationViewModelFactory
@@ -9,9 +11,9 @@ public class LegendLocationViewModelFactory:ILegendLocationViewModelFactory
         _buttonFactory = buttonFactory;
     }
     
-    public ILegendLocationViewModel CreateLegendLocationViewModel()
+    public ILegendLocationViewModel CreateLegendLocationViewModel(LegendPosition selectedLegendPosition)
     {
-        return new LegendLocationViewModel(_buttonFactory);
+        return new LegendLocationViewModel(_buttonFactory, selectedLegendPosition);
     }
 
 }

@@ -30,7 +30,7 @@ public class ScatterPlotConfigEditorViewModel : INotifyPropertyChanged
         _scatterConfiguration = scatterPlotWidgetContext.ScatterPlotConfiguration;
         _updateScatterPlotConfiguration = updateScatterPlotConfigAction;
         UpdateScatterPlotWidgetContextButtonViewModel = buttonViewModelFactory.CreateTextButton(ReactiveCommand.CreateFromTask(_callUpdateScatterPlotConfigActionAsync), "Update Scatter Plot");
-        LegendLocationViewModel = legendLocationViewModelFactory.CreateLegendLocationViewModel();
+        LegendLocationViewModel = legendLocationViewModelFactory.CreateLegendLocationViewModel(_scatterConfiguration.LegendPosition);
         LegendLocationViewModel.LegendLocationChanged +=
             (sender, newlegendPosition) => { SelectedLegendLocation = newlegendPosition; };
     }
