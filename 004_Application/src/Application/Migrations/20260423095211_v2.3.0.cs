@@ -500,31 +500,6 @@ namespace Application.Migrations
                     b.ToTable("RecordingFilterClause");
                 });
 
-            modelBuilder.Entity("Domain.DataStructures.Recordings.TraceSampleBatch", b =>
-                {
-                    b.Property<ulong>("Id")
-                        .ValueGeneratedOnAdd()
-                        .HasColumnType("INTEGER");
-
-                    b.Property<int>("BatchSize_Samples")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<ulong>("BatchStartSampleIndex")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<long>("RecordingId")
-                        .HasColumnType("INTEGER");
-
-                    b.Property<byte[]>("SamplesBytes")
-                        .HasColumnType("BLOB");
-
-                    b.HasKey("Id");
-
-                    b.HasIndex("RecordingId");
-
-                    b.ToTable("SampleBatch");
-                });
-
             modelBuilder.Entity("Common.DataStructures.Recordings.Blockade", b =>
                 {
                     b.HasOne("Domain.DataStructures.Recordings.Recording", null)
@@ -672,15 +647,6 @@ namespace Application.Migrations
                     b.HasOne("Domain.DataStructures.Recordings.RecordingFilter", null)
                         .WithMany("_clauses")
                         .HasForeignKey("RecordingFilterId")
-                        .OnDelete(DeleteBehavior.Cascade)
-                        .IsRequired();
-                });
-
-            modelBuilder.Entity("Domain.DataStructures.Recordings.TraceSampleBatch", b =>
-                {
-                    b.HasOne("Domain.DataStructures.Recordings.Recording", null)
-                        .WithMany()
-                        .HasForeignKey("RecordingId")
                         .OnDelete(DeleteBehavior.Cascade)
                         .IsRequired();
                 });
